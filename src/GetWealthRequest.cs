@@ -1,0 +1,11 @@
+public class GetWealthRequest: Request
+{
+    public GetWealthRequest()
+    {
+    }
+
+    public override string url
+    {
+        get { return "wealth/info"; }
+    }
+}

@@ -1,0 +1,6 @@
+public class KongregateUserVars
+{
+    public string username;
+    public string avatar_url;
+    public string gender;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+class NightLight : MonoBehaviour {
+	public Color FadeColor = Color.gray;
+}

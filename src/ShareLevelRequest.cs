@@ -1,0 +1,18 @@
+public class ShareLevelRequest : Request 
+{
+	public int level;
+	public string source;
+	public string data;
+
+	public ShareLevelRequest(int level, string source, string data)
+	{
+		this.level = level;
+		this.source = source;
+		this.data = data;
+	}
+		
+	public override string url
+	{
+		get { return "integration/shareLevel"; }
+	}
+}
