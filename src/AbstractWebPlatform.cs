@@ -103,7 +103,7 @@ internal abstract class AbstractWebPlatform : AbstractPaymentService
 			// pending local changes are not overwritten.
 			if (Session.IntegrationService.GetUnreportedTransactionsCount() == 0)
 			{
-                foreach (WealthResponse response in WWWRequestEncoder.DecodeResponseArray<WealthResponse>(request1))
+                foreach (W response in WWWRequestEncoder.DecodeResponseArray<W>(request1))
 				{
 					// Enum.Parse throws on an unknown type name, and the remaining entries are
 					// then skipped.

@@ -35,7 +35,7 @@ public class ActivateFlamethrower : AttackSpell
 	protected override	void StartSpellAnimation()
 	{
 					if (animator != null)
-						animator.Casting(animatorSpellKind);
+						animator.Casting(animatorSpellKind, true);
 	}
 
 	public override SpellKind animatorSpellKind
@@ -98,7 +98,7 @@ public class ActivateFlamethrower : AttackSpell
 									{
 													// Burn total scales by the victim's category bonus,
 													// e.g. power 40 with bonus 1.5 gives 60.
-													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category);
+													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category, 1);
 
 													if (DamageOverTimeNonStack.TryAdd(effectPrefab, totalDamagedHP, 0f, config.EffectDuration, otherMob, BuffType.Burning, caster.player))
 														Effect(caster.Position, otherMob.Position, otherMob);
@@ -126,7 +126,7 @@ public class ActivateFlamethrower : AttackSpell
 					if (otherMob.config == null)
 									throw new System.Exception("U moba " + otherMob.name + " netu configa!");
 
-					if (config.Kind == WorldObjectKind.Friendly)
+					if (config.Kind == SpellTarget.Enemy)
 					{
 									// skip other friendly units
 									if (!config.FriendlyFire && player.IsFriend(otherMob.player))

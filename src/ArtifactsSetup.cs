@@ -23,6 +23,7 @@ public static class ArtifactsSetup
 
         { ArtifactSlot.Other, 2},
         { ArtifactSlot.None, 0},
+        { ArtifactSlot.Backpack, 0},
     };
 
     /// <summary>

@@ -35,7 +35,7 @@ class BenchmarkScenario : NativeScenario
 
 	IEnumerator Becnhmark()
 	{
-		QualityDetection.SetQuality((int) QualityDetection.DetectQuality(), true);
+		QualityDetection.SetQuality((int) QualityDetection.DetectQuality(), true, false);
 		Debug.Log("Quality " + QualityDetection.GetQualityLevel());
 		yield return StartCoroutine(SinteticTests());
 		yield return StartCoroutine(Skirmish());
@@ -220,7 +220,7 @@ class BenchmarkScenario : NativeScenario
 			        "DeviceName: " + device + "\n" +
 			        "Platform: " + platform + "\n" +
 			        "Description: " + description + "\n" +
-			                    debugResult), speak:false);
+			                    debugResult));
 		}
 	}
 

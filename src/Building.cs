@@ -78,7 +78,7 @@ public class Building : Script
     upgradeProcess = new Timer();
 
     // Mirrored only for left-facing players and only when the config allows it.
-    if (attackable.player.DefaultDirection == MobDirection.Left && config.AllowInverseForRightPlayer)
+    if (attackable.player.DefaultDirection == GraphDirection.Left && config.AllowInverseForRightPlayer)
     {
       ReverseForRightPlayer();
     }
@@ -416,7 +416,7 @@ public class Building : Script
     healthBar.ManualStart();
     if (animator != null)
     {
-      animator.ManualStart(null, attackable);
+      animator.ManualStart(null, attackable, null);
     }
     if (ai != null)
     {

@@ -393,7 +393,7 @@ public class CameraScroller : MonoBehaviour
                     startGoBack = Time.time;
                 else
                 {
-                    MonsterDirectionFloat = MonsterDirection == GraphDirection.Negative ? -1 : 1;
+                    MonsterDirectionFloat = MonsterDirection == GraphDirection.Left ? -1 : 1;
 
                     cameraKind = CameraKind.MoveToTarget;
                     FlyVelocity = CameraScroller.ForwardOffsetVelocity;
@@ -403,7 +403,7 @@ public class CameraScroller : MonoBehaviour
 
             if (!FollowMonster.IsLookingToDefaultTarget() && Time.time - startGoBack > CameraScroller.BackOffsetTime)
             {
-                MonsterDirectionFloat = MonsterDirection == GraphDirection.Negative ? -1 : 1;
+                MonsterDirectionFloat = MonsterDirection == GraphDirection.Left ? -1 : 1;
                 monsterOffset = new Vector3(CameraScroller.BackOffset * Camera.main.orthographicSize * Camera.main.aspect * MonsterDirectionFloat, 0, 0);
 
                 cameraKind = CameraKind.MoveToTarget;

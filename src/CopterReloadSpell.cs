@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using mitoses_csharp;
 
 public class CopterReloadSpell : SimpleSpell {
     protected override IEnumerator SpellAction(Attackable target) {

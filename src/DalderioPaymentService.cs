@@ -1,4 +1,3 @@
-using Reporter;
 using System;
 using UnityEngine;
 

@@ -92,7 +92,7 @@ static public class DevSetup {
 			}
 		},
 
-        { Race.Alien, new Map<SpellKind, int> {
+        { Race.Aliens, new Map<SpellKind, int> {
 				{ SpellKind.AlienShot, 1 },
 			}
 		},

@@ -83,7 +83,7 @@ static class DifficultyLevelsSetup {
     /// are fixed at 0; computer sides follow curves chosen by difficulty level.
     /// </summary>
     public static col::Dictionary<Campaign, col::Dictionary<Player, lfloat>> DefaultMonsterLevelByScene = new col::Dictionary<Campaign, col::Dictionary<Player, lfloat>> {
-		{ Campaign.Campaign1, new col::Dictionary<Player, lfloat> 
+		{ Campaign.HumanCampaign, new col::Dictionary<Player, lfloat> 
 			{
 				{ Player.Human, 0f},
 				{ Player.HumanAlly, 0f},
@@ -107,7 +107,7 @@ static class DifficultyLevelsSetup {
 			} 
 		},
 
-		{ Campaign.Campaign2, new col::Dictionary<Player, lfloat> 
+		{ Campaign.NatureCampaign, new col::Dictionary<Player, lfloat> 
 			{ 
 				{ Player.Human, 0f},
 				{ Player.HumanAlly, 0f},
@@ -131,7 +131,7 @@ static class DifficultyLevelsSetup {
 			} 
 		},
 
-		{ Campaign.Campaign3, new col::Dictionary<Player, lfloat> 
+		{ Campaign.AliensCampaign, new col::Dictionary<Player, lfloat> 
 			{ 
 				{ Player.Human, 0f},
 				{ Player.HumanAlly, 0f},
@@ -152,7 +152,7 @@ static class DifficultyLevelsSetup {
 			} 
 		},
 
-		{ Campaign.Campaign4, new col::Dictionary<Player, lfloat> 
+		{ Campaign.DemoCampaign, new col::Dictionary<Player, lfloat> 
 			{
 				{ Player.Human, 0f},
 				{ Player.HumanAlly, 0f},
@@ -173,7 +173,7 @@ static class DifficultyLevelsSetup {
     /// map means no unit kind is overridden for that side.
     /// </summary>
     public static col::Dictionary<Campaign, col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>>> OvrrideMonsterLevelByScene = new col::Dictionary<Campaign, col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>>> {
-		{ Campaign.Campaign1, 
+		{ Campaign.HumanCampaign, 
 			new col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>> {
 				{ Player.Human, new col::Dictionary<MonsterKind, nfloat> {
 					}
@@ -203,7 +203,7 @@ static class DifficultyLevelsSetup {
 			}
         },
 
-		{ Campaign.Campaign2, 
+		{ Campaign.NatureCampaign, 
 			new col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>> {
 				{ Player.Human, new col::Dictionary<MonsterKind, nfloat> {
                         { MonsterKind.GiantAnt, new nfloat {
@@ -239,7 +239,7 @@ static class DifficultyLevelsSetup {
 			}
         },
 
-		{ Campaign.Campaign3, 
+		{ Campaign.AliensCampaign, 
 			new col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>> {
 				{ Player.Human, new col::Dictionary<MonsterKind, nfloat> {
 					}
@@ -269,7 +269,7 @@ static class DifficultyLevelsSetup {
 			}
 		},
 
-		{ Campaign.Campaign4, 
+		{ Campaign.DemoCampaign, 
 			new col::Dictionary<Player, col::Dictionary<MonsterKind, nfloat>> {
 				{ Player.Human, new col::Dictionary<MonsterKind, nfloat> {
 					}

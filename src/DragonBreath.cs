@@ -41,7 +41,7 @@ class DragonBreath : AttackSpell {
                 if (CanBeTargeted(otherMob) && IsInRange(otherMob) && IsInAngle(otherMob.transform)) {
                     // Total burn is EffectPower times the category bonus; e.g. 10 and 1.5 give 15
                     // over EffectDuration.
-                    var totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category);
+                    var totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category, 1);
                     // Effect runs only for units where TryAdd applied the burn.
                     if (DamageOverTimeNonStack.TryAdd(effectPrefab, totalDamagedHP, 0, config.EffectDuration, otherMob, BuffType.Burning, caster.player)) {
                         target = otherMob;
@@ -60,7 +60,7 @@ class DragonBreath : AttackSpell {
         var rtn = new List<KeyValuePair<Attackable, float>>();
         foreach (Attackable otherMob in The.Cells.GetEnemiesInRange(caster, config.AttackRange)) {
             if (CanBeTargeted(otherMob) && IsInRange(otherMob) && IsInAngle(otherMob.transform)) {
-                var totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category);
+                var totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category, 1);
                 if (!otherMob.buffs.HasBuff(BuffType.Burning)) {
                     rtn.Add(new KeyValuePair<Attackable, float>(otherMob, totalDamagedHP));
 

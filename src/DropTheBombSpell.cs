@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using mitoses_csharp;
-using mitoses_csharp.Exceptions;
 
 class DropTheBombSpell : GrenadeSpell {
 

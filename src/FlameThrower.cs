@@ -74,7 +74,7 @@ class FlameThrower : AttackSpell
 					{
 									if (CanBeTargeted(otherMob) && IsInRange(otherMob, 0f) && IsInAngle(otherMob.transform))
 									{
-													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category);
+													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(otherMob.Category, 1);
 
 													// Effect runs only when burning was newly applied,
 													// not when an existing burn blocks it.
@@ -104,7 +104,7 @@ class FlameThrower : AttackSpell
 					{
 									if (CanBeTargeted(target) && IsInRange(target, 0f) && IsInAngle(target.transform))
 									{
-													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(target.Category);
+													float totalDamagedHP = config.EffectPower * config.DamageKoef.GetBonus(target.Category, 1);
 													if (!target.buffs.HasBuff(BuffType.Burning))
 													{
 																	list.Add(new KeyValuePair<Attackable, float>(target, totalDamagedHP));
@@ -125,7 +125,7 @@ class FlameThrower : AttackSpell
 					if (otherMob.config == null)
 									throw new System.Exception("U moba " + otherMob.name + " netu configa!");
 
-					if (config.Kind == WorldObjectKind.Friendly)
+					if (config.Kind == SpellTarget.Enemy)
 					{
 									// skip other friendly units
 									if (!config.FriendlyFire && player.IsFriend(otherMob.player))

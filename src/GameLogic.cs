@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Assets.game;
 using Object = UnityEngine.Object;
 
 [RequireComponent(typeof(Dialogs))]
@@ -1055,7 +1056,7 @@ public class GameLogic : Script
                 !logString.Contains("not found during lookup") &&
                 !logString.Contains("Couldn't perform remote Network.Destroy")) // Unity networking
             {
-                StatisticCollector.Error(type, logString, stackTrace);
+                StatisticCollector.Error(type, logString, stackTrace, true);
                 UI.Log(logString, String.Empty);
                 UI.Log(stackTrace, String.Empty);
             }

@@ -15,11 +15,11 @@ public class GameResources : IGameResources, IEnumerable<KeyValuePair<ResourceTy
 	/// <summary>
 	/// Always fills all four keys, so later Add calls for any of them throw on a duplicate key.
 	/// </summary>
-	public GameResources(int wood, int crystals, int gold = 0, int energy = 0) {
+	public GameResources(int wood = 0, int stone = 0, int gold = 0, int mana = 0) {
 		resources.Add(ResourceType.Wood, wood);
-		resources.Add(ResourceType.Crystal, crystals);
+		resources.Add(ResourceType.Crystal, stone);
 		resources.Add(ResourceType.Gold, gold);
-		resources.Add(ResourceType.Energy, energy);
+		resources.Add(ResourceType.Energy, mana);
     }
 
     public GameResources(GameResourcesLevel dict, int level) {

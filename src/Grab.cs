@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using mitoses_csharp;
 
 /// <summary>
 /// Flies to an enemy unit, picks it up, carries it along the player's default direction

@@ -356,7 +356,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
         try
         {
             localProgress = Session.LoadSave();
-            localDescription = SessionPlayer.LoadDescription();
+            localDescription = SessionPlayer.LoadDescription(string.Empty);
 
             // A missing local save clears its hash so the reconciliation below treats the device
             // as having no local save.
@@ -2016,7 +2016,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
         if (rubyCount > 0 && Consume(WealthType.RUBIES, rubyCount, TransactionType.ConvertRubies))
         {
             Session.Save.AddGold(rubyCount * RubySetup.RubiesToGoldRatio);
-            Session.SaveToServer(autosave: true);
+            Session.SaveToServer();
             return true;
         }
         else
@@ -2032,7 +2032,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
         if (RubySetup.goldExchangeRates.ContainsKey(goldKey) && Consume(WealthType.RUBIES, RubySetup.goldExchangeRates[goldKey], TransactionType.ConvertRubiesWithBonus))
         {
             Session.Save.AddGold(goldKey);
-            Session.SaveToServer(autosave: true);
+            Session.SaveToServer();
             return true;
         }
         else
@@ -2049,7 +2049,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
             if (Consume(WealthType.RUBIES, rubies, TransactionType.PurchaseStars))
             {
                 Session.Save.BuyStars(starKey);
-                Session.SaveToServer(autosave: true);
+                Session.SaveToServer();
                 return true;
             }
         }
@@ -2064,7 +2064,7 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
             // Integer division truncates. For example, 7 rubies at 3 rubies per star buy 2 stars,
             // and all 7 are consumed.
             Session.Save.BuyStars(rubyCount / RubySetup.StarToRubyRatio);
-            Session.SaveToServer(autosave: true);
+            Session.SaveToServer();
             return true;
         }
         else

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JsonFx.Json;
-using Reporter;
 using UnityEngine;
 
 /// <summary>

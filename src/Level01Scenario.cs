@@ -192,7 +192,7 @@ class Level01Scenario : Tutorial
 			}
 		}
 
-		yield return StartCoroutine(Tutorial7_Reinforcements());
+		yield return StartCoroutine(Tutorial7_Reinforcements(true));
 	}
 
 	/// <summary>

@@ -54,7 +54,7 @@ class Level02scenario: Tutorial
 
 		StartWaves();
 		// Not awaited, so reinforcements run alongside the waves.
-		StartCoroutine(Tutorial7_Reinforcements());
+		StartCoroutine(Tutorial7_Reinforcements(true));
 	}
 
 	IEnumerator InitialCinematic()

@@ -388,12 +388,12 @@ class Level03scenario : Tutorial
         ShowDialog(new DialogConfig(hero, "hum_mis_03_ou_07_vince", 3f), false);
         girl.ai.Disable();
         girl.SpellContainer.AllowNextSpell = false;
-        The.Players.Local.UnlockSpellForScene(SpellKind.Grenade);
-        The.Players.Local.ResearchSpell(SpellKind.Grenade);
+        The.Players.Local.UnlockSpellForScene(SpellKind.Grenade, 1);
+        The.Players.Local.ResearchSpell(SpellKind.Grenade, false);
         Spell spell = hero.SpellContainer.Get(SpellKind.Grenade);
         // Resources are granted so the scripted grenade cast can be paid for.
         The.Players.Local[ResourceType.Wood] += 200;
-        The.Players.Local[ResourceType.Metal] += 200;
+        The.Players.Local[ResourceType.Crystal] += 200;
         spell.Cast(Disen.attackable, true);
         // The grenade's target point is set to the Disenergizer's graph position before the action
         // is released.

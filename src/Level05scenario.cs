@@ -156,12 +156,12 @@ class Level05scenario : Tutorial
     {
         for (;;)
         {
-            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint));
+            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint, 2f));
             hero.attackable.RestoreCategory();
             hero.SpellContainer.AllowNextSpell = true;
             hero.ai.Enable();
 
-            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint1));
+            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint1, 2f));
             hero.attackable.SetInvul();
             hero.SpellContainer.AllowNextSpell = false;
             hero.ai.Disable();
@@ -176,13 +176,13 @@ class Level05scenario : Tutorial
     {
         for (; ; )
         {
-            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint3));
+            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint3, 2f));
             hero.attackable.RestoreCategory();
             hero.SpellContainer.AllowNextSpell = true;
             hero.ai.Enable();
 
 
-            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint2));
+            yield return StartCoroutine(WaitForHeroAppearsAt(TunnelPoint2, 2f));
             hero.attackable.SetInvul();
             hero.SpellContainer.AllowNextSpell = false;
             hero.ai.Disable();

@@ -64,7 +64,7 @@ internal class Level07scenario : Tutorial
 
         // The allied archer is neutral, invulnerable and has her AI off while the intro plays, so
         // nothing can attack her and she does not wander off.
-        Monster ElfArcher = Spawn(MonsterKind.ElfArcherBoss, Player.Neutral, SpawnPoint4, animateSpawn: true);
+        Monster ElfArcher = Spawn(MonsterKind.ElfArcherBoss, Player.Neutral, SpawnPoint4);
         ElfArcher.attackable.SetInvul();
         ElfArcher.ai.Disable();
         ElfArcher.StopMove();
@@ -191,22 +191,22 @@ internal class Level07scenario : Tutorial
 
     void Ambush()
     {
-        archer01 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn01, animateSpawn: false);
+        archer01 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn01);
         archer01.SetTargetNode(ElfWait01);
 
-        archer02 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn01, animateSpawn: false);
+        archer02 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn01);
         archer02.SetTargetNode(ElfWait02);
 
-        archer03 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn02, animateSpawn: false);
+        archer03 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn02);
         archer03.SetTargetNode(ElfWait03);
 
-        archer04 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn02, animateSpawn: false);
+        archer04 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn02);
         archer04.SetTargetNode(ElfWait04);
 
-        archer05 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn03, animateSpawn: false);
+        archer05 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn03);
         archer05.SetTargetNode(ElfWait05);
 
-        archer06 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn03, animateSpawn: false);
+        archer06 = Spawn(MonsterKind.ElfArcher, Player.Computer, ElfSpawn03);
         archer06.SetTargetNode(ElfWait06);
     }
 
@@ -214,7 +214,7 @@ internal class Level07scenario : Tutorial
     {
 
         //Scorpion dropping
-        Monster Ant01 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP01, animateSpawn: true);
+        Monster Ant01 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP01);
         // Each scorpion is taken off the path graph and moved to a named scene object. Its AI is
         // off and it is invulnerable, so it hangs there out of play until the drop.
         // GameObject.Find returns null if the object is missing, and this line then throws.
@@ -230,7 +230,7 @@ internal class Level07scenario : Tutorial
         Ant01.StopMove();
 
         //Scorpion dropping
-        Monster Ant02 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP02, animateSpawn: true);
+        Monster Ant02 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP02);
         Ant02.graphTraveler.Detach();
         Ant02.transform.position = GameObject.Find("AntSpawn2").transform.position;
         Ant02.ai.Disable();
@@ -241,7 +241,7 @@ internal class Level07scenario : Tutorial
         Ant02.StopMove();
 
         //Scorpion dropping
-        Monster Ant03 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP03, animateSpawn: true);
+        Monster Ant03 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP03);
         Ant03.graphTraveler.Detach();
         Ant03.transform.position = GameObject.Find("AntSpawn3").transform.position;
         Ant03.ai.Disable();
@@ -252,7 +252,7 @@ internal class Level07scenario : Tutorial
         Ant03.StopMove();
 
         //Scorpion dropping
-        Monster Ant04 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP04, animateSpawn: true);
+        Monster Ant04 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP04);
         Ant04.graphTraveler.Detach();
         Ant04.transform.position = GameObject.Find("AntSpawn4").transform.position;
         Ant04.ai.Disable();
@@ -263,7 +263,7 @@ internal class Level07scenario : Tutorial
         Ant04.StopMove();
 
         //Scorpion dropping
-        Monster Ant05 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP05, animateSpawn: true);
+        Monster Ant05 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP05);
         Ant05.graphTraveler.Detach();
         Ant05.transform.position = GameObject.Find("AntSpawn5").transform.position;
         Ant05.ai.Disable();
@@ -273,7 +273,7 @@ internal class Level07scenario : Tutorial
         Ant05.attackable.SetInvul();
         Ant05.StopMove();
 
-        Monster Ant06 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP06, animateSpawn: true);
+        Monster Ant06 = Spawn(MonsterKind.Scorpion, Player.Computer, AntP06);
         Ant06.graphTraveler.Detach();
         Ant06.transform.position = GameObject.Find("AntSpawn6").transform.position;
         Ant06.ai.Disable();
@@ -290,37 +290,37 @@ internal class Level07scenario : Tutorial
 
         // Each scorpion is dropped onto its path node and only then has its AI and vulnerability
         // restored. They fall 0.2 seconds apart, so all six land within 1 second.
-        Ant01.Drop(AntP01.transform.position, 0f, suspend: false);
+        Ant01.Drop(AntP01.transform.position, 0f);
         Ant01.ai.Enable();
         Ant01.attackable.ClearInvul();
 
         yield return new WaitForSeconds(0.2f);
 
-        Ant02.Drop(AntP02.transform.position, 0f, suspend: false);
+        Ant02.Drop(AntP02.transform.position, 0f);
         Ant02.ai.Enable();
         Ant02.attackable.ClearInvul();
 
         yield return new WaitForSeconds(0.2f);
 
-        Ant03.Drop(AntP03.transform.position, 0f, suspend: false);
+        Ant03.Drop(AntP03.transform.position, 0f);
         Ant03.ai.Enable();
         Ant03.attackable.ClearInvul();
 
         yield return new WaitForSeconds(0.2f);
 
-        Ant04.Drop(AntP04.transform.position, 0f, suspend: false);
+        Ant04.Drop(AntP04.transform.position, 0f);
         Ant04.ai.Enable();
         Ant04.attackable.ClearInvul();
 
         yield return new WaitForSeconds(0.2f);
 
-        Ant05.Drop(AntP05.transform.position, 0f, suspend: false);
+        Ant05.Drop(AntP05.transform.position, 0f);
         Ant05.ai.Enable();
         Ant05.attackable.ClearInvul();
 
         yield return new WaitForSeconds(0.2f);
 
-        Ant06.Drop(AntP06.transform.position, 0f, suspend: false);
+        Ant06.Drop(AntP06.transform.position, 0f);
         Ant06.ai.Enable();
         Ant06.attackable.ClearInvul();
     }

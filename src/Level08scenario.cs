@@ -50,8 +50,8 @@ internal class Level08scenario : Tutorial
         The.ui.SetGoal("tut_step_07R_goa_02");
 
         // These two archers appear only once the intro cinematic has ended.
-        Spawn(MonsterKind.ElfArcher, Player.Computer, SpawnPoint4, animateSpawn: true);
-        Spawn(MonsterKind.ElfArcher, Player.Computer, SpawnPoint5, animateSpawn: true);
+        Spawn(MonsterKind.ElfArcher, Player.Computer, SpawnPoint4);
+        Spawn(MonsterKind.ElfArcher, Player.Computer, SpawnPoint5);
 
         yield return new WaitForSeconds(65.0f);
 
@@ -96,31 +96,31 @@ internal class Level08scenario : Tutorial
     /// </summary>
     IEnumerator MastaCreeps()
     {
-        Monster Masta1 = Spawn(MonsterKind.ElfArcherBoss, Player.Computer, MastaSpawn1, animateSpawn: true);
+        Monster Masta1 = Spawn(MonsterKind.ElfArcherBoss, Player.Computer, MastaSpawn1);
 
-        Monster MastaS1 = Spawn(MonsterKind.Eagle, Player.Computer, MastaSpawn2, animateSpawn: false);
-        Monster MastaS2 = Spawn(MonsterKind.ElfArcher, Player.Computer, MastaSpawn2, animateSpawn: false);
-        Monster MastaS3 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn2, animateSpawn: false);
+        Monster MastaS1 = Spawn(MonsterKind.Eagle, Player.Computer, MastaSpawn2);
+        Monster MastaS2 = Spawn(MonsterKind.ElfArcher, Player.Computer, MastaSpawn2);
+        Monster MastaS3 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn2);
 
         MastaS1.Follow(Masta1.graphTraveler, 3f);
         MastaS2.Follow(Masta1.graphTraveler, 1f);
         MastaS3.Follow(Masta1.graphTraveler, 5f);
 
-        Monster Masta2 = Spawn(MonsterKind.Scorpion, Player.Computer, MastaSpawn2, animateSpawn: true);
+        Monster Masta2 = Spawn(MonsterKind.Scorpion, Player.Computer, MastaSpawn2);
 
-        Monster MastaS4 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn3, animateSpawn: false);
-        Monster MastaS5 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn5, animateSpawn: false);
-        Monster MastaS6 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn5, animateSpawn: false);
+        Monster MastaS4 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn3);
+        Monster MastaS5 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn5);
+        Monster MastaS6 = Spawn(MonsterKind.ScorpionSmall, Player.Computer, MastaSpawn5);
 
         MastaS4.Follow(Masta2.graphTraveler, 3f);
         MastaS5.Follow(Masta2.graphTraveler, 1f);
         MastaS6.Follow(Masta2.graphTraveler, 5f);
 
-        Monster Masta3 = Spawn(MonsterKind.EntSmall, Player.Computer, MastaSpawn4, animateSpawn: true);
+        Monster Masta3 = Spawn(MonsterKind.EntSmall, Player.Computer, MastaSpawn4);
 
-        Monster MastaS7 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn5, animateSpawn: false);
-        Monster MastaS8 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn6, animateSpawn: false);
-        Monster MastaS9 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn6, animateSpawn: false);
+        Monster MastaS7 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn5);
+        Monster MastaS8 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn6);
+        Monster MastaS9 = Spawn(MonsterKind.MastadontSmall, Player.Computer, MastaSpawn6);
 
         MastaS7.Follow(Masta3.graphTraveler, 3f);
         MastaS8.Follow(Masta3.graphTraveler, 1f);

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Extensions;
 using UnityEngine;
 
 internal class Level10scenario : NativeScenario

@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Commons;
 
 /// <summary>
 /// Level scenario: spawns the hero and Atara, runs the intro dialogue, an enemy wave and Atara's

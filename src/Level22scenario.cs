@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Commons;
 
 /// <summary>
 /// Level scenario: shares its Atara follow, heal and vanish logic with the previous volcano level,

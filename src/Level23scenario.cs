@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Commons;
 
 /// <summary>
 /// Level scenario: Atara leaves after the intro, and a SawMachineCrystal is escorted to

@@ -106,9 +106,9 @@ class Level24scenario : NativeScenario
 
         // The three scorpions are VIPs with collection forbidden, which presumably ties them to
         // the default win condition.
-        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn7, isVip: true, forbidCollect: true);
-        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn8, isVip: true, forbidCollect: true);
-        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn9, isVip: true, forbidCollect: true);
+        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn7);
+        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn8);
+        Spawn(MonsterKind.ScorpionSmall, Player.Computer, MonsterSpawn9);
 
         yield break;
     }

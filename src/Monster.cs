@@ -277,7 +277,7 @@ public class Monster : Script
 		
 		if (attackable.player.Control == PlayerControl.Computer && Session.GameType == GameType.Campaign && GlobalSetup.ArtifactsEnabled) {
 			if (ArtifactsSetup.MonsterDrop.ContainsKey(MonsterKind)) {
-				The.gameLogic.TryDropArtifacts(ArtifactsSetup.MonsterDrop[MonsterKind], graphTraveler.graphPosition, count:1);
+				The.gameLogic.TryDropArtifacts(ArtifactsSetup.MonsterDrop[MonsterKind], graphTraveler.graphPosition, level:1);
 			}
 		}
 		

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using NetTools;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -801,7 +800,7 @@ protected IEnumerator WaitForNoHero(Player playerEnum)
     /// Spawns the player's hero over and over: waits while the hero is alive, and unless
     /// ignoreMain, while the player has no main building, then waits interval seconds.
     /// </summary>
-    protected IEnumerator RespawnHero(PlayerClass player, float startTime, float interval, bool ignoreMain = false)
+    protected IEnumerator RespawnHero(PlayerClass player, float startTime = 0f, float interval = 15f, bool ignoreMain = false)
     {
         if (startTime > 0)
         {
@@ -879,7 +878,7 @@ protected IEnumerator WaitForNoHero(Player playerEnum)
                         // where it spawned.
                         var position = hero.graphTraveler.graph.GetShiftedPosition(hero.graphTraveler.graphPosition, hero.graphTraveler.player.DefaultDirection, 5);
                         hero.graphTraveler.SetGraphPosition(position);
-                        The.ui.CameraFollowHero(hero, tweenTime: 6, highlightTime: 8);
+                        The.ui.CameraFollowHero(hero);
                         The.gameLogic.gui.SkillPickPanelPrefab.ShowLevelUpParticles();
                         Session.SetResurrectMode(DefeatMode.None);
                         The.gameLogic.ResurrectWindowCalled = false;

@@ -96,9 +96,9 @@ class Nature01Scenario : NativeScenario
         // the trap dialogue.
         CageSlot.slot.buildingSpawn.building.attackable.SetPlayer(The.Players.GetPlayer(Player.Neutral));
 
-        Monster ex1 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint, isVip: true, forbidCollect: true);
-        Monster ex2 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint1, isVip: true, forbidCollect: true);
-        Monster ex3 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint2, isVip: true, forbidCollect: true);
+        Monster ex1 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint);
+        Monster ex2 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint1);
+        Monster ex3 = Spawn(MonsterKind.ElfArcher, Player.Neutral, SpawnPoint2);
 
         // The dialogue waits until the hero is within 10 of SpawnPoint, where the first archer
         // stands.
@@ -128,13 +128,13 @@ class Nature01Scenario : NativeScenario
     IEnumerator Creep1()
     { 
 
-        Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint3, forbidCollect: true);
+        Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint3);
         // The AI is disabled so each guard stands still and faces the archer until triggered by
         // damage or by the hero approaching.
         Cr1.ai.Disable();
-        Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint4, forbidCollect: true);
+        Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint4);
         Cr2.ai.Disable();
-        Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5, forbidCollect: true);
+        Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5);
         Cr3.ai.Disable();
 
         // This assumes the neutral archers already exist; without them, Archer is null and the

@@ -108,7 +108,7 @@ class Nature02Scenario : NativeScenario
         MeetingPoint.slot.buildingSpawn.building.attackable.SetPlayer(The.Players.GetPlayer(Player.Neutral));
         SpawnPoint10.slot.buildingSpawn.building.attackable.SetPlayer(The.Players.GetPlayer(Player.Neutral));
 
-        ex = Spawn(MonsterKind.Mastadont, Player.Neutral, SpawnPoint, isVip: true, forbidCollect: true);
+        ex = Spawn(MonsterKind.Mastadont, Player.Neutral, SpawnPoint);
         ex.StartLookAtTarget(hero.attackable);
 
         // The check uses MeetingPoint with a radius of 9, not the Mastadont's SpawnPoint.
@@ -134,9 +134,9 @@ class Nature02Scenario : NativeScenario
     }
     IEnumerator TrapedUnits2()
     {
-        Monster ex1 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint1, isVip: true, forbidCollect: true);
-        Monster ex2 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint2, isVip: true, forbidCollect: true);
-        Monster ex3 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint3, isVip: true, forbidCollect: true);
+        Monster ex1 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint1);
+        Monster ex2 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint2);
+        Monster ex3 = Spawn(MonsterKind.MastadontSmall, Player.Neutral, SpawnPoint3);
 
 
         // The small Mastadonts face ex, so ex must already be spawned when this runs.
@@ -168,9 +168,9 @@ class Nature02Scenario : NativeScenario
 
     IEnumerator Creep1()
     { 
-        Monster Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint4, forbidCollect: true);
-        Monster Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5, forbidCollect: true);
-        Monster Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint6, forbidCollect: true);
+        Monster Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint4);
+        Monster Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5);
+        Monster Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint6);
 
         Cr1.StartLookAtTarget(ex.attackable);
         Cr2.StartLookAtTarget(ex.attackable);
@@ -184,14 +184,14 @@ class Nature02Scenario : NativeScenario
     }
     IEnumerator Creep2()
     {
-        Monster Cr4 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint7, forbidCollect: true);
-        Monster Cr5 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint8, forbidCollect: true);
-        Monster Cr6 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint9, forbidCollect: true);
-        Monster Cr7 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint10, forbidCollect: true);
-        Monster Cr8 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint11, forbidCollect: true);
-        Monster Cr9 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint12, forbidCollect: true);
+        Monster Cr4 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint7);
+        Monster Cr5 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint8);
+        Monster Cr6 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint9);
+        Monster Cr7 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint10);
+        Monster Cr8 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint11);
+        Monster Cr9 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint12);
         // The SawMachine is a VIP and is not stored, so it never joins the charge below.
-        Spawn(MonsterKind.SawMachine, Player.ComputerAlly, SpawnPoint13, isVip: true, forbidCollect: true);
+        Spawn(MonsterKind.SawMachine, Player.ComputerAlly, SpawnPoint13);
 
         Cr4.StartLookAtTarget(Cr7.attackable);
         Cr5.StartLookAtTarget(Cr7.attackable);

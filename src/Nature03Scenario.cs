@@ -87,9 +87,9 @@ class Nature03Scenario : NativeScenario
         // are spoken.
         CageSlot1.slot.buildingSpawn.building.attackable.SetPlayer(The.Players.GetPlayer(Player.Neutral));
 
-        Monster ex1 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint, isVip: true, forbidCollect: true);
-        Monster ex2 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint1, isVip: true, forbidCollect: true);
-        Monster ex3 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint2, isVip: true, forbidCollect: true);
+        Monster ex1 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint);
+        Monster ex2 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint1);
+        Monster ex3 = Spawn(MonsterKind.EagleSmall, Player.Neutral, SpawnPoint2);
 
         ex1.StartLookAtTarget(hero.attackable);
         ex2.StartLookAtTarget(hero.attackable);
@@ -116,10 +116,10 @@ class Nature03Scenario : NativeScenario
 
     IEnumerator Creep1()
     { 
-        Monster Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint3, forbidCollect: true);
-        Monster Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint4, forbidCollect: true);
-        Monster Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5, forbidCollect: true);
-        Monster Cr4 = Spawn(MonsterKind.SawMachine, Player.ComputerAlly, SpawnPoint6, forbidCollect: true);
+        Monster Cr1 = Spawn(MonsterKind.Hammer, Player.ComputerAlly, SpawnPoint3);
+        Monster Cr2 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint4);
+        Monster Cr3 = Spawn(MonsterKind.RevoGirl, Player.ComputerAlly, SpawnPoint5);
+        Monster Cr4 = Spawn(MonsterKind.SawMachine, Player.ComputerAlly, SpawnPoint6);
 
         Cr1.StartLookAtTarget(Cr4.attackable);
         Cr2.StartLookAtTarget(Cr4.attackable);

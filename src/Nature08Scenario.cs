@@ -101,7 +101,7 @@ class Nature08Scenario : NativeScenario
 
             // Each stop repeats the same pattern: halt at the point, re-enable stationary AI
             // facing the hero, and wait until the hero is within 5 of an EntBoss before moving on.
-            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointOne));
+            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointOne, 1f));
             EntKiller.StopMove();
             EntKiller.SetSimpleAi();
             EntKiller.ai.AllowMove = false;
@@ -114,7 +114,7 @@ class Nature08Scenario : NativeScenario
             EntKiller.ai.Disable();
             EntKiller.StartMove(GraphDirection.Right);
             ShowDialog(new DialogConfig(EntKiller, "nature_mis_8_ig_2_ent", 2.5f));
-            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointTwo));
+            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointTwo, 1f));
             EntKiller.StopMove();
             EntKiller.SetSimpleAi();
             EntKiller.ai.AllowMove = false;
@@ -125,7 +125,7 @@ class Nature08Scenario : NativeScenario
             EntKiller.ai.Disable();
             EntKiller.StartMove(GraphDirection.Right);
             ShowDialog(new DialogConfig(EntKiller, "nature_mis_8_ig_3_ent", 3f));
-            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointThree));
+            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, PointThree, 1f));
             EntKiller.StopMove();
             EntKiller.SetSimpleAi();
             EntKiller.ai.AllowMove = false;
@@ -136,7 +136,7 @@ class Nature08Scenario : NativeScenario
             EntKiller.ai.Disable();
             EntKiller.StartMove(GraphDirection.Right);
             ShowDialog(new DialogConfig(EntKiller, "nature_mis_8_ig_4_ent", 3f));
-            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, LastPoint));
+            yield return StartCoroutine(WaitForUnitAppearsAt(EntKiller, LastPoint, 1f));
             // The death animation starts 0.2 s before the AI and movement stop, and the object is
             // destroyed 2 s later so the animation can finish.
             EntKiller.animator.Death = true;

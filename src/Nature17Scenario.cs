@@ -121,7 +121,7 @@ class Nature17Scenario : NativeScenario {
         
         yield return StartCoroutine (
             ShowDialogsList(0.5f, 
-            new DialogConfig (hero, "nature_mis_17_ou_1_atara",3.0f,null,exitKeyName:"end")
+            new DialogConfig (hero, "nature_mis_17_ou_1_atara",3.0f,null,session:"end")
             ));
         
         yield return new WaitForSeconds(2.0f);

@@ -90,7 +90,7 @@ class Nature18Scenario : NativeScenario {
         
         yield return StartCoroutine (
             ShowDialogsList(0.5f, 
-            new DialogConfig (hero, "nature_mis_18_ou_1_atara",2.5f,null,exitKeyName:"end")
+            new DialogConfig (hero, "nature_mis_18_ou_1_atara",2.5f,null,session:"end")
             ));
         
         yield return new WaitForSeconds(2.0f);

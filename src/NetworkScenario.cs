@@ -60,7 +60,7 @@ internal class NetworkScenario : NativeScenario {
             foreach (Slot slot in The.gameLogic.Slots) {
                 Building building = slot.buildingSpawn.building;
                 if (building != null && building.buildingRole == BuildingRole.WoodGenerator && ReferenceEquals(building.attackable.player, The.Players.Local) && building.IsAllowedToUpgrade()) {
-                    The.gameLogic.gui.AnimateUpgradeIcon(slot.buildingSpawn);
+                    The.gameLogic.gui.AnimateUpgradeIcon(slot.buildingSpawn, true);
                     while (Building.IsAlive(building) && !building.IsUpgrading()) {
                         yield return new WaitForFixedUpdate();
                     }

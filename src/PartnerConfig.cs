@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Feature switches for one distribution partner; any flag not set in an initializer stays false.

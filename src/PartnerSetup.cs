@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Partner and publisher are read from launch arguments once, during static initialization.

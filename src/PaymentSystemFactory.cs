@@ -55,6 +55,9 @@ public class PaymentSystemFactory
 			case PartnerKind.Fog:
 			service = gameObject.AddComponent<FogPaymentService>();
 			break;
+			case PartnerKind.NotDoppler:
+			service = gameObject.AddComponent<NotDoppler>();
+			break;
 		default:
 			throw new System.ArgumentException("Cannot use " + PartnerSetup.Parther + " in unknown target");
 		}

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Content;
-using Game;
 using UnityEngine;
 
 public partial class PlayerGraph
@@ -321,6 +319,31 @@ public partial class PlayerGraph
         return currentPosition;
     }
   
+    /// <summary>
+    /// Walks to the end node of the current edge and goes on from there: through a teleport, or
+    /// onto the next edge at travel 0. With no next edge the walker stops at the node (true).
+    /// </summary>
+    private bool WalkToNextEdge(GraphDirection direction, ref float distance, GraphPosition? targetPosition, bool allowTeleport, out bool stoppedBeforeWalkedFullPath, float edgeLength, ref GraphPosition currentPosition)
+    {
+        distance -= (1 - currentPosition.travel) * edgeLength;
+        stoppedBeforeWalkedFullPath = false;
+        Node node = currentPosition.b;
+        if (allowTeleport && IsTeleport(node))
+        {
+            currentPosition = DoTeleport(node);
+            return false;
+        }
+        Edge edge = GetNextNode(direction, targetPosition, node);
+        if (edge == null)
+        {
+            currentPosition.travel = 1;
+            stoppedBeforeWalkedFullPath = true;
+            return true;
+        }
+        currentPosition = new GraphPosition(edge, node, 0);
+        return false;
+    }
+
     /// <summary>
     /// Only non-human sides use teleports, and only when player is set.
     /// </summary>

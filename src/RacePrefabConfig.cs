@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Nez.Persistence;
 
 /// <summary>
 /// Holds configuration to set sound pools for each race language

@@ -22,7 +22,7 @@ class ReloadSpell : Spell
 	}
 
 	private IEnumerator ReloadWithDelay() {
-		var customReloadSpeed = caster.player.sessionPlayer.GetSkillValue(SkillKind.ReloadSpeed);
+		var customReloadSpeed = caster.player.sessionPlayer.GetSkillValue(SkillKind.ReloadSpeed, 0);
 		yield return new WaitForSeconds(customReloadSpeed);
 		caster.SetEnergy(caster.config.MaxEnergy);
 		reloading = false;

@@ -35,20 +35,20 @@ public static class SkirmishSetup
     /// value.
     /// </summary>
     public static lfloat GoalImplementorInterval = new lfloat {
-        new Curve(DifficultyLevel.Easy,   time: 1, value: 1, slope: 4, duration: 0),
-        new Curve(DifficultyLevel.Normal, time: 1, value: 1, slope: 2, duration: 0),
-        new Curve(DifficultyLevel.Hard,   time: 1, value: 1, slope: 1, duration: 0),
-        new Curve(DifficultyLevel.Insane, time: 1, value: 1, slope: 0, duration: 0)
+        new Curve(DifficultyLevel.Easy,   from: 1, add: 1, addPerLevel: 4, to: int.MaxValue),
+        new Curve(DifficultyLevel.Normal, from: 1, add: 1, addPerLevel: 2, to: int.MaxValue),
+        new Curve(DifficultyLevel.Hard,   from: 1, add: 1, addPerLevel: 1, to: int.MaxValue),
+        new Curve(DifficultyLevel.Insane, from: 1, add: 1, addPerLevel: 0, to: int.MaxValue)
     };
 
     /// <summary>
     /// Aiming error shrinks with difficulty, from slope 6 on Easy down to 0 on Insane.
     /// </summary>
     public static lfloat DefaultAttackNeedeShotCalcError = new lfloat {
-        new Curve(DifficultyLevel.Easy,   time: 1, value: 1, slope: 6, duration: 0),
-        new Curve(DifficultyLevel.Normal, time: 1, value: 1, slope: 4, duration: 0),
-        new Curve(DifficultyLevel.Hard,   time: 1, value: 1, slope: 2, duration: 0),
-        new Curve(DifficultyLevel.Insane, time: 1, value: 1, slope: 0, duration: 0)
+        new Curve(DifficultyLevel.Easy,   from: 1, add: 1, addPerLevel: 6, to: int.MaxValue),
+        new Curve(DifficultyLevel.Normal, from: 1, add: 1, addPerLevel: 4, to: int.MaxValue),
+        new Curve(DifficultyLevel.Hard,   from: 1, add: 1, addPerLevel: 2, to: int.MaxValue),
+        new Curve(DifficultyLevel.Insane, from: 1, add: 1, addPerLevel: 0, to: int.MaxValue)
     };
 
     public static lfloat StrategyCheckInterval = ((lfloat)1f);

@@ -46,7 +46,7 @@ public class SpellContainer
 
     public Spell AddSpellByKind(SpellKind spell, int level, MonsterKind monsterKind, int? monsterLevel)
     {
-        SpellPrefabConfig SpellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(spell, isEasyMode: true);
+        SpellPrefabConfig SpellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(spell);
         SpellLevelConfig spellLevelConfig = SpellsSetup.GetSpellLevelConfig(SpellPrefabConfig.SpellKind, monsterKind, level, monsterLevel);
         return AddSpell(spellLevelConfig, SpellPrefabConfig);
     }
@@ -56,7 +56,7 @@ public class SpellContainer
         if (spellsWithConfig != null)
             foreach (var sc in spellsWithConfig)
             {
-                SpellPrefabConfig SpellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(sc.SpellKind, isEasyMode: true);
+                SpellPrefabConfig SpellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(sc.SpellKind);
                 SpellLevelConfig spellLevelConfig = SpellsSetup.GetSpellLevelConfig(sc.SpellKind, monsterKind, sc, level, monsterLevel);
                 AddSpell(spellLevelConfig, SpellPrefabConfig);
                 if (monsterSpell)

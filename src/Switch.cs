@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Content;
 using UnityEngine;
 
 public class Switch : MonoBehaviour

@@ -10,7 +10,7 @@ public static class TiersSetup
     public static readonly Dictionary<Race, Dictionary<int, List<MonsterKind>>> Monsters = new Dictionary<Race, Dictionary<int, List<MonsterKind>>>()
     {
         {
-            Race.Machine, new Dictionary<int, List<MonsterKind>>()
+            Race.Human, new Dictionary<int, List<MonsterKind>>()
             {
                 { 1, new List<MonsterKind>() { MonsterKind.RevoGirl, MonsterKind.Hammer } },
                 { 2, new List<MonsterKind>() { MonsterKind.SawMachine, MonsterKind.SteamoCopter } },
@@ -19,7 +19,7 @@ public static class TiersSetup
             }
         },
         {
-            Race.Cyborg, new Dictionary<int, List<MonsterKind>>()
+            Race.Nature, new Dictionary<int, List<MonsterKind>>()
             {
                 { 1, new List<MonsterKind>() { MonsterKind.ElfArcher, MonsterKind.Scorpion } },
                 { 2, new List<MonsterKind>() { MonsterKind.Mastadont, MonsterKind.Eagle } },
@@ -28,7 +28,7 @@ public static class TiersSetup
             }
         },
         {
-            Race.Insect, new Dictionary<int, List<MonsterKind>>()
+            Race.Aliens, new Dictionary<int, List<MonsterKind>>()
             {
                 { 1, new List<MonsterKind>() { MonsterKind.AlienWithGun, MonsterKind.WalkingMine } },
                 { 2, new List<MonsterKind>() { MonsterKind.Interceptor, MonsterKind.ElfArcher } },
@@ -44,7 +44,7 @@ public static class TiersSetup
     public static readonly Dictionary<Race, Dictionary<int, List<SpellKind>>> Spells = new Dictionary<Race, Dictionary<int, List<SpellKind>>>()
     {
         {
-            Race.Machine, new Dictionary<int, List<SpellKind>>()
+            Race.Human, new Dictionary<int, List<SpellKind>>()
             {
                 { 1, new List<SpellKind>() { SpellKind.SteamShot, SpellKind.JetPack } },
                 { 2, new List<SpellKind>() { SpellKind.Grenade, SpellKind.SmokeGrenade } },
@@ -53,7 +53,7 @@ public static class TiersSetup
             }
         },
         {
-            Race.Cyborg, new Dictionary<int, List<SpellKind>>()
+            Race.Nature, new Dictionary<int, List<SpellKind>>()
             {
                 { 1, new List<SpellKind>() { SpellKind.Lightning, SpellKind.ChainLightning } },
                 { 2, new List<SpellKind>() { SpellKind.BallLightning, SpellKind.Tornado } },
@@ -62,7 +62,7 @@ public static class TiersSetup
             }
         },
         {
-            Race.Insect, new Dictionary<int, List<SpellKind>>()
+            Race.Aliens, new Dictionary<int, List<SpellKind>>()
             {
                 { 1, new List<SpellKind>() { SpellKind.AlienShot, SpellKind.StealUnit } },
                 { 2, new List<SpellKind>() { SpellKind.Replicate, SpellKind.InstantReinforcements } },

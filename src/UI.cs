@@ -937,13 +937,13 @@ public class UI : Script
         }
         else
         {
-            gui.bottomPanel.SetGoal(string.Format(Localization.Localize(message), args), instant:true, bounce:false);
+            gui.bottomPanel.SetGoal(string.Format(Localization.Localize(message), args), instant:true);
         }
     }
 
     public void ClearGoal()
     {
-        gui.bottomPanel.SetGoal(string.Empty, instant:false, bounce:false);
+        gui.bottomPanel.SetGoal(string.Empty, instant:false);
     }
 
     public void SetGoal(string message, params object[] args)
@@ -954,7 +954,7 @@ public class UI : Script
         }
         else
         {
-            gui.bottomPanel.SetGoal(string.Format(Localization.Localize(message), args), instant:false, bounce:false);
+            gui.bottomPanel.SetGoal(string.Format(Localization.Localize(message), args), instant:false);
         }
     }
 

@@ -8,7 +8,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
 
-using ExitGames.Client.GUI;
 using JsonFx.Json;
 using System.Linq;
 internal class WWWRequestEncoder

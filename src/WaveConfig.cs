@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Nez.Persistence;
 
 public class WaveConfig
 {

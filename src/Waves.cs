@@ -113,8 +113,8 @@ class Waves : Script
 
             for (int j = 0; j < monsterCoountInWaveInt; j++)
             {
-                The.gameLogic.AddMonster(The.Players.GetPlayer(w.Player), w.Monster, transform: null,
-                    isTurret: false, level: level,isInvul: true);
+                The.gameLogic.AddMonster(The.Players.GetPlayer(w.Player), w.Monster, spawn: null,
+                    forceLevel: level);
                 if (delay > 0)
                 {
                     yield return new WaitForSeconds(delay);
@@ -369,7 +369,7 @@ class Waves : Script
         }
         for (int j = 0; j < monsterCoountInWave; j++)
         {
-            The.gameLogic.AddMonster(playerClass, monsterKind, transform: null, isTurret: false, level: level, isInvul: true);
+            The.gameLogic.AddMonster(playerClass, monsterKind, spawn: null, forceLevel: level);
             if (delay > 0)
             {
                 yield return new WaitForSeconds(delay);

@@ -432,9 +432,9 @@ public static class WavesSetup
 			
 			Waves = new List<Wave>
 			{
-				new Wave(MonsterKind.ScorpionBoss, Player.Computer, 60, 1, 20, 3),
-				new Wave(MonsterKind.MastadontBoss, Player.Computer, 120, 1, 20, 3),
-				new Wave(MonsterKind.EntBoss, Player.Computer, 180, 1, 20, 3),
+				new Wave(MonsterKind.ScorpionBoss, Player.Computer, 60, 1, 20, 3, 0),
+				new Wave(MonsterKind.MastadontBoss, Player.Computer, 120, 1, 20, 3, 0),
+				new Wave(MonsterKind.EntBoss, Player.Computer, 180, 1, 20, 3, 0),
 			},
 			
 			//Monsters

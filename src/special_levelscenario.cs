@@ -38,7 +38,7 @@ class special_levelscenario : Tutorial
 	{
 		// Both routes are armed only after the hero reaches the crossroad; the level is won 300 s
 		// later.
-		yield return StartCoroutine(WaitForHeroAppearsAt(CrossRoad1));
+		yield return StartCoroutine(WaitForHeroAppearsAt(CrossRoad1, 2f));
 		StartCoroutine("Way1");
 		StartCoroutine("Way2");
 		yield return new WaitForSeconds(300);
@@ -47,7 +47,7 @@ class special_levelscenario : Tutorial
 
 	IEnumerator Way1()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(Road1));
+		yield return StartCoroutine(WaitForHeroAppearsAt(Road1, 2f));
 		The.ui.SetCinematicMode(true);
 		StartCoroutine("Road1Use");
 		// Taking one road stops the other's watcher, so only one scripted run happens at a time.
@@ -71,13 +71,13 @@ class special_levelscenario : Tutorial
 	/// </summary>
 	IEnumerator Road1Use()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportIn1));
+		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportIn1, 2f));
 		hero.graphTraveler.SetGraphPosition(TeleportOut1.GetAnyGraphPosition());
 	}
 
 	IEnumerator Way2()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(Road2));
+		yield return StartCoroutine(WaitForHeroAppearsAt(Road2, 2f));
 		The.ui.SetCinematicMode(true);
 		StartCoroutine("Road2Use");
 		StopCoroutine("Way1");
@@ -95,14 +95,14 @@ class special_levelscenario : Tutorial
 
 	IEnumerator Road2Use()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportIn2));
+		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportIn2, 2f));
 		hero.graphTraveler.SetGraphPosition(TeleportOut2.GetAnyGraphPosition());
 	}
 
 	IEnumerator BackTop1()
 	{
 		StopCoroutine("Wa1");
-		yield return StartCoroutine(WaitForHeroAppearsAt(BackToTop1));
+		yield return StartCoroutine(WaitForHeroAppearsAt(BackToTop1, 2f));
 		The.ui.SetCinematicMode(true);
 		StartCoroutine("BackRoad1Use");
 		while (Vector3.Distance(Back1.transform.position, hero.transform.position) > 2)
@@ -120,14 +120,14 @@ class special_levelscenario : Tutorial
 
 	IEnumerator BackRoad1Use()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportOut1));
+		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportOut1, 2f));
 		hero.graphTraveler.SetGraphPosition(TeleportIn1.GetAnyGraphPosition());
 	}
 
 	IEnumerator BackTop2()
 	{
 		StopCoroutine("Wa2");
-		yield return StartCoroutine(WaitForHeroAppearsAt(BackToTop2));
+		yield return StartCoroutine(WaitForHeroAppearsAt(BackToTop2, 2f));
 		The.ui.SetCinematicMode(true);
 		StartCoroutine("BackRoad2Use");
 		while (Vector3.Distance(Back2.transform.position, hero.transform.position) > 2)
@@ -144,7 +144,7 @@ class special_levelscenario : Tutorial
 
 	IEnumerator BackRoad2Use()
 	{
-		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportOut2));
+		yield return StartCoroutine(WaitForHeroAppearsAt(TeleportOut2, 2f));
 		hero.graphTraveler.SetGraphPosition(TeleportIn2.GetAnyGraphPosition());
 	}
 }

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Hosting;
+
+namespace Host
+{
+    /// <summary>
+    /// The Unity player's part: registers the scenes and resources, passes the launch arguments
+    /// to the game, boots the first scene and runs frames. Screen and input stand in as text.
+    /// </summary>
+    public static class GameHost
+    {
+        public static void Start(string[] args)
+        {
+            Engine.Reset();
+            Scenes.Clear();
+            var arguments = SceneKit.Type("Utils")?.GetField("LaunchArguments");
+            arguments?.SetValue(null, args);
+            Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
+            GameScenes.Register();
+            Application.LoadLevel(0);
+            Engine.RunFrame();
+        }
+
+        /// <summary>Runs one typed command; returns false on quit.</summary>
+        public static bool Execute(string line)
+        {
+            var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) { Engine.RunFrame(); return true; }
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0].ToLowerInvariant())
+            {
+                case "click": Click(arg); break;
+                case "key": Key(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
+                case "wait": Engine.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "screen": Console.Write(ScreenText()); break;
+                case "quit": return false;
+                default: Console.WriteLine("Host: commands are click <label|object>, key <KeyCode> [KeyCode...], wait <seconds>, screen, quit"); break;
+            }
+            return !Engine.QuitRequested;
+        }
+
+        /// <summary>Clicks an IMGUI button by its label, else a GameObject by name, else the object of an NGUI label with that text.</summary>
+        public static void Click(string target)
+        {
+            Engine.RunFrame();
+            if (ImGui.Drawn.Contains("[" + target + "]"))
+            {
+                ImGui.QueueClick(target);
+                Engine.RunFrame();
+                return;
+            }
+            var go = Engine.SceneObjects.FirstOrDefault(o => o.activeInHierarchy && o.name == target)
+                     ?? Labels().Where(l => l.text == target).Select(l => Clickable(l.go)).FirstOrDefault(o => o != null);
+            if (go == null) { Console.WriteLine("Host: nothing to click named '" + target + "'"); return; }
+            UICamera.Click(go);
+            Engine.RunFrame();
+        }
+
+        /// <summary>Presses the last key while the ones before it (modifiers) are held.</summary>
+        public static void Key(string[] keys)
+        {
+            var codes = keys.Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+            foreach (var k in codes.Take(codes.Count - 1)) Input.SetKey(k, true);
+            Input.PressKey(codes.Last());
+            Engine.RunFrame();
+            foreach (var k in codes.Take(codes.Count - 1)) Input.SetKey(k, false);
+            Engine.RunFrame();
+        }
+
+        /// <summary>What the screen shows: the scene, IMGUI controls drawn last frame, visible NGUI labels.</summary>
+        public static string ScreenText()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("== screen: " + Application.loadedLevelName + " ==");
+            foreach (var d in ImGui.Drawn) sb.AppendLine("  " + d);
+            foreach (var l in Labels().Where(l => !string.IsNullOrEmpty(l.text)))
+                sb.AppendLine("  " + (Clickable(l.go) != null ? "[" + l.text + "]" : l.text) + "   (" + l.go.name + ")");
+            return sb.ToString();
+        }
+
+        static IEnumerable<(GameObject go, string text)> Labels() =>
+            Engine.SceneObjects.Where(o => o.activeInHierarchy)
+                .SelectMany(o => o.GetComponents<UILabel>())
+                .Where(l => l.enabled)
+                .Select(l => (l.gameObject, l.text));
+
+        /// <summary>The nearest object up from a label that reacts to a click.</summary>
+        static GameObject Clickable(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.GetComponent<Collider>() != null || t.GetComponent<UIEventListener>() != null) return t.gameObject;
+            return null;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Shows a gold bonus; IntegrationService applies it.
+/// </summary>
+public class BonusPopupGold : EquipmentScreenPopup
+{
+}

@@ -1,0 +1,4 @@
+public enum BonusType
+{
+    ONE_TIME, PER_DAY, PER_DAY_CHAINED, REFERRAL, VIP
+}

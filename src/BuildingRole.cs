@@ -1,0 +1,6 @@
+public enum BuildingRole
+{
+    None = 0,
+    Undefined = None,
+    Main, WoodGenerator, CrystalGenerator, DefenseTower, RallyPoint
+}

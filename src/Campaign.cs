@@ -1,0 +1,4 @@
+public enum Campaign
+{
+    None = 0, HumanCampaign, NatureCampaign, AliensCampaign, DemoCampaign, DEFAULT
+}

@@ -1,0 +1,4 @@
+public enum CampaignGroup
+{
+    SteamDefense = 0, Demo
+}

@@ -1,0 +1,4 @@
+public enum DefeatMode
+{
+    None, Resurrect, HeroDeath, Restart
+}

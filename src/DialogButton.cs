@@ -1,0 +1,6 @@
+[System.Flags]
+public enum DialogButton
+{
+    None = 0,
+    Close = 1
+}

@@ -1,0 +1,4 @@
+public enum DifficultySetting
+{
+    FirstWaveDelay, DelayBetweenWaves, InitialResources, HeroDefaultSpellDelay
+}

@@ -1,0 +1,7 @@
+public enum ErrorKind
+{
+	Debug,
+	Error,
+	Warning,
+	Fatal
+}

@@ -1,0 +1,5 @@
+public enum FinishState
+{
+    Win, Lose, Disconnected,
+    Passed = Win, Failed = Lose, Loose = Lose
+}

@@ -1,0 +1,10 @@
+public enum GameType
+{
+    None = 0,
+    Unknown = None,
+    Campaign,
+    Skirmish,
+    Dev,
+    Network,
+    AfterNetwork
+}

@@ -1,0 +1,4 @@
+public enum GraphDirection
+{
+    Left = 0, Right = 1
+}

@@ -1,0 +1,5 @@
+public interface IGraphObject
+{
+    GraphPosition GraphPosition { get; }
+    WalkResult OnWalked(GraphTraveler walker);
+}

@@ -1,0 +1,5 @@
+public interface ISpellContainerListener
+{
+    void SpellAdded(Spell spell);
+    void SpellRemoved(Spell spell);
+}

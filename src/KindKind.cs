@@ -1,0 +1,8 @@
+public enum KindKind
+{
+    None = 0,
+    Monster,
+    Spell,
+    Building,
+    Artifact
+}

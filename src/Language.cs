@@ -1,0 +1,7 @@
+public enum Language
+{
+    All,
+    English,
+    Russian,
+    Chinese
+}

@@ -1,0 +1,5 @@
+public enum LevelKind
+{
+    Campaign,
+    Endless
+}

@@ -1,0 +1,11 @@
+public enum MMode
+{
+    MultiplyAll,
+    MultiplyMax,
+    MultiplyMin,
+    AddAll,
+    AddMax,
+    AddMin,
+    SelectMax,
+    SelectMin
+}

@@ -1,0 +1,4 @@
+public enum MonsterState
+{
+    Idle = 0, Walk, Casting, Death
+}

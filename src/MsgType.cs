@@ -1,0 +1,12 @@
+public enum MsgType
+{
+    Msg,
+    Join,
+    MGame,
+    GArt,
+    LWin,
+    CDone,
+    UUnlock,
+    SUnlock,
+    BUnlock
+}

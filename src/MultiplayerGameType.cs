@@ -1,0 +1,5 @@
+public enum MultiplayerGameType
+{
+	None,
+	Ranked
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Network game modes; the names are localisation keys.
+/// </summary>
+public enum MultiplayerKind
+{
+	None,
+	Skirmish,
+	Deathmatch,
+	Cooperative
+}

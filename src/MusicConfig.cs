@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MusicConfig : MonoBehaviour
+{
+    public MusicTrackKind TrackKind;
+    public AudioClip Clip;
+}

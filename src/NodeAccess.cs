@@ -1,0 +1,4 @@
+public enum NodeAccess
+{
+    All = 0, OnlyMobs, None
+}

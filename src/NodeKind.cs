@@ -1,0 +1,4 @@
+public enum NodeKind
+{
+    Waypoint = 0, Camera
+}

@@ -1,0 +1,4 @@
+public enum PlayerControl
+{
+    Human, Computer, Network
+}

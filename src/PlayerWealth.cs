@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a holder of the player's wealth (rubies, lives, premium).
+/// </summary>
+public interface PlayerWealth
+{
+}

@@ -1,0 +1,4 @@
+public enum RandomType
+{
+    Disabled = 0, Float, Integer, Weight
+}

@@ -1,0 +1,4 @@
+public enum RequirementType
+{
+    Building, Monster, Spell, Any
+}

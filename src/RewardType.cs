@@ -1,0 +1,4 @@
+public enum RewardType
+{
+    RUBIES, STARS, GOLD, LIFE, ITEM
+}

@@ -1,0 +1,4 @@
+public enum SpellCooldownGroup
+{
+    Global = 0, Barrel, Hand2, Steam, AntAttack, MagicSpell
+}

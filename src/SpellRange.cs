@@ -1,0 +1,4 @@
+public enum SpellRange
+{
+    Melee, Ranged
+}

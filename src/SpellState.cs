@@ -1,0 +1,4 @@
+public enum SpellState
+{
+    Idle, Casting, Cooldown, Locked, Unlocked, Researching, Researched
+}

@@ -1,0 +1,4 @@
+public enum SpellTarget
+{
+    Enemy, OnEnemy, OnFriend
+}

@@ -1,0 +1,7 @@
+public enum TouchInputKind
+{
+    None = 0,
+    AbsolutePosition,
+    GraphPosition,
+    Attackable
+}

@@ -1,0 +1,7 @@
+public enum TouchType
+{
+    Finger = 0,
+    Touch = Finger,
+    MouseLeft,
+    MouseRight
+}

@@ -1,0 +1,11 @@
+public enum UIStatus
+{
+    Normal,
+    BuildingMode,
+    UpgradeMode,
+    WaitForSpellTarget,
+    Popup,
+    RemovedGameGui,
+    Off,
+    Null
+}

@@ -1,0 +1,10 @@
+public enum UnlockButtonState
+{
+    Unlock,
+    UnlockNoMoney,
+    Upgrade,
+    UpgradeNoMoney,
+    LockedReqs,
+    LockedReqsAll,
+    MaxLevel
+}

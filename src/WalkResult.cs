@@ -1,0 +1,4 @@
+public enum WalkResult
+{
+    None = 0, Blocked, Destroyed
+}

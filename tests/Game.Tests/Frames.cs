@@ -1,0 +1,17 @@
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Every test starts from a fresh engine with the host's scenes and resources registered.</summary>
+    public abstract class GameTest
+    {
+        protected GameTest()
+        {
+            UnityEngine.Hosting.Engine.Reset();
+            UnityEngine.Hosting.Scenes.Clear();
+            Host.GameScenes.Register();
+        }
+    }
+}
