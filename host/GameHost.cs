@@ -18,8 +18,7 @@ namespace Host
         {
             Engine.Reset();
             Scenes.Clear();
-            var arguments = SceneKit.Type("Utils")?.GetField("LaunchArguments");
-            arguments?.SetValue(null, args);
+            Utils.LaunchArguments = new List<string>(args);
             Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
             GameScenes.Register();
             Application.LoadLevel(0);

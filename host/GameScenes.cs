@@ -16,6 +16,9 @@ namespace Host
             _ = new[] { typeof(Script).Assembly, typeof(UIRoot).Assembly };
             Scenes.Register("Logo", Logo);
             RegisterResources();
+            MenuScenes.Register();
+            LevelScenes.Register();
+            ScreenScenes.Register();
         }
 
         static void Logo()

@@ -9,6 +9,7 @@ namespace Game.Tests
     {
         protected GameTest()
         {
+            System.Environment.SetEnvironmentVariable("GAME_PREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid() + ".json"));
             UnityEngine.Hosting.Engine.Reset();
             UnityEngine.Hosting.Scenes.Clear();
             Host.GameScenes.Register();
