@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Hosting;
 using static Host.SceneKit;
@@ -10,10 +12,17 @@ namespace Host
     /// </summary>
     public static class GameScenes
     {
+        /// <summary>The build stamp and the localization prefab that scenes point at.</summary>
+        public static GameObject ProjectConfig, Localization;
+
         public static void Register()
         {
             // Loads the game's and the plug-ins' assemblies, so scripts resolve by type name.
             _ = new[] { typeof(Script).Assembly, typeof(UIRoot).Assembly };
+            // This build is made with bundles off: every scene is streamed, BuildSetup's lists as built that way.
+            BuildSetup.UseCache = false;
+            BuildSetup.InstantScenes = BuildSetup.InstantScenesSet[BundlesKind.BundlesDisabled].ToList();
+            BuildSetup.OtherPacks = BuildSetup.GetCachedLevels(BundlesKind.BundlesDisabled, false).ToList();
             Scenes.Register("Logo", Logo);
             RegisterResources();
             MenuScenes.Register();
@@ -24,15 +33,63 @@ namespace Host
         static void Logo()
         {
             var root = Obj("Logo", null, "LogoScene", "ScreenManager");
+            Add(root, "CommonScript", ("Localization", Localization));
             Obj("AssetBundleLoader", null, "AssetBundleLoader");
             var texture = Obj("LogoTexture", root.transform, "UITexture");
             Set(root.GetComponent(Type("LogoScene")), "Logo", texture);
+            // The logo's animation ends with an event that starts the loader.
+            root.AddComponent<AnimationEvent>().Set("StartLoader", 3);
         }
 
         static void RegisterResources()
         {
-            Resources.Register("ui/UIRoot", Prefab("UIRoot", "UIRoot"));
+            ProjectConfig = Prefab("ProjectConfig");
+            Add(ProjectConfig, "ProjectConfig", ("LastBuildVersion", 1), ("Version", "1.0"), ("BuildDate", "host"), ("LastBuildMachine", "host"),
+                ("LastBuildUser", "host"), ("Languages", new[] { Language.English, Language.Russian, Language.Chinese }));
+            Resources.Register("ProjectConfig", ProjectConfig);
+            Localization = Prefab("Localization");
+            Add(Localization, "CustomLocalization", ("ProjectConfig", ProjectConfig),
+                ("languages", new[] { "English", "Russian", "Chinese" }.Select(n => new TextAsset { name = n }).ToArray()));
+            Resources.Register("ui/UIRoot", UIRoot());
             Resources.Register("InvisibleRegion", Prefab("InvisibleRegion", "Assets.game.InvisibleRegion"));
+        }
+
+        /// <summary>The NGUI root: 2D root, its camera and the anchored panels GuiBasePrefabs looks up by name.</summary>
+        static GameObject UIRoot()
+        {
+            var root = Prefab("UIRoot");
+            var prefabs = Add(root, "GuiBasePrefabs");
+            foreach (var f in prefabs.GetType().GetFields().Where(f => f.FieldType == typeof(UIFont)))
+                Set(prefabs, f.Name, Obj(f.Name, root.transform, "UIFont"));
+            var box = Prefab("MessageBox");
+            Obj("Text", box.transform, "UILabel");
+            Set(prefabs, "MessageBox", box.transform);
+            var ui2D = Obj("UIRoot2D", root.transform, "UIRoot");
+            Set(prefabs, "uiRoot2D", ui2D);
+            var anchors = Obj("Anchors", Obj("NGUICamera", ui2D.transform, "Camera", "UICamera").transform).transform;
+            foreach (var a in new[] { "BottomLeft", "BottomRight", "TopLeft", "TopRight", "Top" })
+                Obj("Panel" + a, Obj("Anchor" + a, anchors).transform, "UIPanel");
+            Obj("PanelBottom", Obj("AnchorBottom", anchors).transform, "UIPanel");
+            var center = Obj("AnchorCenter", anchors).transform;
+            Obj("PanelCenter", center, "UIPanel");
+            Obj("PanelCenterNoResize", center, "UIPanel");
+            Obj("Tooltip", anchors.Find("AnchorTop/PanelTop"), "UILabel");
+            return root;
+        }
+    }
+
+    /// <summary>An animation event of a scene object: sends its message after the clip's length.</summary>
+    public class AnimationEvent : MonoBehaviour
+    {
+        string message;
+        float time;
+
+        public void Set(string message, float time) { this.message = message; this.time = time; }
+
+        IEnumerator Start()
+        {
+            yield return new WaitForSeconds(time);
+            SendMessage(message);
         }
     }
 }

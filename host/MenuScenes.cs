@@ -1,3 +1,8 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Hosting;
+using static Host.SceneKit;
+
 namespace Host
 {
     /// <summary>
@@ -5,8 +10,157 @@ namespace Host
     /// </summary>
     public static class MenuScenes
     {
+        /// <summary>The menus' PrefabConfig: the popups the main menu and the loading screen register.</summary>
+        public static Component Prefabs;
+
         public static void Register()
         {
+            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup() })));
+            Scenes.Register("Loader", Loader);
+            for (var i = 1; i <= 8; i++)
+            {
+                var page = "Page" + i;
+                Scenes.Register("InitialComix" + i, () => ComixPage(Obj(page)));
+            }
+            Scenes.Register("ResourceLoadStub", () => { });
+            Scenes.Register("MainMenu", MainMenu);
+            Scenes.Register("MainMenuAdditive", () => { });
+            Scenes.Register("Loading", Loading);
+        }
+
+        static void Loader()
+        {
+            var go = Obj("Loader", null, "ScreenManager");
+            Add(go, "CommonScript", ("Localization", GameScenes.Localization));
+            var comix = Prefab("InitialComix");
+            var page0 = ComixPage(Obj("Page0", comix.transform));
+            Add(comix, "InitialComix", ("comixPages", new[] { page0.gameObject }), ("comixFrames", new UIWidget[9]),
+                ("comixFramesPanels", new[] { page0.GetComponent<UIPanel>() }), ("dialogBaloons", new[] { page0.Baloon }));
+            var skip = Button("SkipButton", go.transform, "Skip");
+            skip.SetActive(false);
+            var loading = Obj("Loading", go.transform);
+            loading.SetActive(false);
+            Fill(Add(go, "LoaderUI", ("ProjectConfig", GameScenes.ProjectConfig), ("comixPrefab", comix), ("SkipButton", skip),
+                ("SkipStepButton", Button("SkipStepButton", go.transform, "Next")), ("MusicConfig", Music(MusicTrackKind.Initial)),
+                ("SmallMenu", SmallMenu(Obj("SmallMenu", go.transform)).transform), ("Loading", loading),
+                ("DownloadingLabel", Obj("DownloadingLabel", loading.transform, "UILabel"))));
+            // The integration service lives from the loader on, over every later scene.
+            Add(Obj("IntegrationService"), "IntegrationService", ("MergeDialog", MergeDialog()), ("publicKey", new TextAsset()));
+        }
+
+        static GameObject MergeDialog()
+        {
+            var go = Popup("MergeDialog", "IngamePopup");
+            Button("Button1", go.transform, "");
+            Button("Button2", go.transform, "");
+            return go;
+        }
+
+        static ComixPage ComixPage(GameObject page)
+        {
+            Add(page, "UIPanel");
+            var baloon = Obj("Baloon", page.transform, "UIPanel");
+            Obj("Label", baloon.transform, "UILabel");
+            return (ComixPage)Add(page, "ComixPage", ("Baloon", baloon));
+        }
+
+        static GameObject SmallMenu(GameObject menu)
+        {
+            foreach (var b in new[] { "MaximizeMinimizeButton", "SoundOnOffButton" })
+                Obj("Background", Button(b, menu.transform, b == "SoundOnOffButton" ? "Sound" : "Fullscreen").transform, "UISprite");
+            return menu;
+        }
+
+        static MusicConfig Music(MusicTrackKind kind) => (MusicConfig)Add(Prefab(kind + "Music"), "MusicConfig", ("TrackKind", kind), ("Clip", new AudioClip()));
+
+        static void MainMenu()
+        {
+            var go = Obj("MainMenu", null, "ScreenManager", "AudioSource", "AdditiveLoader");
+            Add(go, "CommonScript", ("Localization", GameScenes.Localization));
+            Add(go, "Multiplayer", ("DefaultSkin", new GUISkin()), ("clickSound", new AudioClip()));
+            ((Behaviour)go.GetComponent(Type("Multiplayer"))).enabled = false;
+            var panel = Prefab("ButtonPanel");
+            var button = Prefab("MenuButton", "UIButton", "BoxCollider", "UIPanel");
+            Obj("Label", button.transform, "UILabel");
+            Fill(Add(panel, "MainMenuButtonPanel", ("buttonPrefab", button)));
+            var language = SmallMenu(Prefab("LanguageSelector"));
+            Obj("Icon", Button("LanguageSelectorButton", language.transform, "Language").transform, "UISprite");
+            Add(language.transform.Find("LanguageSelectorButton").gameObject, "CustomLanguageButton", ("icon", language.transform.Find("LanguageSelectorButton/Icon").gameObject));
+            Add(go, "MainMenu", ("ProjectConfig", GameScenes.ProjectConfig), ("ButtonPanelPrefab", panel), ("DefaultSkin", new GUISkin()),
+                ("LanguageSelectorPrefab", language), ("StartLogo", Prefab("StartLogo")), ("campaignSelectionScreenPrefab", CampaignSelectionScreen()),
+                ("AdditiveLoader", go), ("prefabConfig", new[] { Prefabs }), ("friendListPrefab", FriendList()));
+        }
+
+        static void Loading()
+        {
+            var go = Obj("Loading", null, "ScreenManager");
+            Add(go, "CommonScript", ("Localization", GameScenes.Localization));
+            var bar = Obj("LoadingBar", go.transform);
+            Fill(Add(go, "Loading", ("prefabConfig", new[] { Prefabs }), ("Loading", bar), ("DownloadingLabel", Obj("DownloadingLabel", bar.transform, "UILabel")),
+                ("LoadingLabel", Button("LoadingLabel", bar.transform, "Loading"))));
+        }
+
+        /// <summary>A popup prefab: its script with every widget field blank-filled, close buttons included.</summary>
+        public static GameObject Popup(string name, string script, params (string field, object value)[] fields)
+        {
+            var go = Prefab(name, "UIPanel");
+            Fill(Add(go, script, fields));
+            return go;
+        }
+
+        static GameObject ConfirmPopup()
+        {
+            var confirm = Button("ConfirmButton", null, "Confirm", "UIButton");
+            var go = Popup("ConfirmPopup", "ConfirmPopup", ("ConfirmButton", confirm), ("ConfirmLabel", confirm.transform.Find("Label").gameObject));
+            confirm.transform.parent = go.transform;
+            return go;
+        }
+
+        static GameObject DifficultySelector()
+        {
+            var go = Prefab("DifficultySelector", "UIPanel");
+            Obj("WindowBack", go.transform);
+            var buttons = new[] { "easyButton", "normalButton", "hardButton", "madButton" }.Select(n =>
+            {
+                var b = Button(n, go.transform, n);
+                Obj("Check", b.transform);
+                Obj("RewardLabel", b.transform, "UILabel");
+                Obj("RewardLabel", Obj("OneTimeButton", b.transform).transform, "UILabel");
+                return (n, (object)b.transform);
+            });
+            Fill(Add(go, "DifficultySelector", buttons.Append(("buyStarsButton", Button("buyStarsButton", go.transform, "BuyStars"))).ToArray()));
+            return go;
+        }
+
+        static GameObject CampaignUnlockPopup() => Popup("CampaignUnlockPopup", "CampaignUnlockPopup",
+            new[] { "natureIcon", "humanIcon", "invadersIcon", "naturePanel", "humanPanel", "invadersPanel" }.Select(n => (n, (object)new Texture2D(1, 1))).ToArray());
+
+        static GameObject CampaignSelectionScreen()
+        {
+            var go = Prefab("CampaignSelectionScreen", "UIPanel");
+            var slots = new[] { "campaign1", "campaign2", "campaign3" }.Select(n =>
+            {
+                var slot = Obj(n, go.transform, "BoxCollider", "UIImageButton");
+                slot.GetComponent<Collider>().enabled = false;
+                Add(Obj("Label", slot.transform, "UILabel"), "UILocalize");
+                foreach (var child in new[] { "Stars", "Completed", "ComingSoon" })
+                    Add(Obj(child, slot.transform), "UILabel", ("text", child)).gameObject.SetActive(false);
+                Obj("Button", slot.transform).SetActive(false);
+                Obj("Texture", slot.transform, "UITexture");
+                return (n, (object)slot);
+            });
+            Fill(Add(go, "CampaignSelectionScreen", slots.ToArray()));
+            return go;
+        }
+
+        static GameObject FriendList()
+        {
+            var chat = Prefab("ChatWindow");
+            Fill(Add(chat, "ChatWindow", ("ChatLog", Obj("ChatLog", chat.transform, "UILabel")), ("InputText", Obj("InputText", chat.transform, "UILabel")),
+                ("chatInput", Obj("chatInput", chat.transform, "CustomChatInput", "BoxCollider")), ("textList", Obj("textList", chat.transform, "UITextList", "BoxCollider"))));
+            var go = Prefab("FriendList", "UIPanel");
+            Fill(Add(go, "FriendList", ("chatWindowPrefab", chat)));
+            return go;
         }
     }
 }

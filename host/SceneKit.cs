@@ -63,6 +63,38 @@ namespace Host
             return System.Convert.ChangeType(value, type);
         }
 
+        /// <summary>
+        /// What Unity's serializer gives a blank prefab's script: each unset GameObject, Transform or widget field a
+        /// child named after the field carrying that type, each list or array empty. Game scripts are left to the caller.
+        /// </summary>
+        public static Component Fill(Component c)
+        {
+            foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o)) continue;
+                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+                else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Assembly != typeof(Script).Assembly || t.Name.StartsWith("UI")))
+                {
+                    var go = Obj(f.Name, c.transform);
+                    f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
+                    // A button tweens its background sprite.
+                    if (f.GetValue(c) is UIButtonColor b) b.tweenTarget = Obj("Background", go.transform, "UISprite");
+                }
+            }
+            return c;
+        }
+
+        /// <summary>An NGUI button: a collider to hit and a child "Label" showing its text.</summary>
+        public static GameObject Button(string name, Transform parent, string text, params string[] components)
+        {
+            var go = Obj(name, parent, components);
+            Add(go, "BoxCollider");
+            Add(Obj("Label", go.transform), "UILabel", ("text", text));
+            return go;
+        }
+
         /// <summary>A game type by name, or null while its file is out of the build.</summary>
         public static Type Type(string name) =>
             AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
