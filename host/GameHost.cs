@@ -14,6 +14,9 @@ namespace Host
     /// </summary>
     public static class GameHost
     {
+        /// <summary>Set by the console program: waits then pass in real time, as a player waits.</summary>
+        public static bool RealTime;
+
         public static void Start(string[] args)
         {
             Engine.Reset();
@@ -35,12 +38,20 @@ namespace Host
             {
                 case "click": Click(arg); break;
                 case "key": Key(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
-                case "wait": Engine.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "type": var eq = arg.IndexOf('='); ImGui.QueueText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); Engine.RunFrame(); break;
+                case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "screen": Console.Write(ScreenText()); break;
-                case "quit": return false;
-                default: Console.WriteLine("Host: commands are click <label|object>, key <KeyCode> [KeyCode...], wait <seconds>, screen, quit"); break;
+                case "quit": Application.Quit(); return false;
+                default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], wait <seconds>, screen, quit"); break;
             }
             return !Engine.QuitRequested;
+        }
+
+        static void Wait(float seconds)
+        {
+            if (!RealTime) { Engine.RunSeconds(seconds); return; }
+            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !Engine.QuitRequested; System.Threading.Thread.Sleep((int)(Engine.FrameDeltaTime * 1000)))
+                Engine.RunFrame();
         }
 
         /// <summary>Clicks an IMGUI button by its label, else a GameObject by name, else the object of an NGUI label with that text.</summary>
@@ -79,6 +90,8 @@ namespace Host
             foreach (var d in ImGui.Drawn) sb.AppendLine("  " + d);
             foreach (var l in Labels().Where(l => !string.IsNullOrEmpty(l.text)))
                 sb.AppendLine("  " + (Clickable(l.go) != null ? "[" + l.text + "]" : l.text) + "   (" + l.go.name + ")");
+            foreach (var s in Engine.SceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UISprite>()).Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName)))
+                sb.AppendLine("  <" + s.spriteName + ">   (" + s.transform.parent?.name + ")");
             return sb.ToString();
         }
 

@@ -15,7 +15,7 @@ namespace Host
 
         public static void Register()
         {
-            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup() })));
+            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup") })));
             Scenes.Register("Loader", Loader);
             for (var i = 1; i <= 8; i++)
             {
@@ -50,10 +50,7 @@ namespace Host
 
         static GameObject MergeDialog()
         {
-            var go = Popup("MergeDialog", "IngamePopup");
-            Button("Button1", go.transform, "");
-            Button("Button2", go.transform, "");
-            return go;
+            return Popup("MergeDialog", "IngamePopup", t => { Button("Button1", t, ""); Button("Button2", t, ""); return null; });
         }
 
         static ComixPage ComixPage(GameObject page)
@@ -100,21 +97,22 @@ namespace Host
                 ("LoadingLabel", Button("LoadingLabel", bar.transform, "Loading"))));
         }
 
-        /// <summary>A popup prefab: its script with every widget field blank-filled, close buttons included.</summary>
-        public static GameObject Popup(string name, string script, params (string field, object value)[] fields)
+        /// <summary>A popup prefab: its script with the fields the build gives it, every other widget field blank-filled.</summary>
+        public static GameObject Popup(string name, string script, System.Func<Transform, (string field, object value)[]> fields = null)
         {
             var go = Prefab(name, "UIPanel");
-            Fill(Add(go, script, fields));
+            Fill(Add(go, script, fields?.Invoke(go.transform) ?? new (string, object)[0]));
             return go;
         }
 
-        static GameObject ConfirmPopup()
+        static GameObject ConfirmPopup() => Popup("ConfirmPopup", "ConfirmPopup", t =>
         {
-            var confirm = Button("ConfirmButton", null, "Confirm", "UIButton");
-            var go = Popup("ConfirmPopup", "ConfirmPopup", ("ConfirmButton", confirm), ("ConfirmLabel", confirm.transform.Find("Label").gameObject));
-            confirm.transform.parent = go.transform;
-            return go;
-        }
+            var confirm = Button("ConfirmButton", t, "Confirm", "UIButton");
+            return new[] { ("ConfirmButton", (object)confirm), ("ConfirmLabel", confirm.transform.Find("Label").gameObject) };
+        });
+
+        static GameObject LifePopup() => Popup("LifePopup", "LifePopup", t =>
+            new[] { ("LivesListener", (object)Fill(Add(Obj("LivesListener", t, "UILabel"), "ResourcesListenerSmall", ("ListenerResourceType", "Life")))) });
 
         static GameObject DifficultySelector()
         {
@@ -132,7 +130,7 @@ namespace Host
             return go;
         }
 
-        static GameObject CampaignUnlockPopup() => Popup("CampaignUnlockPopup", "CampaignUnlockPopup",
+        static GameObject CampaignUnlockPopup() => Popup("CampaignUnlockPopup", "CampaignUnlockPopup", t =>
             new[] { "natureIcon", "humanIcon", "invadersIcon", "naturePanel", "humanPanel", "invadersPanel" }.Select(n => (n, (object)new Texture2D(1, 1))).ToArray());
 
         static GameObject CampaignSelectionScreen()

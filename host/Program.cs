@@ -21,6 +21,7 @@ namespace Host
                 commands.CompleteAdding();
             }) { IsBackground = true }.Start();
 
+            GameHost.RealTime = true;
             GameHost.Start(args);
             while (!Engine.QuitRequested)
             {
@@ -36,6 +37,7 @@ namespace Host
                     Thread.Sleep((int)(Engine.FrameDeltaTime * 1000));
                 }
             }
+            UnityEngine.Application.Quit();
         }
     }
 }

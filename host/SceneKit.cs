@@ -79,8 +79,13 @@ namespace Host
                 {
                     var go = Obj(f.Name, c.transform);
                     f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
-                    // A button tweens its background sprite.
-                    if (f.GetValue(c) is UIButtonColor b) b.tweenTarget = Obj("Background", go.transform, "UISprite");
+                    // A button tweens its background sprite and shows its name.
+                    if (f.GetValue(c) is UIButtonColor b)
+                    {
+                        b.tweenTarget = Obj("Background", go.transform, "UISprite");
+                        Add(go, "BoxCollider");
+                        Add(Obj("Label", go.transform), "UILabel", ("text", f.Name));
+                    }
                 }
             }
             return c;

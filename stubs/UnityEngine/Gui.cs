@@ -51,13 +51,17 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return ImGui.Button(text); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return ImGui.Button(text) ? !value : value; }
 
-		public static string TextField(string text, params GUILayoutOption[] options) { ImGui.Label(text); return text; }
-		public static string TextArea(string text, params GUILayoutOption[] options) { ImGui.Label(text); return text; }
+		public static string TextField(string text, params GUILayoutOption[] options) { text = Typed(text); ImGui.Label(text); return text; }
+		public static string TextArea(string text, params GUILayoutOption[] options) { return TextField(text); }
 		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options)
 		{
+			password = Typed(password);
 			ImGui.Label(new string(maskChar, password.Length));
 			return password;
 		}
+
+		/// <summary>A field takes the text typed for the label drawn just before it.</summary>
+		static string Typed(string value) { return ImGui.TakeText(ImGui.Drawn.Count > 0 ? ImGui.Drawn[ImGui.Drawn.Count - 1] : null) ?? value; }
 
 		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
 		{

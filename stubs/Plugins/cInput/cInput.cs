@@ -1,4 +1,4 @@
-// Stand-in for cInput 2: named actions bound to up to two keys (each with an optional modifier held), answered from UnityEngine.Input.
+// Stand-in for cInput 2: named actions bound to up to two keys (each with an optional modifier held), answered from UnityEngine.Input; a changed primary key is kept in PlayerPrefs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +23,22 @@ public static class cInput
 	// Held as { primary, primary modifier, secondary, secondary modifier }.
 	public static void SetKey(string action, string primary, string secondary, string primaryModifier, string secondaryModifier)
 	{
-		Bindings[action] = new[] { primary, primaryModifier, secondary, secondaryModifier }
+		Bindings[action] = new[] { PlayerPrefs.GetString("cInput_" + action, primary), primaryModifier, secondary, secondaryModifier }
 			.Select(name => (KeyCode)Enum.Parse(typeof(KeyCode), name)).ToArray();
+	}
+
+	internal static IEnumerable<string> Actions { get { return Bindings.Keys.ToList(); } }
+
+	internal static string GetText(string action)
+	{
+		KeyCode[] keys = Bindings[action];
+		return keys[0] + (keys[2] != KeyCode.None ? " / " + keys[2] : "");
+	}
+
+	internal static void ChangeKey(string action, KeyCode key)
+	{
+		Bindings[action][0] = key;
+		PlayerPrefs.SetString("cInput_" + action, key.ToString());
 	}
 
 	// Any key may serve as a modifier here, so nothing needs registering.

@@ -86,11 +86,22 @@ namespace UnityEngine.Hosting
 	{
 		static readonly List<string> drawn = new List<string>();
 		static readonly List<string> clicks = new List<string>();
+		static readonly Dictionary<string, string> texts = new Dictionary<string, string>();
 
 		public static List<string> Drawn { get { return drawn; } }
 
 		public static void BeginFrame() { drawn.Clear(); }
 		public static void QueueClick(string label) { clicks.Add(label); }
+
+		/// <summary>Text typed into the field drawn next after the label; kept until that field takes it.</summary>
+		public static void QueueText(string label, string text) { texts[label] = text; }
+
+		public static string TakeText(string label)
+		{
+			if (label == null || !texts.TryGetValue(label, out string text)) return null;
+			texts.Remove(label);
+			return text;
+		}
 
 		public static bool Button(string label)
 		{
@@ -106,6 +117,7 @@ namespace UnityEngine.Hosting
 		{
 			drawn.Clear();
 			clicks.Clear();
+			texts.Clear();
 		}
 	}
 }
