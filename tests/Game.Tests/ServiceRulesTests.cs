@@ -133,7 +133,7 @@ namespace Game.Tests
                 var www = new CheckGame { playerToken = "t1" }.EncodeRequestWWWPost();
                 var wait = www.www.WaitForResponse();
                 while (wait.MoveNext()) System.Threading.Thread.Sleep(1);
-                server.Wait();
+                Assert.True(server.Wait(5000));
 
                 Assert.Contains("\"playerToken\":\"t1\"", requestSigned);
                 if (error == null)
@@ -145,6 +145,72 @@ namespace Game.Tests
             {
                 listener.Stop();
             }
+        }
+
+        static IntegrationService StartWithSave(int rubies)
+        {
+            var service = StartService();
+            Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+            service.Set(WealthType.RUBIES, rubies);
+            return service;
+        }
+
+        [Theory]
+        [InlineData(30, 25000, true, 5, 25000)]
+        [InlineData(24, 25000, false, 24, 0)]
+        [InlineData(30, 26000, false, 30, 0)]
+        public void Gold_packs_are_bought_for_rubies_only_when_they_suffice(int rubies, int pack, bool bought, int rubiesLeft, int goldGained)
+        {
+            var service = StartWithSave(rubies);
+            int gold = Session.sessionPlayer.CurrentGold;
+
+            Assert.Equal(bought, service.ConvertRubiesToGold(pack));
+
+            Assert.Equal(rubiesLeft, service.Get(WealthType.RUBIES));
+            Assert.Equal(gold + goldGained, Session.sessionPlayer.CurrentGold);
+        }
+
+        [Fact]
+        public void The_missing_gold_popup_charges_the_rubies_it_shows_and_retries_the_purchase()
+        {
+            var service = StartWithSave(10);
+            int gold = Session.sessionPlayer.CurrentGold, retried = 0;
+            var popup = new GameObject("BuyGoldScreenNew").AddComponent<BuyGoldScreenNew>();
+            popup.PriceLabel = new GameObject("Price").AddComponent<UILabel>();
+            popup.ConvertButton = new GameObject("Convert").AddComponent<UIButton>();
+            popup.onConvert = () => retried++;
+            popup.SetGold(gold + 2500);
+            Engine.RunFrame();
+
+            UICamera.Click(popup.ConvertButton.gameObject);
+
+            Assert.Equal("3 [ruby]", popup.PriceLabel.text);
+            Assert.Equal(7, service.Get(WealthType.RUBIES));
+            Assert.Equal(gold + 3000, Session.sessionPlayer.CurrentGold);
+            Assert.Equal(1, retried);
+        }
+
+        static T Popup<T>() where T : EquipmentScreenPopup
+        {
+            var popup = new GameObject(typeof(T).Name).AddComponent<T>();
+            popup.RewardLabel = new GameObject("Reward").AddComponent<UILabel>();
+            return popup;
+        }
+
+        [Fact]
+        public void Bonus_popups_show_the_bonus_they_were_given()
+        {
+            var life = Popup<BonusPopupLife>();
+            var stars = Popup<BonusPopupStars>();
+            var gold = Popup<BonusPopupGold>();
+            var ruby = Popup<BonusPopupRuby>();
+
+            life.SetBonus(new BonusResponse { rewardType = RewardType.LIFE, amount = 2 });
+            stars.SetBonus(new BonusResponse { rewardType = RewardType.STARS, amount = 5 });
+            gold.SetBonus(new BonusResponse { rewardType = RewardType.GOLD, amount = 300 });
+            ruby.SetBonus(new BonusResponse { rewardType = RewardType.RUBIES, amount = 7 });
+
+            Assert.Equal(new[] { "2 [life]", "5 [star]", "300 [gold]", "7 [ruby]" }, new EquipmentScreenPopup[] { life, stars, gold, ruby }.Select(p => p.RewardLabel.text));
         }
     }
 }
