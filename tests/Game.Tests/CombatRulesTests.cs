@@ -12,7 +12,7 @@ namespace Game.Tests
     /// </summary>
     public class CombatRulesTests : GameTest
     {
-        static PlayerClass Side(int wood)
+        internal static PlayerClass Side(int wood)
         {
             JsonHelper.ClearHacking();
             GlobalSetup.SetProjectConfig(new GameObject("Config").AddComponent<ProjectConfig>());
