@@ -4,7 +4,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Every test starts from a fresh engine with the host's scenes and resources registered.</summary>
+    /// <summary>
+    /// Every test starts as a new process would: a fresh engine with the host's scenes and resources
+    /// registered, and the game's session statics back at their start values.
+    /// </summary>
     public abstract class GameTest
     {
         protected GameTest()
@@ -13,6 +16,12 @@ namespace Game.Tests
             UnityEngine.Hosting.Engine.Reset();
             UnityEngine.Hosting.Scenes.Clear();
             Host.GameScenes.Register();
+            ((System.Collections.IDictionary)typeof(SingletonScript).GetField("singletons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            JsonHelper.ClearHacking();
+            Session.GameType = GameType.None;
+            Session.sessionPlayer = Session.Save = null;
+            Session.CurrentLevel = null;
+            Session.IntegrationService = null;
         }
     }
 }
