@@ -126,7 +126,7 @@ public class EquipButton : MonoBehaviour {
 		{
 			// An artifact counts as worn if the player says so or if its slot holds a real
 			// equipment slot; either case offers Unequip.
-			if (Session.sessionPlayer.IsEquipped(currentArt) || (currentArt.CurrentSlot != null && currentArt.CurrentSlot.slot != ArtifactSlot.None)) 
+			if (Session.sessionPlayer.IsEquipped(currentArt) || (currentArt.CurrentSlot != null && currentArt.CurrentSlot.slot != ArtifactSlot.Backpack)) 
 			{
 				equipLabel.text = Localization.Localize("UnequipArtifact");
 				iconSprite.spriteName = "unequip-blue";
@@ -188,7 +188,7 @@ public class EquipButton : MonoBehaviour {
 		}
 		var isEquipped = Session.sessionPlayer.IsEquipped(artifact);
 		// Same worn test as EquipModeOff, so the label and the action agree.
-		if (isEquipped || (artifact.CurrentSlot != null && artifact.CurrentSlot.slot != ArtifactSlot.None)) 
+		if (isEquipped || (artifact.CurrentSlot != null && artifact.CurrentSlot.slot != ArtifactSlot.Backpack)) 
 		{
 			Debug.Log("!Unequipping: " + artifact);
 

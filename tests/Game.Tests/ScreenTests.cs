@@ -1,0 +1,115 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.Hosting;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ScreenTests : GameTest
+    {
+        /// <summary>The main menu's part: the integration service is started before any screen that needs it.</summary>
+        class Menu : IntegrationCallback
+        {
+            public void OnLoginFailed(string message) { }
+            public void OnConnectionFailed(string errorMessage) { }
+            public void OnAuthorizationSuccessSaveReady() { }
+            public void OnRubiesChanged() { }
+            public void OnLoadFromBackup() { }
+            public void OnFriendsReceived() { }
+            public void OnPaymentSystemInit() { }
+        }
+
+        /// <summary>A human campaign save after the first level was won, and the integration service as the menu leaves it.</summary>
+        static SessionPlayer Campaign(int levelsWon = 1)
+        {
+            ((System.Collections.IDictionary)typeof(SingletonScript).GetField("singletons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            if (GlobalSetup.ProjectConfig == null) GlobalSetup.SetProjectConfig(new GameObject("ProjectConfig").AddComponent<ProjectConfig>());
+            Session.GameType = GameType.Campaign;
+            Session.CurrentLevel = null;
+            Session.SceneToLoad = null;
+            var player = Session.sessionPlayer = Session.Save = SessionPlayer.CreateDefaultSave(global::Campaign.HumanCampaign);
+            player.DifficultyLevel = DifficultyLevel.Normal;
+            foreach (var level in player.CurrentCampaignConfig.Levels.Take(levelsWon)) player.CompleteLevel(level);
+            player.AddGold(5000);
+            Session.SoftSave();
+            new GameObject("IntegrationService").AddComponent<IntegrationService>().Init(new Menu());
+            return player;
+        }
+
+        static SessionPlayer Saved()
+        {
+            Session.Save = null;
+            return Session.LoadSave();
+        }
+
+        [Fact]
+        public void Level_comic_plays_page_by_page_and_then_loads_its_level()
+        {
+            var player = Campaign(3);
+            var level = Session.CurrentLevel = player.CurrentCampaignConfig.Levels[3];
+            Application.LoadLevel(level.IntroScene);
+            Engine.RunSeconds(1);
+            Assert.True(Object.FindObjectsOfType(typeof(UITexture)).Cast<UITexture>().Single(t => t.name == "Frame0").enabled);
+            Assert.False(((ComixRunner)Object.FindObjectOfType(typeof(ComixRunner))).SkipButton.activeSelf);
+            for (var i = 0; i < 60 && Session.SceneToLoad == null; i++)
+            {
+                GameHost.Click("Next");
+                Engine.RunSeconds(0.7f);
+            }
+            Assert.Equal("level04", Session.SceneToLoad);
+        }
+
+        [Fact]
+        public void Upgrade_screen_upgrades_a_unit_for_gold_and_saves_it()
+        {
+            var player = Campaign();
+            var level = player.GetMonsterLevel(MonsterKind.RevoGirl);
+            Application.LoadLevel("UpgradeScreen");
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("RevoGirl");
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("buttonUpgrade");
+            var saved = Saved();
+            Assert.Equal(level + 1, saved.GetMonsterLevel(MonsterKind.RevoGirl));
+            Assert.Equal(player.CurrentGold, saved.CurrentGold);
+            Assert.True(saved.CurrentGold < 5000);
+        }
+
+        [Fact]
+        public void Hero_tab_equips_an_artifact_from_the_backpack_and_saves_it()
+        {
+            var player = Campaign();
+            var artifact = player.CreateArtifact(ArtifactKind.HydraulicServoAmplifier, 1);
+            player.CollectArtifactRaw(artifact);
+            Session.SoftSave();
+            Application.LoadLevel("UpgradeScreen");
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("heroButton");
+            Engine.RunSeconds(0.5f);
+            UICamera.Click(Object.FindObjectsOfType(typeof(StorageSlot)).Cast<StorageSlot>().Single(s => s.artifact == artifact).gameObject);
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("equipButton");
+            Assert.True(Saved().IsEquipped(artifact));
+            Assert.Equal(artifact, Object.FindObjectsOfType(typeof(EquipmentSlot)).Cast<EquipmentSlot>().Single(s => s.slot == ArtifactSlot.Legs).artifact);
+        }
+
+        [Fact]
+        public void Campaign_end_comic_leads_to_the_final_screen_and_back_to_the_main_menu()
+        {
+            var player = Campaign(99);
+            Application.LoadLevel("HumanFinishComix");
+            Engine.RunSeconds(1);
+            GameHost.Click("Skip");
+            Assert.Equal("FinalScreen", Session.SceneToLoad);
+            Assert.True(Saved().WasFinalScreenShowed());
+            Application.LoadLevel(Session.SceneToLoad);
+            Engine.RunSeconds(2);
+            Assert.StartsWith("CampaignCompleted", GameObject.Find("StatsWindow").GetComponentInChildren<UILabel>().text);
+            if (!Application.CanStreamedLevelBeLoaded("MainMenu")) Scenes.Register("MainMenu", () => { });
+            GameHost.Click("MainMenu");
+            Engine.RunFrame();
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+        }
+    }
+}
