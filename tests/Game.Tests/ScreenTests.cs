@@ -52,12 +52,13 @@ namespace Game.Tests
             Engine.RunSeconds(1);
             Assert.True(Object.FindObjectsOfType(typeof(UITexture)).Cast<UITexture>().Single(t => t.name == "Frame0").enabled);
             Assert.False(((ComixRunner)Object.FindObjectOfType(typeof(ComixRunner))).SkipButton.activeSelf);
-            for (var i = 0; i < 60 && Session.SceneToLoad == null; i++)
+            if (!Application.CanStreamedLevelBeLoaded("level04")) Scenes.Register("level04", () => { });
+            for (var i = 0; i < 60 && Application.loadedLevelName != "level04"; i++)
             {
                 GameHost.Click("Next");
                 Engine.RunSeconds(0.7f);
             }
-            Assert.Equal("level04", Session.SceneToLoad);
+            Assert.Equal("level04", Application.loadedLevelName);
         }
 
         [Fact]
@@ -101,12 +102,10 @@ namespace Game.Tests
             Application.LoadLevel("HumanFinishComix");
             Engine.RunSeconds(1);
             GameHost.Click("Skip");
-            Assert.Equal("FinalScreen", Session.SceneToLoad);
-            Assert.True(Saved().WasFinalScreenShowed());
-            Application.LoadLevel(Session.SceneToLoad);
             Engine.RunSeconds(2);
+            Assert.Equal("FinalScreen", Application.loadedLevelName);
+            Assert.True(Saved().WasFinalScreenShowed());
             Assert.StartsWith("CampaignCompleted", GameObject.Find("StatsWindow").GetComponentInChildren<UILabel>().text);
-            if (!Application.CanStreamedLevelBeLoaded("MainMenu")) Scenes.Register("MainMenu", () => { });
             GameHost.Click("MainMenu");
             Engine.RunFrame();
             Assert.Equal("MainMenu", Application.loadedLevelName);
