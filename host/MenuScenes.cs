@@ -15,7 +15,8 @@ namespace Host
 
         public static void Register()
         {
-            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup") })));
+            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup") }
+                .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "ReceivedGiftPopup" }.Select(n => Popup(n, n))).ToArray())));
             Scenes.Register("Loader", Loader);
             for (var i = 1; i <= 8; i++)
             {

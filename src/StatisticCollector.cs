@@ -36,12 +36,12 @@ public class StatisticCollector
                 return;
             }
             Debug.Log("Statistic enabled");
-            IPHostEntry host = Dns.GetHostEntry("logger.game-stats.example");
+            IPHostEntry host = Dns.GetHostEntry(UnityEngine.Hosting.HostMap.ResolveHost("logger.game-stats.example"));
             // Only the first resolved address is used; a resolve failure is caught and leaves
             // client null, which disables every report.
             IPAddress address = host.AddressList[0];
             Security.PrefetchSocketPolicy(address.ToString(), 1843);
-            remoteEndPoint = new IPEndPoint(address, 8044);
+            remoteEndPoint = new IPEndPoint(address, UnityEngine.Hosting.HostMap.ResolvePort("logger.game-stats.example", 8044));
             client = new UdpClient();
         }
         catch (Exception e)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,6 +12,8 @@ namespace Game.Tests
         {
             System.Environment.SetEnvironmentVariable("GAME_PREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid() + ".json"));
             UnityEngine.Hosting.Engine.Reset();
+            // No test reaches out: the game's host names lead to a closed local port unless a test points them at the server stand-in.
+            foreach (var host in GameServer.Server.WebHosts.Append("logger.game-stats.example")) UnityEngine.Hosting.HostMap.Add(host, "127.0.0.1:9");
             UnityEngine.Hosting.Scenes.Clear();
             Host.GameScenes.Register();
         }

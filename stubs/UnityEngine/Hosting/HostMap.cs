@@ -34,6 +34,13 @@ namespace UnityEngine.Hosting
 			return colon > 0 ? rep.Substring(0, colon) : rep;
 		}
 
+		public static int ResolvePort(string host, int port)
+		{
+			if (host == null || !Map.TryGetValue(host, out string rep)) return port;
+			int colon = rep.LastIndexOf(':');
+			return colon > 0 ? int.Parse(rep.Substring(colon + 1)) : port;
+		}
+
 		public static string Rewrite(string url)
 		{
 			if (url == null) return null;

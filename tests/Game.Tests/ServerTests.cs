@@ -1,0 +1,217 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Host;
+using UnityEngine;
+using UnityEngine.Hosting;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>The game against its server's stand-in, started here on a free port with the game's host names pointed at it.</summary>
+    public class ServerTests : GameTest, IDisposable
+    {
+        readonly GameServer.Server server = new GameServer.Server().Start();
+
+        public ServerTests()
+        {
+            foreach (var host in server.HostMap) HostMap.Add(host.Key, host.Value);
+            Session.Save = Session.sessionPlayer = null;
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            Partner(PartnerKind.None);
+            Session.GameType = GameType.None;
+        }
+
+        static void Partner(PartnerKind kind)
+        {
+            GlobalSetup.SetProjectConfig(GameScenes.ProjectConfig.GetComponent<ProjectConfig>());
+            PartnerSetup.Parther = kind;
+            PartnerSetup.CurrentPartnerConfig = PartnerSetup.Partners[kind];
+        }
+
+        static bool Screen(string text) => GameHost.ScreenText().Contains(text);
+
+        /// <summary>Frames paced near real time, since the server answers in real time.</summary>
+        static void Wait(float seconds, Func<bool> done = null)
+        {
+            for (float t = 0; done == null ? t < seconds : !done(); t += Engine.FrameDeltaTime, Thread.Sleep(2))
+            {
+                Assert.True(t < seconds, "Timed out at:\n" + GameHost.ScreenText());
+                Engine.RunFrame();
+            }
+        }
+
+        static void Until(Func<bool> done) => Wait(30, done);
+
+        /// <summary>Does something, then waits for the game's next request to that endpoint and its answer.</summary>
+        void Then(string endpoint, Action action)
+        {
+            int seen;
+            lock (server.Gate) seen = server.Requests.Count;
+            action();
+            Until(() => { lock (server.Gate) return server.Requests.Skip(seen).Contains(endpoint); });
+            Wait(0.5f);
+        }
+
+        /// <summary>A fresh game process booted to the main menu; a web partner reads its uid from the page address.</summary>
+        static void Boot(string uid = null)
+        {
+            ((IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            IngamePopup.popups.Clear();
+            GameHost.Start(new string[0]);
+            Application.srcValue = "http://game.example/game.html?uid=" + uid;
+            Until(() => Application.loadedLevelName == "Loader");
+            GameHost.Click("SkipButton");
+            Until(() => Screen("[Singleplayer]"));
+        }
+
+        GameServer.Account Account(string uid) { lock (server.Gate) return server.Find(uid); }
+
+        /// <summary>A profile made from the menu, as a new player makes it.</summary>
+        static void NewProfile()
+        {
+            GameHost.Click("Singleplayer");
+            GameHost.Click("HumanCampaign");
+            Engine.RunSeconds(0.5f);
+        }
+
+        [Fact]
+        public void The_first_start_signs_in_at_the_server_with_no_save_on_either_side()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u1");
+            Until(() => Session.IntegrationService.CurrentAuth != null && Session.IntegrationService.Ready);
+
+            Assert.Equal(Account("u1").Token, Session.IntegrationService.CurrentAuth.loginToken);
+            Assert.Null(Account("u1").SaveInfo);
+            Assert.False(SessionPlayer.HasSave());
+        }
+
+        [Fact]
+        public void Progress_saved_to_the_server_comes_back_on_another_device()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u2");
+            NewProfile();
+            Session.Save.AddGold(700);
+            int gold = Session.Save.CurrentGold;
+            Session.SaveToServer();
+            Until(() => Account("u2").SaveInfo != null);
+
+            PlayerPrefs.DeleteAll();
+            Session.Save = Session.sessionPlayer = null;
+            Boot("u2");
+            Until(() => Session.Save != null);
+
+            Assert.Equal(gold, Session.Save.CurrentGold);
+            Assert.Equal(gold, Session.LoadSave().CurrentGold);
+        }
+
+        [Fact]
+        public void A_save_edited_on_the_server_is_refused_and_not_loaded()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u3");
+            NewProfile();
+            Session.Save.AddGold(700);
+            Session.SaveToServer();
+            Until(() => Account("u3").SaveInfo != null);
+            lock (server.Gate)
+            {
+                var account = Account("u3");
+                string text = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(account.SaveData));
+                account.SaveData = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text.Replace("\"CurrentCampaign\":\"HumanCampaign\"", "\"CurrentCampaign\":\"NatureCampaign\"")));
+            }
+
+            PlayerPrefs.DeleteAll();
+            Session.Save = Session.sessionPlayer = null;
+            Then("save/load", () => Boot("u3"));
+
+            Assert.Null(Session.Save);
+            Assert.False(SessionPlayer.HasSave());
+        }
+
+        [Fact]
+        public void A_spent_life_is_reported_and_comes_back_with_the_server_timer()
+        {
+            server.LifeIncomeDelay = 1;
+            Partner(PartnerKind.Inbox);
+            Boot("u4");
+            var service = Session.IntegrationService;
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+
+            Assert.True(service.Consume(WealthType.LIVES, 1, TransactionType.SpendLife));
+            Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+            Until(() => Account("u4").Reports.Count > 0);
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives && Account("u4").Wealth["LIVES"] == RubySetup.MaxLives);
+        }
+
+        [Fact]
+        public void Rubies_bought_on_the_web_arrive_only_once_paid_and_convert_to_gold()
+        {
+            var page = new System.Collections.Generic.List<string>();
+            Partner(PartnerKind.Inbox);
+            Boot("u5");
+            WebPage.Handler = page.Add;
+            NewProfile();
+            var service = Session.IntegrationService;
+            Then("wealth/info", () => service.PaymentService.Purchase(ItemType.purchase_250_rubies));
+            Assert.Contains(page, p => p.Contains("OpenLightboxOverlay") && p.Contains("/pay/1"));
+            Assert.Equal(0, service.Get(WealthType.RUBIES));
+
+            server.MarkPaid(1);
+            Until(() => service.Get(WealthType.RUBIES) == 250);
+            int gold = Session.Save.CurrentGold;
+            Assert.True(service.ConvertRubies(10));
+            Assert.False(service.ConvertRubies(241));
+            Until(() => Account("u5").Wealth["RUBIES"] == 240);
+            Assert.Equal(gold + 10 * RubySetup.RubiesToGoldRatio, Session.Save.CurrentGold);
+        }
+
+        [Fact]
+        public void A_bonus_comes_with_the_sign_in_and_a_gift_of_a_life_with_the_ping()
+        {
+            server.GrantBonus("u6", "ONE_TIME", "RUBIES", 5);
+            Partner(PartnerKind.Inbox);
+            Boot("u6");
+            Until(() => Screen("5 [ruby]"));
+            var service = Session.IntegrationService;
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+            Assert.True(service.Consume(WealthType.LIVES, 1, TransactionType.SpendLife));
+            Until(() => Account("u6").Wealth["LIVES"] == RubySetup.MaxLives - 1);
+
+            server.Gift("u7", "u6");
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup)) != null);
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+        }
+
+        [Fact]
+        public void Chat_messages_go_to_the_room_and_come_back()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u8");
+            Until(() => Session.IntegrationService.CurrentAuth != null);
+            System.Collections.Generic.List<ChatMsg> got = null;
+            Session.IntegrationService.SendChat("hello", MsgType.Msg, list => got = list, "English");
+            Until(() => got != null);
+
+            Assert.EndsWith(": hello", got.Last().text);
+            Assert.Equal(got.Last().text, (string)server.Chat.Single()["text"]);
+        }
+
+        [Fact]
+        public void The_logger_receives_the_game_statistics()
+        {
+            GlobalSetup.StatisticEnabled = true;
+            Boot();
+            Until(() => { lock (server.Gate) return server.Statistics.Any(s => s.Contains("\"evnt\":\"game_loading\"")); });
+        }
+    }
+}
