@@ -115,6 +115,53 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u9");
+            Until(() => Session.IntegrationService.Ready);
+            NewProfile();
+            Session.Save.AddGold(700);
+            int gold = Session.Save.CurrentGold;
+            Session.SaveToServer();
+            Until(() => Account("u9").SaveInfo != null);
+            Wait(0.5f);
+            Boot("u9");
+            Until(() => Session.IntegrationService.Ready);
+            foreach (var step in new[] { "click Profile", "click Register", "type EnterEmail=player@mail.example", "type Password=secret", "type RetypePassword=secret", "click Register" })
+                GameHost.Execute(step);
+            Until(() => Account("u9").Email == "player@mail.example");
+
+            PlayerPrefs.DeleteAll();
+            Session.Save = Session.sessionPlayer = null;
+            Partner(PartnerKind.None);
+            Boot();
+            Assert.False(Session.IntegrationService.IsAuthorized());
+            foreach (var step in new[] { "click Profile", "click SwitchAccount", "type EnterEmail=player@mail.example", "type Password=secret", "click Login" })
+                GameHost.Execute(step);
+            Until(() => Session.Save != null);
+
+            Assert.Equal(Account("u9").Token, Session.IntegrationService.CurrentAuth.loginToken);
+            Assert.Equal(gold, Session.Save.CurrentGold);
+        }
+
+        [Fact]
+        public void Reset_profile_overwrites_the_save_on_the_server()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u10");
+            NewProfile();
+            Session.Save.AddGold(700);
+            Session.SaveToServer();
+            Until(() => Account("u10").SaveInfo != null);
+            Wait(0.5f);
+            Boot("u10");
+            foreach (var step in new[] { "click Options", "click Reset profile", "click ConfirmButton" })
+                GameHost.Execute(step);
+            Until(() => ((string)Account("u10").SaveInfo["description"]).Split(';')[2] == "0");
+        }
+
+        [Fact]
         public void A_save_edited_on_the_server_is_refused_and_not_loaded()
         {
             Partner(PartnerKind.Inbox);
