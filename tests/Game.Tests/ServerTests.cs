@@ -7,7 +7,6 @@ using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
