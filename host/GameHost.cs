@@ -23,6 +23,9 @@ namespace Host
             Scenes.Clear();
             Utils.LaunchArguments = new List<string>(args);
             Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
+            // A portal's partner runs inside its web page, whose address carries the player's uid and data.
+            var partner = Utils.GetArgument("partner");
+            if (Portal.Page.Partners.Contains(partner)) Application.srcValue = Application.absoluteURL = Portal.Page.Open(partner).Url;
             GameScenes.Register();
             Application.LoadLevel(0);
             Engine.RunFrame();

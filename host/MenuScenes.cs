@@ -13,9 +13,15 @@ namespace Host
         /// <summary>The menus' PrefabConfig: the popups the main menu and the loading screen register.</summary>
         public static Component Prefabs;
 
+        /// <summary>A friend's button of the friends bar and of the mass-gift popup.</summary>
+        static GameObject friendButton;
+
         public static void Register()
         {
-            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup") }
+            friendButton = Prefab("FriendButton", "UIPanel", "BoxCollider");
+            Fill(Add(friendButton, "FriendButton"));
+            Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup"), ProfilePanel(), BuyScreen(),
+                Popup("SendMassGiftPopup", "SendMassGiftPopup", t => new[] { ("extistingFriendButtonPrefab", (object)friendButton) }) }
                 .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "ReceivedGiftPopup" }.Select(n => Popup(n, n))).ToArray())));
             Scenes.Register("Loader", Loader);
             for (var i = 1; i <= 8; i++)
@@ -158,8 +164,23 @@ namespace Host
             Fill(Add(chat, "ChatWindow", ("ChatLog", Obj("ChatLog", chat.transform, "UILabel")), ("InputText", Obj("InputText", chat.transform, "UILabel")),
                 ("chatInput", Obj("chatInput", chat.transform, "CustomChatInput", "BoxCollider")), ("textList", Obj("textList", chat.transform, "UITextList", "BoxCollider"))));
             var go = Prefab("FriendList", "UIPanel");
-            Fill(Add(go, "FriendList", ("chatWindowPrefab", chat)));
+            Fill(Add(go, "FriendList", ("chatWindowPrefab", chat), ("extistingFriendButtonPrefab", friendButton), ("newFriendButtonPrefab", friendButton)));
             return go;
         }
+
+        /// <summary>The profile popup of the friends bar: rubies (to the payment window), lives, sync state, a bar per open campaign.</summary>
+        static GameObject ProfilePanel()
+        {
+            var bar = Prefab("CampaignBarSmall");
+            Fill(Add(bar, "CampaignBarSmall"));
+            return Popup("ProfilePanel", "ProfilePanel", t => new[] { ("campaignBarSmallPrefab", (object)bar), ("lifeTimer", Obj("lifeTimer", t, "UILabel", "CountDown")) });
+        }
+
+        /// <summary>The payment window: a button per ruby pack, its label showing the price.</summary>
+        static GameObject BuyScreen() => Popup("BuyScreenNew", "BuyScreenNew", t =>
+        {
+            var packs = Enumerable.Range(1, 6).Select(i => Button("Pack" + i, t, "", "UIButton")).ToArray();
+            return new[] { ("PackButtons", (object)packs), ("PriceLabels", packs.Select(b => b.transform.Find("Label").gameObject).ToArray()) };
+        });
     }
 }

@@ -208,9 +208,13 @@ internal class KongregatePaymentService : AbstractWebPlatform
 			"var params=[services.getUserId(), services.getUsername(), services.getGameAuthToken()].join('|');" +
 			"sdUnity.SendMessage('IntegrationService', 'OnKongregateUserSignedIn', params);" +
 			"});");
+	}
 
+	public override void OnAuthorized()
+	{
+		base.OnAuthorized();
 		// Guests have no portal profile to sync.
-		if (userInfo[0] != "0")
+		if (!data.EndsWith("|guest"))
 		{
 			SyncMyInfo();
 		}
