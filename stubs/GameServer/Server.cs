@@ -190,7 +190,9 @@ namespace GameServer
                     me.Reports.Add(q.DeepClone());
                     return "";
                 case "payment":
-                    var payment = Reply("Payment", ("externalLink", Lobby + "/pay/" + (Payments.Count + 1)), ("status", "CREATED"), ("type", S("type")), ("source", S("source")), ("time", Now), ("id", Payments.Count + 1));
+                    // mail.ru's page script takes the reply as a JS object naming the service for its payment dialog.
+                    string link = S("source") == "MOIMIR_RU" ? new JsonObject { ["service_id"] = Payments.Count + 1, ["service_name"] = S("type") }.ToJsonString() : Lobby + "/pay/" + (Payments.Count + 1);
+                    var payment = Reply("Payment", ("externalLink", link), ("status", "CREATED"), ("type", S("type")), ("source", S("source")), ("time", Now), ("id", Payments.Count + 1));
                     Payments.Add((payment, me));
                     return payment.ToJsonString();
                 case "ping/2":

@@ -19,7 +19,8 @@ namespace Portal
 		public static readonly string[] Partners = { "vk", "kongregate", "mm", "facebook", "fog", "inbox", "ok", "notd" };
 		static HttpListener api;
 		static int apiPort;
-		static Page current;
+		/// <summary>The page last opened.</summary>
+		public static Page Current { get; private set; }
 
 		public readonly string Partner, Url;
 		public readonly List<string> Invites = new List<string>(), Shares = new List<string>(), Windows = new List<string>();
@@ -34,9 +35,9 @@ namespace Portal
 		/// </summary>
 		public static Page Open(string partner, string settingsFile = null)
 		{
-			current = new Page(partner, File.ReadAllText(settingsFile ?? Environment.GetEnvironmentVariable("GAME_PAGE") ?? Path.Combine(AppContext.BaseDirectory, "page.json")));
-			WebPage.Handler = current.Eval;
-			return current;
+			Current = new Page(partner, File.ReadAllText(settingsFile ?? Environment.GetEnvironmentVariable("GAME_PAGE") ?? Path.Combine(AppContext.BaseDirectory, "page.json")));
+			WebPage.Handler = Current.Eval;
+			return Current;
 		}
 
 		public void Eval(string script)
@@ -163,7 +164,7 @@ namespace Portal
 					while (true)
 					{
 						HttpListenerContext c = await api.GetContextAsync();
-						c.Response.Close(Encoding.UTF8.GetBytes(current.UserInfo(c.Request.QueryString["user_ids"])), false);
+						c.Response.Close(Encoding.UTF8.GetBytes(Current.UserInfo(c.Request.QueryString["user_ids"])), false);
 					}
 				});
 			}

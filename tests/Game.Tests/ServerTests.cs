@@ -10,77 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The game against its server's stand-in, started here on a free port with the game's host names pointed at it.</summary>
-    public class ServerTests : GameTest, IDisposable
+    public class ServerTests : ServerTest
     {
-        readonly GameServer.Server server = new GameServer.Server().Start();
-
-        public ServerTests()
-        {
-            foreach (var host in server.HostMap) HostMap.Add(host.Key, host.Value);
-            Session.Save = Session.sessionPlayer = null;
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
-            Partner(PartnerKind.None);
-            Session.GameType = GameType.None;
-        }
-
-        static void Partner(PartnerKind kind)
-        {
-            GlobalSetup.SetProjectConfig(GameScenes.ProjectConfig.GetComponent<ProjectConfig>());
-            PartnerSetup.Parther = kind;
-            PartnerSetup.CurrentPartnerConfig = PartnerSetup.Partners[kind];
-        }
-
-        static bool Screen(string text) => GameHost.ScreenText().Contains(text);
-
-        /// <summary>Frames paced near real time, since the server answers in real time.</summary>
-        static void Wait(float seconds, Func<bool> done = null)
-        {
-            for (float t = 0; done == null ? t < seconds : !done(); t += Engine.FrameDeltaTime, Thread.Sleep(2))
-            {
-                Assert.True(t < seconds, "Timed out at:\n" + GameHost.ScreenText());
-                Engine.RunFrame();
-            }
-        }
-
-        static void Until(Func<bool> done) => Wait(30, done);
-
-        /// <summary>Does something, then waits for the game's next request to that endpoint and its answer.</summary>
-        void Then(string endpoint, Action action)
-        {
-            int seen;
-            lock (server.Gate) seen = server.Requests.Count;
-            action();
-            Until(() => { lock (server.Gate) return server.Requests.Skip(seen).Contains(endpoint); });
-            Wait(0.5f);
-        }
-
-        /// <summary>A fresh game process booted to the main menu; a web partner reads its uid from the page address.</summary>
-        static void Boot(string uid = null)
-        {
-            ((IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            IngamePopup.popups.Clear();
-            GameHost.Start(new string[0]);
-            Application.srcValue = "http://game.example/game.html?uid=" + uid;
-            Until(() => Application.loadedLevelName == "Loader");
-            GameHost.Click("SkipButton");
-            Until(() => Screen("[Singleplayer]"));
-        }
-
-        GameServer.Account Account(string uid) { lock (server.Gate) return server.Find(uid); }
-
-        /// <summary>A profile made from the menu, as a new player makes it.</summary>
-        static void NewProfile()
-        {
-            GameHost.Click("Singleplayer");
-            GameHost.Click("HumanCampaign");
-            Engine.RunSeconds(0.5f);
-        }
-
         [Fact]
         public void The_first_start_signs_in_at_the_server_with_no_save_on_either_side()
         {

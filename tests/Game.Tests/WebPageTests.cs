@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using Host;
+using Portal;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The game on each platform: started with its partner argument, inside the portal's page stand-in where it has one, against the server stand-in.</summary>
+    public class WebPageTests : ServerTest
+    {
+        const string Guest = "100500";
+
+        /// <summary>A player with a profile starting the game on the platform.</summary>
+        void Start(PartnerKind kind, string partner)
+        {
+            Partner(kind);
+            Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+            Session.SoftSave();
+            Boot(partner: partner);
+        }
+
+        [Theory]
+        [InlineData(PartnerKind.Vk, "vk", Guest, "OpenPaymentVk(\"purchase_55_rubies\")")]
+        [InlineData(PartnerKind.Kongregate, "kongregate", Guest, "kongregate.mtx.purchaseItems([\"purchase_55_rubies\"])")]
+        [InlineData(PartnerKind.Moimir, "mm", Guest, "mailru.app.payments.showDialog({\"service_id\":1,\"service_name\":\"purchase_55_rubies\",\"mailiki_price\":null})")]
+        [InlineData(PartnerKind.Facebook, "facebook", Guest, "OpenPaymentFb(\"purchase_55_rubies\")")]
+        [InlineData(PartnerKind.Fog, "fog", "guest-token", "OpenLightboxOverlay(\"http://studio.example:8080/adlobby1/pay/1\")")]
+        [InlineData(PartnerKind.Inbox, "inbox", Guest, "OpenLightboxOverlay(\"http://studio.example:8080/adlobby1/pay/1\")")]
+        [InlineData(PartnerKind.Ok, "ok", Guest, "OpenPaymentOk(\"purchase_55_rubies\")")]
+        [InlineData(PartnerKind.NotDoppler, "notd", null, "OpenLightboxOverlay(\"http://studio.example:8080/adlobby1/pay/1\")")]
+        [InlineData(PartnerKind.Soomla, "mda", null, null)]
+        [InlineData(PartnerKind.None, "none", null, null)]
+        public void Each_platform_signs_in_and_its_payment_window_closes_unpaid(PartnerKind kind, string partner, string uid, string window)
+        {
+            Start(kind, partner);
+            var service = Session.IntegrationService;
+            Until(() => service.Ready);
+            if (kind != PartnerKind.None) Assert.Equal(Account(uid ?? GlobalSetup.DeviceID).Token, service.CurrentAuth.loginToken);
+            else Assert.Null(service.CurrentAuth);
+            GameHost.Click("CloseButton");
+            foreach (var target in new[] { "profileButton", "rubyButton", "Pack2" }) GameHost.Click(target);
+            Wait(1);
+
+            if (window == null) Assert.Null(UnityEngine.Hosting.WebPage.Handler);
+            else Assert.Equal(window, Page.Current.Windows.Single());
+            Assert.Equal(0, service.Get(WealthType.RUBIES));
+            Assert.Contains("[ruby] 0", GameHost.ScreenText());
+            if (kind != PartnerKind.None) Assert.Equal(0, Account(uid ?? GlobalSetup.DeviceID).Wealth["RUBIES"]);
+        }
+
+        [Theory]
+        [InlineData(PartnerKind.Vk, "vk")]
+        [InlineData(PartnerKind.Moimir, "mm")]
+        [InlineData(PartnerKind.Kongregate, "kongregate")]
+        public void The_page_friends_fill_the_friends_bar(PartnerKind kind, string partner)
+        {
+            Start(kind, partner);
+            Until(() => Screen("[Anna]") && Screen("[Boris]"));
+            Assert.Equal(new[] { "100501", "100502" }, Account(Guest).Friends.Select(f => (string)f["uid"]));
+        }
+
+        [Theory]
+        [InlineData(PartnerKind.Vk, "vk", "VKCallMethod(\"showInviteBox\")", "shareLevelUp(\"English\", \"HumanCampaign\", {\"level\":\"2\"})")]
+        [InlineData(PartnerKind.Kongregate, "kongregate", "kongregate.services.showInvitationBox", "kongregate.services.showShoutBox")]
+        [InlineData(PartnerKind.Moimir, "mm", "mailru.app.friends.invite({\"text\":\"Play this game\"})", "mailru.common.stream.post")]
+        [InlineData(PartnerKind.Ok, "ok", null, "FAPI.UI.showConfirmation(\"stream.publish\"")]
+        [InlineData(PartnerKind.Facebook, "facebook", null, null)]
+        [InlineData(PartnerKind.Inbox, "inbox", null, null)]
+        public void Invites_and_shares_reach_the_page_where_the_platform_has_them(PartnerKind kind, string partner, string invite, string share)
+        {
+            Start(kind, partner);
+            var service = Session.IntegrationService;
+            Until(() => service.Ready);
+            GameHost.Click("CloseButton");
+            GameHost.Click("inviteFriends");
+            Session.sessionPlayer = Session.Save;
+            if (kind == PartnerKind.Facebook) Assert.Throws<NotImplementedException>(() => service.ShareLevelUp(2));
+            else if (service.CanShare()) service.ShareLevelUp(2);
+
+            Assert.Equal(invite, Page.Current.Invites.SingleOrDefault()?.Substring(0, invite?.Length ?? 0));
+            Assert.Equal(share, Page.Current.Shares.SingleOrDefault()?.Substring(0, share?.Length ?? 0));
+        }
+    }
+}
