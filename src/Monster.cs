@@ -526,7 +526,7 @@ public class Monster : Script
 		attackable.player = player;
 		attackable.config = monsterConfig.UnitLevelConfig;
 		attackable.MaxHP = monsterConfig.UnitLevelConfig.MaxHP;
-		attackable.HP.Set(attackable.MaxHP);
+		attackable.HP = attackable.MaxHP;
 		attackable.graphTraveler = graphTraveler;
 		attackable.ClearVisibility();
 		

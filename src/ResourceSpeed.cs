@@ -37,4 +37,11 @@ public class ResourceSpeed : Dictionary<ResourceType, float>
             this[pair.Key] += pair.Value;
         }
     }
+
+    public ResourceSpeed Clone()
+    {
+        var copy = new ResourceSpeed();
+        copy.Increase(this);
+        return copy;
+    }
 }

@@ -189,7 +189,10 @@ public class SessionPlayer
 
     public SessionPlayer Clone()
     {
-        return Cloner.Clone(this);
+        var clone = Cloner.Clone(this);
+        clone.Race = Race;
+        clone.HeroMonster = HeroMonster;
+        return clone;
     }
 
     public enum RWMode
