@@ -51,8 +51,7 @@ namespace Game.Tests
             Application.LoadLevel(level.IntroScene);
             Engine.RunSeconds(1);
             Assert.True(Object.FindObjectsOfType(typeof(UITexture)).Cast<UITexture>().Single(t => t.name == "Frame0").enabled);
-            Assert.False(((ComixRunner)Object.FindObjectOfType(typeof(ComixRunner))).SkipButton.activeSelf);
-            if (!Application.CanStreamedLevelBeLoaded("level04")) Scenes.Register("level04", () => { });
+            Assert.True(((ComixRunner)Object.FindObjectOfType(typeof(ComixRunner))).SkipButton.activeSelf);
             for (var i = 0; i < 60 && Application.loadedLevelName != "level04"; i++)
             {
                 GameHost.Click("Next");
