@@ -520,6 +520,7 @@ namespace UnityEngine
 				Time.BeginFrame();
 				ProcessLoads(true);
 				RunPosted();
+				Network.Dispatch();
 				RunStarts();
 				CallAll("Update");
 				ResumeCoroutines(false);

@@ -21,7 +21,7 @@ namespace Game.Tests
         }
 
         /// <summary>A fresh process: game singletons and the popup stack start empty.</summary>
-        static void Boot()
+        internal static void Boot()
         {
             ((IDictionary)typeof(SingletonScript).GetField("singletons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             IngamePopup.popups.Clear();
