@@ -76,6 +76,8 @@ namespace Host
             Add(go, "CommonScript", ("Localization", GameScenes.Localization));
             Add(go, "Multiplayer", ("DefaultSkin", new GUISkin()), ("clickSound", new AudioClip()));
             ((Behaviour)go.GetComponent(Type("Multiplayer"))).enabled = false;
+            // Network pings and loading progress, kept over the loads into a network match.
+            Obj("Ping", null, "NetworkView", "Ping");
             var panel = Prefab("ButtonPanel");
             var button = Prefab("MenuButton", "UIButton", "BoxCollider", "UIPanel");
             Obj("Label", button.transform, "UILabel");

@@ -154,7 +154,8 @@ public class BuildingSpawn : Script
 
     /// <summary>
     /// Builds InitialBuilding for InitialPlayer; in network games the scene's Human and Computer
-    /// are the two network sides. Does nothing when that side is not in the match.
+    /// are the two network sides, and each side builds (and owns) only its own. Does nothing when
+    /// that side is not in the match.
     /// </summary>
     internal void BuildInitial()
     {
@@ -164,7 +165,7 @@ public class BuildingSpawn : Script
             side = side == Player.Human ? Player.Network1 : side == Player.Computer ? Player.Network2 : side;
         }
         PlayerClass owner;
-        if (The.Players.players.TryGetValue(side, out owner))
+        if (The.Players.players.TryGetValue(side, out owner) && (!NetworkLogic.IsNetworkGame() || owner == The.Players.Local))
         {
             ImmediateBuild(InitialBuilding, owner);
         }

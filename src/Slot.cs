@@ -25,7 +25,7 @@ public class Slot : Script
     }
 
     /// <summary>
-    /// In network games only the server builds; ConfigureBuildingRPC copies the buildings to the client.
+    /// In network games each side builds its own; ConfigureBuildingRPC copies the buildings to the other.
     /// </summary>
     internal void ManualStart2()
     {
@@ -33,10 +33,7 @@ public class Slot : Script
         {
             return;
         }
-        if (!NetworkLogic.IsClient())
-        {
-            buildingSpawn.BuildInitial();
-        }
+        buildingSpawn.BuildInitial();
         if (buildingSpawn.IsAllowedToBuid(The.Players.Local))
         {
             buildingSpawn.listener = The.gameLogic.gui.CreateBuildingSpawnListener(buildingSpawn);

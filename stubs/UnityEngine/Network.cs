@@ -16,7 +16,7 @@ namespace UnityEngine
 	public enum NetworkDisconnection { Disconnected = 19, LostConnection = 20 }
 	public enum MasterServerEvent { RegistrationFailedGameName, RegistrationFailedGameType, RegistrationFailedNoServer, RegistrationSucceeded, HostListReceived }
 
-	/// <summary>Allocated ids are positive and carry the allocating peer; scene views get a negative id from their path, the same in every process.</summary>
+	/// <summary>Allocated ids are positive and carry the allocating peer; scene views get negative ids in build order, the same in every process.</summary>
 	public struct NetworkViewID
 	{
 		internal int id;
@@ -61,21 +61,7 @@ namespace UnityEngine
 
 	public class NetworkView : Behaviour
 	{
-		NetworkViewID id;
-
-		public NetworkViewID viewID
-		{
-			get
-			{
-				if (id.id != 0) return id;
-				uint h = 2166136261;
-				for (Transform t = transform; t != null; t = t.parent)
-					foreach (char c in "/" + t.name) h = (h ^ c) * 16777619;
-				return new NetworkViewID { id = (int)(h | 0x80000000) };
-			}
-			set { id = value; }
-		}
-
+		public NetworkViewID viewID { get; set; }
 		public int group { get; set; }
 		public Component observed { get; set; }
 
@@ -251,6 +237,18 @@ namespace UnityEngine
 		public static void RemoveRPCs(NetworkPlayer playerID) { }
 		public static bool HavePublicAddress() { return false; }
 		public static int GetAveragePing(NetworkPlayer target) { return 0; }
+
+		/// <summary>Numbers the views of a scene just built in build order, in a range of its name, as Unity's scene files hold them.</summary>
+		internal static void SceneBuilt(string scene, List<GameObject> built)
+		{
+			uint h = 2166136261;
+			foreach (char c in scene) h = (h ^ c) * 16777619;
+			int id = (int)(h & 0x7FF00000 | 0x80000000);
+			foreach (GameObject g in built)
+				if (!g.IsAsset)
+					foreach (NetworkView v in g.GetComponents<NetworkView>())
+						if (v.viewID.id == 0) v.viewID = new NetworkViewID { id = ++id };
+		}
 
 		// ---- transport ----
 		/// <summary>Every address is this machine: a host-map entry for the name may give another port.</summary>

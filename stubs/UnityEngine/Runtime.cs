@@ -494,10 +494,12 @@ namespace UnityEngine
 					if (!g.destroyed && g.transform.parent == null && !g.assetFlag && !g.keepOnLoad) DestroyNow(g);
 				Application.loadedLevelNameValue = name;
 			}
+			int first = objects.Count;
 			suspend++;
 			try { build(); }
 			catch (Exception e) { Debug.LogException(e); }
 			finally { suspend--; }
+			Network.SceneBuilt(name, objects.GetRange(first, objects.Count - first));
 			foreach (GameObject g in objects.ToArray())
 				if (g.transform.parent == null) Refresh(g);
 		}
@@ -520,8 +522,8 @@ namespace UnityEngine
 				Time.BeginFrame();
 				ProcessLoads(true);
 				RunPosted();
-				Network.Dispatch();
 				RunStarts();
+				Network.Dispatch();
 				CallAll("Update");
 				ResumeCoroutines(false);
 				RunInvokes();
