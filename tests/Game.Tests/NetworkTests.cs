@@ -15,19 +15,19 @@ namespace Game.Tests
     /// <summary>Two game processes on this machine over loopback: this test's engine is one peer, a host process started with piped commands the other.</summary>
     public class NetworkTests : GameTest, IDisposable
     {
-        readonly Process other;
         readonly StringBuilder output = new StringBuilder();
+        Process other;
         int seen;
 
-        public NetworkTests()
+        /// <summary>Starts the other game process with its own PlayerPrefs; both sides' host names lead to the server stand-in if given, else to a closed port.</summary>
+        void StartOther(GameServer.Server server = null, params string[] args)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";dir.game.example=127.0.0.1:9;studio.example=127.0.0.1:9";
+            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";" + (server?.HostMapSetting ?? "dir.game.example=127.0.0.1:9;studio.example=127.0.0.1:9");
             free.Stop();
             foreach (var pair in map.Split(';')) HostMap.Add(pair.Split('=')[0], pair.Split('=')[1]);
-            Session.Save = Session.sessionPlayer = null;
-            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + string.Join(" ", args)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.Environment["GAME_HOSTMAP"] = map;
             start.Environment["GAME_PREFS_FILE"] = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid() + ".json");
             other = Process.Start(start);
@@ -41,8 +41,19 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            other.Kill(true);
-            other.Dispose();
+            other?.Kill(true);
+            other?.Dispose();
+            PartnerSetup.Parther = PartnerKind.None;
+            PartnerSetup.CurrentPartnerConfig = PartnerSetup.Partners[PartnerKind.None];
+        }
+
+        /// <summary>This side: a fresh game booted to the main menu.</summary>
+        void Boot(params string[] args)
+        {
+            GameHost.Start(args);
+            Until(() => Application.loadedLevelName == "Loader");
+            GameHost.Click("SkipButton");
+            Until(() => GameHost.ScreenText().Contains("[Singleplayer]"));
         }
 
         void Other(params string[] commands)
@@ -84,7 +95,8 @@ namespace Game.Tests
 
         void OtherCreatesAGame()
         {
-            MenuTests.Boot();
+            StartOther();
+            Boot();
             OtherShows("[Multiplayer]");
             Other("click Multiplayer", "wait 1", "click CreateGame", "wait 1", "click CreateGame");
             OtherShows("WaitingForPlayers");
