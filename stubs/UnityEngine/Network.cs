@@ -135,7 +135,6 @@ namespace UnityEngine
 		public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
 		public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
 		public static NetworkPlayer player { get { return new NetworkPlayer { index = myIndex }; } }
-		public static NetworkPlayer[] connections { get { return isClient ? new NetworkPlayer[1] : clients.ConvertAll(c => new NetworkPlayer { index = c.index }).ToArray(); } }
 		public static string natFacilitatorIP { get; set; } = "127.0.0.1";
 		public static int natFacilitatorPort { get; set; } = 50005;
 
