@@ -13,23 +13,25 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Two game processes on this machine over loopback: this test's engine is one peer, a host process started with piped commands the other.</summary>
-    public class NetworkTests : GameTest, IDisposable
+    public class NetworkTests : ServerTest, IDisposable
     {
         readonly StringBuilder output = new StringBuilder();
         Process other;
         int seen;
 
-        /// <summary>Starts the other game process with its own PlayerPrefs; both sides' host names lead to the server stand-in if given, else to a closed port.</summary>
-        void StartOther(GameServer.Server server = null, params string[] args)
+        /// <summary>Starts the other game process with its own PlayerPrefs and web page; both sides' host names lead to the server stand-in and one MasterServer port.</summary>
+        void StartOther(string partner = null)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";" + (server?.HostMapSetting ?? "dir.game.example=127.0.0.1:9;studio.example=127.0.0.1:9");
+            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";" + server.HostMapSetting;
             free.Stop();
             foreach (var pair in map.Split(';')) HostMap.Add(pair.Split('=')[0], pair.Split('=')[1]);
-            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + string.Join(" ", args)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + (partner == null ? "" : " partner=" + partner)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.Environment["GAME_HOSTMAP"] = map;
             start.Environment["GAME_PREFS_FILE"] = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid() + ".json");
+            start.Environment["GAME_PAGE"] = Path.Combine(Path.GetTempPath(), "game-tests-page-" + Guid.NewGuid() + ".json");
+            File.WriteAllText(start.Environment["GAME_PAGE"], "{\"uid\": \"100600\", \"name\": \"Other\", \"token\": \"t2\", \"friends\": []}");
             other = Process.Start(start);
             DataReceivedEventHandler read = (_, e) => { lock (output) output.AppendLine(e.Data); };
             other.OutputDataReceived += read;
@@ -39,21 +41,11 @@ namespace Game.Tests
             Other("wait 1", "click Skip");
         }
 
-        public void Dispose()
+        public new void Dispose()
         {
             other?.Kill(true);
             other?.Dispose();
-            PartnerSetup.Parther = PartnerKind.None;
-            PartnerSetup.CurrentPartnerConfig = PartnerSetup.Partners[PartnerKind.None];
-        }
-
-        /// <summary>This side: a fresh game booted to the main menu.</summary>
-        void Boot(params string[] args)
-        {
-            GameHost.Start(args);
-            Until(() => Application.loadedLevelName == "Loader");
-            GameHost.Click("SkipButton");
-            Until(() => GameHost.ScreenText().Contains("[Singleplayer]"));
+            base.Dispose();
         }
 
         void Other(params string[] commands)
@@ -62,7 +54,7 @@ namespace Game.Tests
         }
 
         /// <summary>Runs this side's frames, paced near real time as the other side runs, until done; fails after 40 s.</summary>
-        void Until(Func<bool> done)
+        void Paced(Func<bool> done)
         {
             for (var end = DateTime.Now.AddSeconds(40); !done(); Thread.Sleep(20))
             {
@@ -75,7 +67,7 @@ namespace Game.Tests
         void OtherShows(string text)
         {
             var ask = DateTime.Now;
-            Until(() =>
+            Paced(() =>
             {
                 if (DateTime.Now > ask) { Other("screen"); ask = DateTime.Now.AddSeconds(0.5); }
                 lock (output)
@@ -103,17 +95,25 @@ namespace Game.Tests
             Click("Multiplayer");
         }
 
+        /// <summary>This side signed in at the server through its web page, the other process (if wanted) as another player.</summary>
+        void SignedIn(bool withOther)
+        {
+            if (withOther) StartOther("inbox");
+            Partner(PartnerKind.Inbox);
+            Boot("u1");
+            Until(() => Session.IntegrationService.Get(WealthType.LIVES) > 0);
+        }
+
         [Fact]
-        public void A_created_game_is_listed_on_the_other_side_and_joining_loads_its_map_on_both()
+        public void A_game_created_on_one_side_is_joined_from_the_list_and_both_load_its_map()
         {
             OtherCreatesAGame();
             Click("GameList");
-            Until(() => GameHost.ScreenText().Contains("AllYouNeed Deathmatch"));
+            Paced(() => GameHost.ScreenText().Contains("AllYouNeed Deathmatch"));
             GameHost.Click("ConnectToGame");
-            Until(() => Application.loadedLevelName == "Loading");
-            OtherShows("== screen: Loading");
-            Assert.Equal(GameType.Network, Session.GameType);
+            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
             Assert.Equal("AllYouNeed", Session.CurrentLevel.Scene);
+            OtherShows("ReceiveClientInfoRPC 11");
         }
 
         [Fact]
@@ -126,12 +126,40 @@ namespace Game.Tests
                 Click("ConnectToIP");
                 ImGui.QueueText("ServerIP", "127.0.0.1");
                 Click("Connect");
-                Until(() => GameHost.ScreenText().Contains("server use protocol version 11, but you - 10"));
+                Paced(() => GameHost.ScreenText().Contains("server use protocol version 11, but you - 10"));
             }
             finally { GlobalSetup.NetworkProtocolVersion = 11; }
             OtherShows("Wrong protocol 11 vs 10");
             Assert.Equal("MainMenu", Application.loadedLevelName);
             Assert.NotEqual(GameType.Network, Session.GameType);
+        }
+
+        [Fact]
+        public void Quick_play_matches_two_signed_in_players_at_the_game_server_and_both_load_one_map()
+        {
+            SignedIn(true);
+            OtherShows("[Multiplayer]");
+            Other("wait 2", "click Multiplayer", "wait 1", "click QuickPlay", "wait 1", "click Play");
+            OtherShows("PlayersInQueue");
+            Click("Multiplayer");
+            Click("QuickPlay");
+            Click("Play");
+            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
+            OtherShows("Registering host with gameId");
+            OtherShows("ReceiveClientInfoRPC 11");
+            Assert.Contains(Session.CurrentLevel.Scene, MultiplayerSetup.RandomScenes);
+        }
+
+        [Fact]
+        public void Quick_play_needs_a_life_or_premium()
+        {
+            SignedIn(false);
+            Assert.True(Session.IntegrationService.Consume(WealthType.LIVES, Session.IntegrationService.Get(WealthType.LIVES), TransactionType.SpendLife));
+            Click("Multiplayer");
+            Click("QuickPlay");
+            Assert.True(Screen("NoLives"));
+            Assert.False(Screen("[Play]"));
+            lock (server.Gate) Assert.DoesNotContain("game/ask", server.Requests);
         }
     }
 }
