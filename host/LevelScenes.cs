@@ -61,7 +61,7 @@ namespace Host
             var nodes = new List<Node>();
             for (int i = 0; i < Waypoints; i++)
             {
-                var n = Obj("Node" + i, map.transform, "Node");
+                var n = Obj("Node" + i, map.transform, "Node", "NetworkView");
                 n.transform.position = new Vector3(i * Step, 0, 0);
                 nodes.Add(n.GetComponent<Node>());
             }
@@ -80,7 +80,7 @@ namespace Host
             }
             foreach (var (i, end) in new[] { (0, "CameraLeft"), (1, "CameraRight") })
             {
-                var n = Obj(end, map.transform, "Node").GetComponent<Node>();
+                var n = Obj(end, map.transform, "Node", "NetworkView").GetComponent<Node>();
                 n.NodeKind = NodeKind.Camera;
                 n.transform.position = new Vector3(i * (Waypoints - 1) * Step, 0, 0);
                 if (i == 0) nodes.Add(n); else nodes[nodes.Count - 1].Next = n;

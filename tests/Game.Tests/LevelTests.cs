@@ -28,12 +28,12 @@ namespace Game.Tests
         [Fact]
         public void Level01_starts()
         {
-            var log = new System.IO.StringWriter(); System.Console.SetOut(log);
+            var log = new System.IO.StringWriter(); var stdout = System.Console.Out; System.Console.SetOut(log);
             try {
             Play(Campaign.HumanCampaign, 1);
             Engine.RunSeconds(5);
             Assert.True(The.gameLogic.GameStarted);
-            } finally { output.WriteLine(log.ToString()); }
+            } finally { System.Console.SetOut(stdout); output.WriteLine(log.ToString()); }
         }
     }
 }

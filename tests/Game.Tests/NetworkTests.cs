@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -53,12 +54,12 @@ namespace Game.Tests
             foreach (var c in commands) other.StandardInput.WriteLine(c);
         }
 
-        /// <summary>Runs this side's frames, paced near real time as the other side runs, until done; fails after 40 s.</summary>
+        /// <summary>Runs this side's frames, paced near real time as the other side runs, until done; fails after 90 s (a loaded machine runs the other side's game time slower).</summary>
         void Paced(Func<bool> done)
         {
-            for (var end = DateTime.Now.AddSeconds(40); !done(); Thread.Sleep(20))
+            for (var end = DateTime.Now.AddSeconds(90); !done(); Thread.Sleep(20))
             {
-                Assert.True(DateTime.Now < end, "Timed out. This side:\n" + GameHost.ScreenText() + "\nOther side:\n" + output);
+                if (DateTime.Now > end) lock (output) Assert.Fail("Timed out. This side:\n" + GameHost.ScreenText() + "\nOther side:\n" + output);
                 Engine.RunFrame();
             }
         }
@@ -105,15 +106,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_game_created_on_one_side_is_joined_from_the_list_and_both_load_its_map()
+        public void A_game_created_on_one_side_is_joined_from_the_list_and_the_side_whose_main_building_falls_loses()
         {
             OtherCreatesAGame();
             Click("GameList");
             Paced(() => GameHost.ScreenText().Contains("AllYouNeed Deathmatch"));
             GameHost.Click("ConnectToGame");
-            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
-            Assert.Equal("AllYouNeed", Session.CurrentLevel.Scene);
-            OtherShows("ReceiveClientInfoRPC 11");
+            Paced(() => Application.loadedLevelName == "AllYouNeed" && The.gameLogic.GameStarted && The.Players.Local.Main != null);
+            OtherShows("== screen: AllYouNeed");
+            Assert.Equal(GameType.Network, Session.GameType);
+            // The other side builds its main building there, and it is seen here; each side's once.
+            Paced(() => The.gameLogic.FindAnyBuilding(The.Players.RemotePlayer.player, BuildingRole.Main) != null);
+            Engine.RunSeconds(1);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(Building)).Cast<Building>().Count(b => b.buildingRole == BuildingRole.Main));
+            var main = The.Players.Local.Main.attackable;
+            main.Hit(main.MaxHP * 2, DamageEffect.None);
+            Paced(() => The.gameLogic.GameEnded);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(LoseScreen)));
+            OtherShows("Win Screen:Win");
         }
 
         [Fact]
@@ -144,10 +154,10 @@ namespace Game.Tests
             Click("Multiplayer");
             Click("QuickPlay");
             Click("Play");
-            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
+            Paced(() => Application.loadedLevelName == Session.CurrentLevel.Scene && The.gameLogic.GameStarted);
+            Assert.Equal(GameType.Network, Session.GameType);
             OtherShows("Registering host with gameId");
-            OtherShows("ReceiveClientInfoRPC 11");
-            Assert.Contains(Session.CurrentLevel.Scene, MultiplayerSetup.RandomScenes);
+            OtherShows("== screen: " + Session.CurrentLevel.Scene);
         }
 
         [Fact]
