@@ -41,6 +41,12 @@ namespace Host
         {
             ["SmallUpgradeButton"] = "LoadingFill:UIFilledSprite Life:UIFilledSprite Image:UISprite Border:UISprite BorderBG:UISprite Enqued Price Level/InfoLabel:UILabel UpgradeLabel:UILabel,UILocalize",
             ["SmallBuildButton"] = "Image:UISprite Border:UISlicedSprite BorderBG:UISlicedSprite Life:UIFilledSprite Enqued Resleft:UILabel Price:UILabel",
+            ["SkillPickPanel"] = "InnerPanel/Close:BoxCollider Header/Name:UILabel InnerPanel/Footer/Level:UILabel InnerPanel/Footer/SkillPoints:UILabel",
+            ["LevelUpParticlesMeshPrefab"] = ".:TweenScale",
+            ["LoseScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
+            ["WinScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
+            ["WinScreenNew"] = "shareButtonBig/Icon:UISprite",
+            ["goalPanel"] = "Background:UISprite Top",
             ["MinimapObjectPrefab"] = "Image:UISprite",
             ["DialogCloudCinematic"] = ".:UIPanel,SimpleDialog nextDialog:BoxCollider",
             ["ResourcesListener"] = ".:BoxCollider Resources-Orb:UISprite Resources-Bg:UISprite Resources-Frame:UISprite Icon:UISprite Label:UILabel LabelFull:UILabel AddInfo",
@@ -62,7 +68,7 @@ namespace Host
             Set(pc, "Buildings", Kinds<BuildingKind>().Select(BuildingPrefab).ToList());
             Set(pc, "Spells", Kinds<SpellKind>().Select(SpellPrefab).ToList());
             Set(pc, "DamageEffects", Kinds<DamageEffect>().Where(e => e != DamageEffect.AnyDamage && e != DamageEffect.Any)
-                .Select(e => UI(Prefab(e + "Effect"), "SimpleDamageEffects", ("DamageEffect", e))).ToList());
+                .Select(e => UI(Prefab(e + "Effect", "ParticleSystem"), "SimpleDamageEffects", ("DamageEffect", e))).ToList());
             Set(pc, "DialogFaces", Kinds<MonsterKind>().Select(k => k.ToString().ToLower() + "-monster-icon300").Concat(new[] { "left", "right" })
                 .Select(n => new Texture2D(2, 2) { name = n }).ToList());
             Set(pc, "MusicTracks", Kinds<MusicTrackKind>().Select(k => Add(Prefab(k + "Music"), "MusicConfig", ("TrackKind", k))).ToList());
@@ -74,9 +80,9 @@ namespace Host
                 ("AudioListenerPrefab", new[] { "AudioListenerFollower" }), ("Level/SignSwitch", new[] { "Switch" }),
                 ("CrystalPrefab", new[] { "DroppedResource" }), ("WoodPrefab", new[] { "DroppedResource" }), ("GoldPrefab", new[] { "DroppedResource" }),
                 ("ArtifactPrefab", new[] { "ArtifactObject" }), ("MinimapCamera", new[] { "Camera", "Minimap" }),
-                ("DialogCloud/DialogCloud", new[] { "DialogCloud" }), ("BuildingExplosion", new string[0]), ("FogOfWar", new string[0]),
-                ("FloatingTextRed", new[] { "GUIText" }), ("FloatingTextPurple", new[] { "GUIText" }), ("PriceCost", new string[0]),
-                ("AimPoint/AimPoint", new string[0]), ("ui/TutorialArrowAbilities", new string[0]), ("ui/BackFade", new[] { "UISprite", "BoxCollider" }),
+                ("DialogCloud/DialogCloud", new[] { "DialogCloud", "SimpleDialog", "BoxCollider" }), ("BuildingExplosion", new string[0]), ("FogOfWar", new string[0]),
+                ("FloatingTextRed", new[] { "GUIText", "AccumulatedNumber" }), ("FloatingTextPurple", new[] { "GUIText", "AccumulatedNumber" }), ("PriceCost", new string[0]),
+                ("AimPoint/AimPoint", new[] { "Animation" }), ("ui/TutorialArrowAbilities", new string[0]), ("ui/BackFade", new[] { "UISprite", "BoxCollider" }),
             })
             {
                 var go = Prefab(path.Split('/').Last());
@@ -84,6 +90,9 @@ namespace Host
                 Resources.Register(path, go);
             }
             Child(Resources.Load("ArtifactPrefab") as GameObject, "Icon", "UISprite");
+            var cloud = (GameObject)Resources.Load("DialogCloud/DialogCloud");
+            cloud.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[23], uv = new Vector2[23] };
+            Child(cloud, "Label", "UILabel");
             Child(Resources.Load("PriceCost") as GameObject, "Label", "UILabel", "TweenPosition");
             foreach (var bar in new[] { "HealthBarRed", "HealthBarGreen", "HealthBarGray", "HealthBarBlack", "BulletBarBlue", "BulletBarBlack", "EnergyBarBlue", "EnergyBarBlack" })
                 Resources.Register("HealthBar/" + bar, Prefab(bar, "MeshRenderer"));
@@ -204,6 +213,7 @@ namespace Host
             bool prefab = name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
             var go = prefab ? Prefab(name) : Obj(name, owner.transform);
             if (!prefab && (name.Contains("Button") || typeof(UIButton).IsAssignableFrom(type))) go.AddComponent<BoxCollider>();
+            if (!prefab && (type == typeof(Transform) || type == typeof(GameObject))) go.AddComponent<UISprite>();
             Tree(go, name);
             if (type == typeof(GameObject)) return go;
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);

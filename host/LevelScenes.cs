@@ -90,7 +90,8 @@ namespace Host
             foreach (var c in root.GetComponents<MonoBehaviour>()) Ser(c);
             Set(root.GetComponent<GameLogic>(), "prefabConfig", new[] { Config });
             Set(root.GetComponent<GameLogic>(), "style", New<Style>());
-            Set(root.GetComponent<GameLogic>(), "SoundsSetup", Ser(Add(Obj("SoundsSetup", root.transform), "SoundsSetup")));
+            var advisor = new[] { Race.Human, Race.Nature, Race.Aliens }.Select(r => { var c = New<RacePrefabConfig>(); c.race = r; return c; }).ToList();
+            Set(root.GetComponent<GameLogic>(), "SoundsSetup", Add(Obj("SoundsSetup", root.transform), "SoundsSetup", ("Advisor", advisor)));
             Set(root.GetComponent<GameLogic>(), "HumanStart", nodes[0]);
             Set(root.GetComponent<GameLogic>(), "HumanDirection", nodes[Waypoints - 1]);
             Set(root.GetComponent<GameLogic>(), "ComputerStart", nodes[Waypoints - 1]);

@@ -233,6 +233,7 @@ public class MobAI : AbstractAI
             {
                 yield return Delay();
             }
+            else yield return null;
             if (enabled && IsAlive() && target != null && target.IsAlive() && (castResult == CastResult.Casting || castResult == CastResult.NotInAngle))
             {
                 continue;

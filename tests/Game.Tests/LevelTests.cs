@@ -9,7 +9,9 @@ namespace Game.Tests
     public class LevelTests : GameTest
     {
         readonly ITestOutputHelper output;
-        public LevelTests(ITestOutputHelper output) { this.output = output; }
+        readonly System.IO.StringWriter log = new System.IO.StringWriter();
+        readonly System.IO.TextWriter console = System.Console.Out;
+        public LevelTests(ITestOutputHelper output) { this.output = output; System.Console.SetOut(log); }
 
         /// <summary>Starts a campaign level as DifficultySelector.LoadLevel does, then loads its scene as Loading would.</summary>
         static SessionPlayer Play(Campaign campaign, int index, DifficultyLevel difficulty = DifficultyLevel.Easy)
@@ -19,21 +21,109 @@ namespace Game.Tests
             Session.RessurectMode = DefeatMode.None;
             var save = Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(campaign);
             save.DifficultyLevel = difficulty;
+            foreach (var done in CampaignSetup.Campaigns[campaign].Levels.Take(index - 1)) save.CompleteLevel(done);
             Session.CurrentLevel = CampaignSetup.Campaigns[campaign].Levels[index - 1];
             Application.LoadLevel(Session.CurrentLevel.Scene);
             Engine.RunFrame();
             return save;
         }
 
-        [Fact]
-        public void Level01_starts()
+        static void Kill(Attackable target) => target.Hit(target.MaxHP * 10, DamageEffect.None, null, null);
+
+        T Run<T>(System.Func<T> body)
         {
-            var log = new System.IO.StringWriter(); System.Console.SetOut(log);
-            try {
-            Play(Campaign.HumanCampaign, 1);
-            Engine.RunSeconds(5);
-            Assert.True(The.gameLogic.GameStarted);
-            } finally { output.WriteLine(log.ToString()); }
+            try { return body(); }
+            finally { System.Console.SetOut(console); output.WriteLine(log.ToString()); }
         }
+
+        [Fact]
+        public void Level01_is_won_by_destroying_the_enemy_main_building() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 1);
+            Engine.RunSeconds(3);
+            Assert.True(The.gameLogic.GameStarted);
+            Kill(The.Players.Computer.Main.attackable);
+            Engine.RunSeconds(6);
+            Assert.NotNull(Object.FindObjectOfType(typeof(WinScreenNew)));
+            var saved = SessionPlayer.LoadProgressRaw(string.Empty);
+            Assert.True(saved.IsLevelCompleted("level01"));
+            Assert.True(saved.IsLevelUnlocked("level02"));
+            return 0;
+        });
+
+        [Fact]
+        public void Level03_is_lost_when_the_main_building_falls_and_Prepare_leads_to_the_upgrade_screen() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(3);
+            Kill(The.Players.Human.Main.attackable);
+            Engine.RunSeconds(6);
+            var lose = (LoseScreen)Object.FindObjectOfType(typeof(LoseScreen));
+            Assert.NotNull(lose);
+            Assert.False(SessionPlayer.LoadProgressRaw(string.Empty).IsLevelCompleted("level03"));
+            UICamera.Click(lose.PrepareButton.gameObject);
+            Assert.Equal("UpgradeScreen", Session.SceneToLoad);
+            return 0;
+        });
+
+        [Fact]
+        public void Waves_spawn_and_units_fight() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 3);
+            int most = 0;
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < 40 && The.gameLogic != null; i++)
+            {
+                Engine.RunSeconds(1);
+                most = System.Math.Max(most, The.Cells.GetAllUnitsForPlayer(The.Players.Computer).Count(u => u.monster != null && !u.monster.IsHero));
+            }
+            var info = The.Players.Human.gameInfo;
+            output.WriteLine(sw.ElapsedMilliseconds + "ms most computer units: " + most + ", killed " + info.monstersKilled.Values.Sum() + " lost " + info.monstersLost.Values.Sum());
+            Assert.True(most > 0);
+            Assert.True(info.monstersKilled.Values.Sum() + info.monstersLost.Values.Sum() > 0);
+            return 0;
+        });
+
+        [Fact]
+        public void Hero_levels_up_and_picks_a_skill() => Run(() =>
+        {
+            var save = Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(2);
+            int level = save.CurrentHeroLevel;
+            save.AddExpRaw(save.GetLeftExpTillLevelup());
+            Engine.RunSeconds(1);
+            Assert.Equal(level + 1, save.CurrentHeroLevel);
+            Assert.NotNull(Object.FindObjectOfType(typeof(SkillPickPanel)));
+            return 0;
+        });
+
+        [Fact]
+        public void A_lumbermill_is_built_on_a_free_slot_for_its_price() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 2);
+            Engine.RunSeconds(2);
+            var human = The.Players.Human;
+            var button = The.gameLogic.gui.smallBuildPanels.Select(p => p.GetSmallBuildButton(BuildingRole.WoodGenerator)).First(b => b != null && b.buildingSpawn.building == null);
+            float wood = human.Resources[ResourceType.Wood];
+            Engine.RunFrame();
+            button.Activate(button.gameObject);
+            Assert.NotNull(button.buildingSpawn.building);
+            Assert.Equal(BuildingKind.Lumbermill, button.buildingSpawn.building.buildingKind);
+            Assert.True(human.Resources[ResourceType.Wood] < wood);
+            return 0;
+        });
+
+        [Fact]
+        public void Clicking_a_hero_spell_button_casts_it() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(4);
+            var button = Object.FindObjectsOfType(typeof(AbilityButton)).Cast<AbilityButton>().First(b => b.spell != null && b.spell.CanCast() && !b.spell.WantsTarget);
+            output.WriteLine("casting " + button.spell.spellKind);
+            UICamera.Click(button.gameObject);
+            Engine.RunSeconds(1);
+            Assert.Equal(1, button.spell.CastCount);
+            return 0;
+        });
     }
 }
