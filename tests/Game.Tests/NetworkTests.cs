@@ -23,10 +23,7 @@ namespace Game.Tests
         /// <summary>Starts the other game process with its own PlayerPrefs and web page; both sides' host names lead to the server stand-in and one MasterServer port.</summary>
         void StartOther(string partner = null)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";" + server.HostMapSetting;
-            free.Stop();
+            var map = "master.game.example=127.0.0.1:" + FreePort() + ";" + server.HostMapSetting;
             foreach (var pair in map.Split(';')) HostMap.Add(pair.Split('=')[0], pair.Split('=')[1]);
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + (partner == null ? "" : " partner=" + partner)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.Environment["GAME_HOSTMAP"] = map;
@@ -41,6 +38,20 @@ namespace Game.Tests
             other.BeginErrorReadLine();
             Other("wait 1", "click Skip");
         }
+
+        static int FreePort()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
+        }
+
+        /// <summary>The multiplayer menu's port field (on its connect-by-address screen) sets the port a game is then hosted on: a free one, so test runs side by side don't meet.</summary>
+        readonly string gamePort = FreePort().ToString();
+
+        string[] OtherOpensMultiplayer => new[] { "click Multiplayer", "wait 1", "click ConnectToIP", "wait 1", "type ServerPort=" + gamePort, "click Cancel", "wait 1" };
 
         public new void Dispose()
         {
@@ -91,7 +102,8 @@ namespace Game.Tests
             StartOther();
             Boot();
             OtherShows("[Multiplayer]");
-            Other("click Multiplayer", "wait 1", "click CreateGame", "wait 1", "click CreateGame");
+            Other(OtherOpensMultiplayer);
+            Other("click CreateGame", "wait 1", "click CreateGame");
             OtherShows("WaitingForPlayers");
             Click("Multiplayer");
         }
@@ -135,6 +147,7 @@ namespace Game.Tests
             {
                 Click("ConnectToIP");
                 ImGui.QueueText("ServerIP", "127.0.0.1");
+                ImGui.QueueText("ServerPort", gamePort);
                 Click("Connect");
                 Paced(() => GameHost.ScreenText().Contains("server use protocol version 11, but you - 10"));
             }
@@ -149,7 +162,9 @@ namespace Game.Tests
         {
             SignedIn(true);
             OtherShows("[Multiplayer]");
-            Other("wait 2", "click Multiplayer", "wait 1", "click QuickPlay", "wait 1", "click Play");
+            Other("wait 2");
+            Other(OtherOpensMultiplayer);
+            Other("click QuickPlay", "wait 1", "click Play");
             OtherShows("PlayersInQueue");
             Click("Multiplayer");
             Click("QuickPlay");
