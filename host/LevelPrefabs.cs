@@ -39,8 +39,9 @@ namespace Host
         /// <summary>Children a UI script finds by name (Transform.FindChild), per script: path[:Script,Script].</summary>
         static readonly Dictionary<string, string> Trees = new Dictionary<string, string>
         {
-            ["SmallUpgradeButton"] = "LoadingFill:UIFilledSprite Life:UIFilledSprite Image:UISprite Border:UISprite BorderBG:UISprite Enqued Price Level/InfoLabel:UILabel UpgradeLabel:UILabel,UILocalize",
-            ["SmallBuildButton"] = "Image:UISprite Border:UISlicedSprite BorderBG:UISlicedSprite Life:UIFilledSprite Enqued Resleft:UILabel Price:UILabel",
+            ["SmallUpgradeButton"] = ".:BoxCollider LoadingFill:UIFilledSprite Life:UIFilledSprite Image:UISprite Border:UISprite BorderBG:UISprite Enqued Price Level/InfoLabel:UILabel UpgradeLabel:UILabel,UILocalize",
+            ["SmallBuildButton"] = ".:BoxCollider Image:UISprite Border:UISlicedSprite BorderBG:UISlicedSprite Life:UIFilledSprite Enqued Resleft:UILabel Price:UILabel",
+            ["skillUpgradeButtonPrefab"] = ".:SkillUpgradeButton,BoxCollider",
             ["SkillPickPanel"] = "InnerPanel/Close:BoxCollider Header/Name:UILabel InnerPanel/Footer/Level:UILabel InnerPanel/Footer/SkillPoints:UILabel",
             ["LevelUpParticlesMeshPrefab"] = ".:TweenScale",
             ["LoseScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
@@ -57,6 +58,9 @@ namespace Host
             ["AbilityButton"] = ".:BoxCollider,UIButton,UIButtonScale ShortCutPanel/KeycodeLabel:UILabel Price/Crystal/Label:UILabel Price/Wood/Label:UILabel Price/Energy/Label:UILabel Price/Bullets/Label:UILabel Price/Gold/Label:UILabel",
         };
 
+        /// <summary>Button scripts whose prefab holds a UIButtonMessage sending Activate(gameObject) to the button on click.</summary>
+        static readonly string[] Messages = { "SmallBuildButton", "SmallUpgradeButton", "SkillUpgradeButton" };
+
         /// <summary>The inspector lists of GameLogic.prefabConfig, built once per engine run.</summary>
         public static GameObject Config;
 
@@ -69,7 +73,7 @@ namespace Host
             Set(pc, "Spells", Kinds<SpellKind>().Select(SpellPrefab).ToList());
             Set(pc, "DamageEffects", Kinds<DamageEffect>().Where(e => e != DamageEffect.AnyDamage && e != DamageEffect.Any)
                 .Select(e => UI(Prefab(e + "Effect", "ParticleSystem"), "SimpleDamageEffects", ("DamageEffect", e))).ToList());
-            Set(pc, "DialogFaces", Kinds<MonsterKind>().Select(k => k.ToString().ToLower() + "-monster-icon300").Concat(new[] { "left", "right" })
+            Set(pc, "DialogFaces", Kinds<MonsterKind>().Select(k => k.ToString().ToLower() + "-monster-icon300").Concat(Enum.GetNames(typeof(SkillKind))).Concat(new[] { "left", "right" })
                 .Select(n => new Texture2D(2, 2) { name = n }).ToList());
             Set(pc, "MusicTracks", Kinds<MusicTrackKind>().Select(k => Add(Prefab(k + "Music"), "MusicConfig", ("TrackKind", k))).ToList());
             Set(pc, "Popups", typeof(IngamePopup).Assembly.GetTypes().Where(t => typeof(IngamePopup).IsAssignableFrom(t) && !t.IsAbstract)
@@ -176,6 +180,7 @@ namespace Host
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(c) == null)
                         f.SetValue(c, Default(f.FieldType, f.Name, c.gameObject, depth, 0));
             if (depth >= 0) Tree(c.gameObject, c.GetType().Name);
+            if (Messages.Contains(c.GetType().Name)) Add(c.gameObject, "UIButtonMessage", ("target", c.gameObject), ("functionName", "Activate"));
             return c;
         }
 

@@ -91,22 +91,29 @@ namespace Game.Tests
             Engine.RunSeconds(2);
             int level = save.CurrentHeroLevel;
             save.AddExpRaw(save.GetLeftExpTillLevelup());
-            Engine.RunSeconds(1);
+            Engine.RunSeconds(2);
             Assert.Equal(level + 1, save.CurrentHeroLevel);
             Assert.NotNull(Object.FindObjectOfType(typeof(SkillPickPanel)));
+            int points = save.CurrentSkillPoints;
+            var skill = Object.FindObjectsOfType(typeof(SkillUpgradeButton)).Cast<SkillUpgradeButton>().First(b => b.collider.enabled);
+            UICamera.Click(skill.gameObject);
+            Assert.Equal(points - 1, save.CurrentSkillPoints);
             return 0;
         });
 
         [Fact]
         public void A_lumbermill_is_built_on_a_free_slot_for_its_price() => Run(() =>
         {
-            Play(Campaign.HumanCampaign, 2);
-            Engine.RunSeconds(2);
+            Play(Campaign.HumanCampaign, 3);
             var human = The.Players.Human;
-            var button = The.gameLogic.gui.smallBuildPanels.Select(p => p.GetSmallBuildButton(BuildingRole.WoodGenerator)).First(b => b != null && b.buildingSpawn.building == null);
+            SmallBuildButton button = null;
+            for (int i = 0; i < 60 && button == null; i++)
+            {
+                Engine.RunSeconds(0.5f);
+                button = The.gameLogic.gui.smallBuildPanels.Select(p => p.GetSmallBuildButton(BuildingRole.WoodGenerator)).FirstOrDefault(b => b != null && NGUITools.GetActive(b.gameObject));
+            }
             float wood = human.Resources[ResourceType.Wood];
-            Engine.RunFrame();
-            button.Activate(button.gameObject);
+            UICamera.Click(button.gameObject);
             Assert.NotNull(button.buildingSpawn.building);
             Assert.Equal(BuildingKind.Lumbermill, button.buildingSpawn.building.buildingKind);
             Assert.True(human.Resources[ResourceType.Wood] < wood);

@@ -1,4 +1,4 @@
-// Stand-ins for NGUI's interaction controls (button colour, checkbox, slider, popup list, input, text list, keys, tooltip, cursor, typewriter): they hold their state and notify by message as NGUI does, written from src/'s calls.
+// Stand-ins for NGUI's interaction controls (button colour, button message, checkbox, slider, popup list, input, text list, keys, tooltip, cursor, typewriter): they hold their state and notify by message as NGUI does, written from src/'s calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,6 +52,18 @@ public class UIButtonColor : MonoBehaviour
 public class UIButtonScale : MonoBehaviour { }
 
 public class UIImageButton : MonoBehaviour { }
+
+public class UIButtonMessage : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnPress, OnRelease }
+	public GameObject target;
+	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+
+	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
+	void OnPress(bool isPressed) { if (enabled && trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
+	void Send() { if (!string.IsNullOrEmpty(functionName)) (target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver); }
+}
 
 public class UIButtonKeys : MonoBehaviour
 {
