@@ -123,6 +123,7 @@ namespace Host
             foreach (var (anchor, panels) in new[] { ("AnchorBottomLeft", "PanelBottomLeft"), ("AnchorBottomRight", "PanelBottomRight"), ("AnchorBottom", "PanelBottom"),
                 ("AnchorTopLeft", "PanelTopLeft"), ("AnchorTopRight", "PanelTopRight"), ("AnchorTop", "PanelTop"), ("AnchorCenter", "PanelCenter PanelCenterNoResize") })
                 foreach (var panel in panels.Split(' ')) Obj(panel, (anchors.transform.Find(anchor) ?? Obj(anchor, anchors.transform, "UIAnchor").transform), "UIPanel");
+            Obj("Tooltip", anchors.transform.Find("AnchorTop/PanelTop"), "UILabel");
             var box = Prefab("MessageBox");
             Obj("Text", box.transform, "UILabel");
             var gbp = Ser(Add(go, "GuiBasePrefabs", ("uiRoot2D", root2D.GetComponent<UIRoot>()), ("MessageBox", box.transform)));

@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
@@ -132,5 +133,41 @@ namespace Game.Tests
             Assert.Equal(1, button.spell.CastCount);
             return 0;
         });
+    }
+
+    /// <summary>The campaign as a new player passes it, signed in at the game server's stand-in (lives gate each level).</summary>
+    public class CampaignFlowTests : ServerTest
+    {
+        [Fact]
+        public void A_new_player_plays_level01_from_the_menu_wins_and_continues_towards_level02()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u30");
+            var service = Session.IntegrationService;
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+            NewProfile();
+            Until(() => Application.loadedLevelName == "level01comix" && Screen("[Skip]"));
+            GameHost.Click("Skip");
+            Until(() => Application.loadedLevelName == "level01" && The.gameLogic != null && The.gameLogic.GameStarted);
+            Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+
+            The.Players.Computer.Main.attackable.Hit(The.Players.Computer.Main.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            Until(() => Object.FindObjectOfType(typeof(WinScreenNew)) != null);
+            var win = (WinScreenNew)Object.FindObjectOfType(typeof(WinScreenNew));
+            Wait(2);
+            UICamera.Click(NGUITools.GetActive(win.rewardButton) ? win.rewardButton : win.shareButtonBig);
+            // Each new-items window closes with its close (or share) button.
+            var closed = new System.Collections.Generic.HashSet<WinScreenNewBuildings>();
+            Until(() =>
+            {
+                var items = (WinScreenNewBuildings)Object.FindObjectOfType(typeof(WinScreenNewBuildings));
+                if (items != null && closed.Add(items)) UICamera.Click(NGUITools.GetActive(items.CloseButton.gameObject) ? items.CloseButton.gameObject : items.shareButton);
+                return Object.FindObjectOfType(typeof(DifficultySelector)) != null || Application.loadedLevelName != "level01";
+            });
+            var selector = (DifficultySelector)Object.FindObjectOfType(typeof(DifficultySelector));
+            if (selector != null) UICamera.Click(selector.normalButton.gameObject);
+            Until(() => Application.loadedLevelName == "Loading");
+            Assert.Equal("level02", Session.CurrentLevel.Name);
+        }
     }
 }
