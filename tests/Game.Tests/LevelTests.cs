@@ -139,7 +139,7 @@ namespace Game.Tests
     public class CampaignFlowTests : ServerTest
     {
         [Fact]
-        public void A_new_player_plays_level01_from_the_menu_wins_and_continues_towards_level02()
+        public void A_new_player_plays_level01_from_the_menu_wins_and_goes_on_to_level02()
         {
             Partner(PartnerKind.Inbox);
             Boot("u30");
@@ -168,6 +168,9 @@ namespace Game.Tests
             if (selector != null) UICamera.Click(selector.normalButton.gameObject);
             Until(() => Application.loadedLevelName == "Loading");
             Assert.Equal("level02", Session.CurrentLevel.Name);
+            Wait(1);
+            GameHost.Key(new[] { "Space" });
+            Until(() => Application.loadedLevelName == "level02");
         }
     }
 }
