@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
@@ -91,22 +92,29 @@ namespace Game.Tests
             Engine.RunSeconds(2);
             int level = save.CurrentHeroLevel;
             save.AddExpRaw(save.GetLeftExpTillLevelup());
-            Engine.RunSeconds(1);
+            Engine.RunSeconds(2);
             Assert.Equal(level + 1, save.CurrentHeroLevel);
             Assert.NotNull(Object.FindObjectOfType(typeof(SkillPickPanel)));
+            int points = save.CurrentSkillPoints;
+            var skill = Object.FindObjectsOfType(typeof(SkillUpgradeButton)).Cast<SkillUpgradeButton>().First(b => b.collider.enabled);
+            UICamera.Click(skill.gameObject);
+            Assert.Equal(points - 1, save.CurrentSkillPoints);
             return 0;
         });
 
         [Fact]
         public void A_lumbermill_is_built_on_a_free_slot_for_its_price() => Run(() =>
         {
-            Play(Campaign.HumanCampaign, 2);
-            Engine.RunSeconds(2);
+            Play(Campaign.HumanCampaign, 3);
             var human = The.Players.Human;
-            var button = The.gameLogic.gui.smallBuildPanels.Select(p => p.GetSmallBuildButton(BuildingRole.WoodGenerator)).First(b => b != null && b.buildingSpawn.building == null);
+            SmallBuildButton button = null;
+            for (int i = 0; i < 60 && button == null; i++)
+            {
+                Engine.RunSeconds(0.5f);
+                button = The.gameLogic.gui.smallBuildPanels.Select(p => p.GetSmallBuildButton(BuildingRole.WoodGenerator)).FirstOrDefault(b => b != null && NGUITools.GetActive(b.gameObject));
+            }
             float wood = human.Resources[ResourceType.Wood];
-            Engine.RunFrame();
-            button.Activate(button.gameObject);
+            UICamera.Click(button.gameObject);
             Assert.NotNull(button.buildingSpawn.building);
             Assert.Equal(BuildingKind.Lumbermill, button.buildingSpawn.building.buildingKind);
             Assert.True(human.Resources[ResourceType.Wood] < wood);
@@ -125,5 +133,44 @@ namespace Game.Tests
             Assert.Equal(1, button.spell.CastCount);
             return 0;
         });
+    }
+
+    /// <summary>The campaign as a new player passes it, signed in at the game server's stand-in (lives gate each level).</summary>
+    public class CampaignFlowTests : ServerTest
+    {
+        [Fact]
+        public void A_new_player_plays_level01_from_the_menu_wins_and_goes_on_to_level02()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u30");
+            var service = Session.IntegrationService;
+            Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+            NewProfile();
+            Until(() => Application.loadedLevelName == "level01comix" && Screen("[Skip]"));
+            GameHost.Click("Skip");
+            Until(() => Application.loadedLevelName == "level01" && The.gameLogic != null && The.gameLogic.GameStarted);
+            Assert.Equal(RubySetup.MaxLives - 1, service.Get(WealthType.LIVES));
+
+            The.Players.Computer.Main.attackable.Hit(The.Players.Computer.Main.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            Until(() => Object.FindObjectOfType(typeof(WinScreenNew)) != null);
+            var win = (WinScreenNew)Object.FindObjectOfType(typeof(WinScreenNew));
+            Wait(2);
+            UICamera.Click(NGUITools.GetActive(win.rewardButton) ? win.rewardButton : win.shareButtonBig);
+            // Each new-items window closes with its close (or share) button.
+            var closed = new System.Collections.Generic.HashSet<WinScreenNewBuildings>();
+            Until(() =>
+            {
+                var items = (WinScreenNewBuildings)Object.FindObjectOfType(typeof(WinScreenNewBuildings));
+                if (items != null && closed.Add(items)) UICamera.Click(NGUITools.GetActive(items.CloseButton.gameObject) ? items.CloseButton.gameObject : items.shareButton);
+                return Object.FindObjectOfType(typeof(DifficultySelector)) != null || Application.loadedLevelName != "level01";
+            });
+            var selector = (DifficultySelector)Object.FindObjectOfType(typeof(DifficultySelector));
+            if (selector != null) UICamera.Click(selector.normalButton.gameObject);
+            Until(() => Application.loadedLevelName == "Loading");
+            Assert.Equal("level02", Session.CurrentLevel.Name);
+            Wait(1);
+            GameHost.Key(new[] { "Space" });
+            Until(() => Application.loadedLevelName == "level02");
+        }
     }
 }
