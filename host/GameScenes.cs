@@ -50,31 +50,7 @@ namespace Host
             Localization = Prefab("Localization");
             Add(Localization, "CustomLocalization", ("ProjectConfig", ProjectConfig),
                 ("languages", new[] { "English", "Russian", "Chinese" }.Select(n => new TextAsset { name = n }).ToArray()));
-            Resources.Register("ui/UIRoot", UIRoot());
             Resources.Register("InvisibleRegion", Prefab("InvisibleRegion", "Assets.game.InvisibleRegion"));
-        }
-
-        /// <summary>The NGUI root: 2D root, its camera and the anchored panels GuiBasePrefabs looks up by name.</summary>
-        static GameObject UIRoot()
-        {
-            var root = Prefab("UIRoot");
-            var prefabs = Add(root, "GuiBasePrefabs");
-            foreach (var f in prefabs.GetType().GetFields().Where(f => f.FieldType == typeof(UIFont)))
-                Set(prefabs, f.Name, Obj(f.Name, root.transform, "UIFont"));
-            var box = Prefab("MessageBox");
-            Obj("Text", box.transform, "UILabel");
-            Set(prefabs, "MessageBox", box.transform);
-            var ui2D = Obj("UIRoot2D", root.transform, "UIRoot");
-            Set(prefabs, "uiRoot2D", ui2D);
-            var anchors = Obj("Anchors", Obj("NGUICamera", ui2D.transform, "Camera", "UICamera").transform).transform;
-            foreach (var a in new[] { "BottomLeft", "BottomRight", "TopLeft", "TopRight", "Top" })
-                Obj("Panel" + a, Obj("Anchor" + a, anchors).transform, "UIPanel");
-            Obj("PanelBottom", Obj("AnchorBottom", anchors).transform, "UIPanel");
-            var center = Obj("AnchorCenter", anchors).transform;
-            Obj("PanelCenter", center, "UIPanel");
-            Obj("PanelCenterNoResize", center, "UIPanel");
-            Obj("Tooltip", anchors.Find("AnchorTop/PanelTop"), "UILabel");
-            return root;
         }
     }
 

@@ -18,7 +18,6 @@ namespace Host
         public static void Register()
         {
             localization = Prefab("Localization", "Localization");
-            if ((Resources.Load("ui/UIRoot") as GameObject)?.GetComponent(Type("GuiBasePrefabs")) == null) Resources.Register("ui/UIRoot", UIRootPrefab());
             // Per comic, the page of each frame and of each bubble (by index).
             Scenes.Register("level01comix", () => Comic("Level01Comixx", "0000011112", "0111111221"));
             Scenes.Register("level04comix", () => Comic("Level04Comix", "0000", "000000"));
@@ -26,19 +25,6 @@ namespace Host
             Scenes.Register("HumanFinishComix", () => Comic("HumanFinishComixScript", "0000111", "0000001111"));
             Scenes.Register("UpgradeScreen", UpgradeScreen);
             Scenes.Register("FinalScreen", FinalScreen);
-        }
-
-        /// <summary>The 2D UI root: camera, anchors and panels that GuiBasePrefabs looks up; no 3D root.</summary>
-        public static GameObject UIRootPrefab()
-        {
-            var root = Prefab("UIRoot");
-            Tree(root, "UIRoot2D:UIRoot", "UIRoot2D/NGUICamera:Camera");
-            foreach (var p in new[] { "BottomLeft/PanelBottomLeft", "BottomRight/PanelBottomRight", "Bottom/PanelBottom", "TopLeft/PanelTopLeft",
-                         "TopRight/PanelTopRight", "Top/PanelTop", "Center/PanelCenter", "Center/PanelCenterNoResize" })
-                Tree(root, "UIRoot2D/NGUICamera/Anchors/Anchor" + p + ":UIPanel");
-            Tree(root, "MessageBox/Text:UILabel");
-            Wire(root, "GuiBasePrefabs", ("uiRoot2D", root.transform.Find("UIRoot2D").gameObject), ("uiRoot3D", null), ("PanelCenter3D", null), ("PopupPanel", null), ("PopupPanelNoResize", null));
-            return root;
         }
 
         static void Common() => Add(Obj("CommonScript"), "CommonScript", ("Localization", localization));
