@@ -1,0 +1,92 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Hosting;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The rules a level rests on: damage after armour and kill rewards, win rewards per difficulty, the hero's death.</summary>
+    public class LevelRulesTests : GameTest
+    {
+        static SessionPlayer Play(Campaign campaign, int index, DifficultyLevel difficulty)
+        {
+            Session.GameType = GameType.Campaign;
+            Session.IntegrationService = null;
+            Session.RessurectMode = DefeatMode.None;
+            var save = Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(campaign);
+            save.DifficultyLevel = difficulty;
+            foreach (var done in CampaignSetup.Campaigns[campaign].Levels.Take(index - 1)) save.CompleteLevel(done);
+            Session.CurrentLevel = CampaignSetup.Campaigns[campaign].Levels[index - 1];
+            Application.LoadLevel(Session.CurrentLevel.Scene);
+            Engine.RunFrame();
+            return save;
+        }
+
+        [Fact]
+        public void A_hit_takes_damage_less_armour_and_a_kill_gives_the_killer_experience()
+        {
+            var save = Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
+            Monster enemy = null;
+            for (int i = 0; i < 40 && enemy == null; i++)
+            {
+                Engine.RunSeconds(1);
+                enemy = The.Cells.GetAllUnitsForPlayer(The.Players.Computer).Select(u => u.monster).FirstOrDefault(m => m != null && !m.IsHero && m.attackable.IsAlive());
+            }
+            var human = The.Players.Human;
+            var attack = human.Hero.SpellContainer.DefaultSpell;
+            var target = enemy.attackable;
+            target.SetArmor(0);
+            float bare = attack.GetDamage(target);
+            target.SetArmor(2);
+            float damage = attack.GetDamage(target);
+            Assert.Equal(bare - 2, damage, 3);
+            float hp = target.HP;
+            target.Hit(damage, DamageEffect.None, human.Hero.attackable, human);
+            target.ApplyHit();
+            Assert.Equal(hp - damage, target.HP, 3);
+
+            int exp = save.CurrentExperience, killed = human.gameInfo.monstersKilled.Values.Sum();
+            target.Hit(target.MaxHP * 10, DamageEffect.None, human.Hero.attackable, human);
+            Engine.RunSeconds(1);
+            Assert.False(target.IsAlive());
+            Assert.Equal(killed + 1, human.gameInfo.monstersKilled.Values.Sum());
+            Assert.True(save.CurrentExperience > exp);
+        }
+
+        [Fact]
+        public void A_win_pays_the_configured_gold_and_stars_and_more_on_hard()
+        {
+            int Win(DifficultyLevel difficulty)
+            {
+                var save = Play(Campaign.HumanCampaign, 3, difficulty);
+                Engine.RunSeconds(2);
+                int gold = (int)save.Gold[Campaign.HumanCampaign];
+                Session.SessionWin();
+                var level = Session.CurrentLevel;
+                Assert.Equal(level.GetWinGoldOnce(difficulty), save.gameInfo.lastWinGoldOnce);
+                Assert.Equal(level.GetWinGoldEveryWin(difficulty), save.gameInfo.lastWinGoldEveryWin);
+                Assert.Equal(gold + save.gameInfo.lastWinGoldOnce + save.gameInfo.lastWinGoldEveryWin, (int)save.Gold[Campaign.HumanCampaign]);
+                Assert.Equal(Session.ToStars(difficulty), save.gameInfo.RewardStars);
+                return (int)save.Gold[Campaign.HumanCampaign] - gold;
+            }
+            Assert.True(Win(DifficultyLevel.Hard) > Win(DifficultyLevel.Easy));
+        }
+
+        [Fact]
+        public void The_heros_death_with_the_main_building_standing_offers_resurrection_and_declining_loses()
+        {
+            Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
+            Engine.RunSeconds(3);
+            var hero = The.Players.Human.Hero.attackable;
+            hero.Hit(hero.MaxHP * 10, DamageEffect.None, null, null);
+            Engine.RunSeconds(4);
+            var prelose = (PreloseScreen)Object.FindObjectOfType(typeof(PreloseScreen));
+            Assert.NotNull(prelose);
+            Assert.Null(Object.FindObjectOfType(typeof(LoseScreen)));
+            Assert.True(Building.IsAlive(The.Players.Human.Main));
+            UICamera.Click(prelose.buttonMap);
+            Engine.RunSeconds(4);
+            Assert.NotNull(Object.FindObjectOfType(typeof(LoseScreen)));
+        }
+    }
+}
