@@ -15,7 +15,7 @@ namespace Game.Tests
         public LevelTests(ITestOutputHelper output) { this.output = output; System.Console.SetOut(log); }
 
         /// <summary>Starts a campaign level as DifficultySelector.LoadLevel does, then loads its scene as Loading would.</summary>
-        static SessionPlayer Play(Campaign campaign, int index, DifficultyLevel difficulty = DifficultyLevel.Easy)
+        internal static SessionPlayer Play(Campaign campaign, int index, DifficultyLevel difficulty = DifficultyLevel.Easy)
         {
             Session.GameType = GameType.Campaign;
             Session.IntegrationService = null;

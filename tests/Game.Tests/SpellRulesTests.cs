@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Hosting;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Spells cast by units on a level: range and target choice.</summary>
+    public class SpellRulesTests : GameTest
+    {
+        static Monster Unit(PlayerClass side, MonsterKind kind, Monster from = null, float distance = 0)
+        {
+            var unit = The.gameLogic.AddMonster(side, kind, idle: true, checkAllowSpawn: false);
+            if (from != null) unit.graphTraveler.SetGraphPosition(from.graphTraveler.GetShiftedPosition(distance, from.graphTraveler.graphPosition.GetDirection()));
+            return unit;
+        }
+
+        static Attackable BestVictim(Spell spell) => (Attackable)typeof(Spell).GetMethod("GetBestVictim", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(spell, null);
+
+        [Fact]
+        public void An_attack_picks_the_nearer_enemy_in_range_and_none_out_of_range()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var caster = Unit(The.Players.Human, MonsterKind.RevoGirl);
+            var attack = caster.SpellContainer.DefaultSpell;
+            var near = Unit(The.Players.Computer, MonsterKind.RevoGirl, caster, 3);
+            var far = Unit(The.Players.Computer, MonsterKind.RevoGirl, caster, 5);
+            var away = Unit(The.Players.Computer, MonsterKind.RevoGirl, caster, attack.config.AttackRange + 4);
+            Engine.RunFrame();
+
+            Assert.True(attack.IsInRangeAndVision(far.attackable));
+            Assert.False(attack.IsInRange(away.attackable));
+            Assert.Same(near.attackable, BestVictim(attack));
+            near.attackable.Hit(near.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            far.attackable.Hit(far.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            Engine.RunFrame();
+            Assert.Null(BestVictim(attack));
+        }
+    }
+}
