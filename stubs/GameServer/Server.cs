@@ -1,4 +1,4 @@
-// Stand-in for the game's REST server, its lobby list, the asset-bundle hosts and the statistics logger, written from the client's calls: state in memory, replies signed as the client checks them, billing unpaid.
+// Stand-in for the game's REST server, its lobby list, the asset-bundle hosts, the benchmark results page and the statistics logger, written from the client's calls: state in memory, replies signed as the client checks them, billing unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,11 +26,11 @@ namespace GameServer
 
     public class Server : IDisposable
     {
-        public static readonly string[] WebHosts = { "studio.example", "dir.game.example", "cdn-fast.example", "mirror-fast.example", "cdn-slow.example", "mirror-slow.example", "mirror2-fast.example", "mirror2-slow.example" };
+        public static readonly string[] WebHosts = { "studio.example", "dir.game.example", "cdn-fast.example", "mirror-fast.example", "cdn-slow.example", "mirror-slow.example", "mirror2-fast.example", "mirror2-slow.example", "game.example" };
         public const string Lobby = "http://studio.example:8080/adlobby1";
         public readonly object Gate = new object();
         public readonly List<Account> Accounts = new List<Account>();
-        public readonly List<string> Statistics = new List<string>(), Requests = new List<string>();
+        public readonly List<string> Statistics = new List<string>(), Requests = new List<string>(), Benchmarks = new List<string>();
         public readonly List<JsonObject> Chat = new List<JsonObject>();
         public readonly List<(JsonObject payment, Account payer)> Payments = new List<(JsonObject, Account)>();
         public double LifeIncomeDelay = 30 * 60;
@@ -113,6 +113,12 @@ namespace GameServer
                         reply = context.Request.Headers["sig"] != Md5("REQUEST_SIGNING_SALT" + body + "!!-00" + r) ? Error(403, "WrongRequestSignature")
                             : Rest(path.Substring(rest + 6), body.Length > 0 ? JsonNode.Parse(body) : new JsonObject(), Accounts.FirstOrDefault(a => a.Token == context.Request.Headers["loginToken"]));
                     context.Response.Headers["SIG"] = Md5((SignRepliesWrong ? "" : "s-((") + reply + "RESPONSE_SIGNING_SALT" + "rD" + r);
+                }
+                else if (path == "/benchmark/benchmark.php")
+                {
+                    Console.WriteLine("benchmark: " + context.Request.Url.Query);
+                    lock (Gate) Benchmarks.Add(context.Request.Url.Query);
+                    reply = "Benchmark results saved";
                 }
                 else if (!path.EndsWith(".unity3d"))
                     context.Response.StatusCode = 404;
