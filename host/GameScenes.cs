@@ -27,6 +27,7 @@ namespace Host
             RegisterResources();
             MenuScenes.Register();
             LevelScenes.Register();
+            SkirmishScenes.Register();
             ScreenScenes.Register();
         }
 

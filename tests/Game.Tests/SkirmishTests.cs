@@ -4,82 +4,85 @@ using Host;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-    public class SkirmishTests : GameTest
+    /// <summary>Skirmish against the AI from the main menu, and the developer Tests scenes (benchmark, bot wars, all units, stability).</summary>
+    public class SkirmishTests : ServerTest
     {
-        readonly ITestOutputHelper output;
-        public SkirmishTests(ITestOutputHelper output) { this.output = output; GlobalSetup.Developer = false; }
+        public SkirmishTests() { GlobalSetup.Developer = false; }
 
-        static bool Screen(string text) => GameHost.ScreenText().Contains(text);
+        static T[] All<T>() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+
+        static void Start(string scene, params string[] clicks)
+        {
+            MenuTests.Boot();
+            foreach (var c in clicks)
+                if (c.StartsWith("key ")) GameHost.Key(c.Substring(4).Split(' '));
+                else GameHost.Click(c);
+            Until(() => Application.loadedLevelName == scene && The.gameLogic != null && The.gameLogic.GameStarted);
+        }
 
         [Fact]
-        public void Explore_skirmish()
+        public void Skirmish_from_the_menu_plays_against_the_AI_and_ends_when_a_main_building_falls()
         {
-            var log = new System.IO.StringWriter(); Console.SetOut(log);
-            try
-            {
-                MenuTests.Boot();
-                GameHost.Click("Skirmish");
-                GameHost.Click("Small");
-                GameHost.Click("Easy");
-                GameHost.Click("StartPlay");
-                var t0 = DateTime.Now;
-                for (int i = 0; i < 2000 && !(Application.loadedLevelName == "Small" && The.gameLogic != null && The.gameLogic.GameStarted); i++) Engine.RunFrame();
-                output.WriteLine("loaded " + Application.loadedLevelName + " " + (DateTime.Now - t0));
-                t0 = DateTime.Now;
-                Engine.RunSeconds(20);
-                output.WriteLine("20s in " + (DateTime.Now - t0));
-                output.WriteLine("AI " + (The.Players.Computer.skirmishAI != null) + " buildings " + string.Join(",", UnityEngine.Object.FindObjectsOfType(typeof(Building)).Cast<Building>().Select(b => b.attackable.player.player + ":" + b.buildingRole + ":" + b.state)));
-                output.WriteLine("monsters " + string.Join(",", UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Select(b => b.attackable.player.player + ":" + b.MonsterKind)));
-                var ai = The.Players.Computer.skirmishAI;
-                foreach (var f in ai.GetType().GetFields(System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance))
-                {
-                    var v = f.GetValue(ai);
-                    output.WriteLine(f.Name + " = " + (v is System.Collections.IDictionary d ? string.Join(";", d.Keys.Cast<object>().Select(k => k + ":" + d[k])) : v is System.Collections.IEnumerable e && !(v is string) ? string.Join(";", e.Cast<object>()) : v));
-                }
-                output.WriteLine("res " + The.Players.Computer.Resources[ResourceType.Wood] + " spawns " + string.Join(";", The.gameLogic.buildingSpawns.Select(b => b.transform.position.x + " vis=" + The.Players.Computer.Vision.IsVisible(b) + " now=" + b.IsAllowedToBuidNow(BuildingRole.WoodGenerator, The.Players.Computer))));
-                var main = The.Players.Human.Main;
-                main.attackable.Hit(1e6f, DamageEffect.None);
-                Engine.RunSeconds(3);
-                output.WriteLine(GameHost.ScreenText());
-            }
-            finally { output.WriteLine(log.ToString()); }
+            Start("Small", "Skirmish", "Human", "Small", "Easy", "StartPlay");
+            Assert.Equal(GameType.Skirmish, Session.GameType);
+            Assert.Equal(Race.Human, The.Players.Human.Race);
+            Assert.NotNull(The.Players.Computer.skirmishAI);
+            Engine.RunSeconds(60);
+            Assert.Contains(All<Building>(), b => b.attackable.player == The.Players.Computer && b.buildingRole != BuildingRole.Main);
+            The.Players.Human.Main.attackable.Hit(The.Players.Human.Main.attackable.HP, DamageEffect.None);
+            Engine.RunSeconds(3);
+            Assert.True(The.gameLogic.GameEnded);
+            Assert.NotEmpty(All<LoseScreen>());
+        }
+
+        [Fact]
+        public void BotWars_plays_AI_against_AI_until_a_main_building_falls()
+        {
+            Start("BotWars2", "Options", "key LeftControl LeftShift LeftAlt F12", "Tests", "BotWars");
+            GlobalSetup.Developer = false;
+            Assert.Equal(PlayerControl.Computer, The.Players.Human.Control);
+            Engine.RunSeconds(30);
+            Assert.All(new[] { The.Players.Human, The.Players.Computer }, p => Assert.Contains(All<Monster>(), m => m.attackable.player == p && !m.IsHero));
+            var main = The.Players.Computer.Main.attackable;
+            main.Hit(main.HP, DamageEffect.None);
+            Engine.RunSeconds(2);
+            Assert.False(Building.IsAlive(The.Players.Computer.Main));
+            Assert.True(Building.IsAlive(The.Players.Human.Main));
+        }
+
+        [Fact]
+        public void Benchmark_sends_its_mark_to_the_results_page_and_shows_it()
+        {
+            Start("Benchmark2", "Options", "key LeftControl LeftShift LeftAlt F12", "Tests", "Benchmark");
+            GlobalSetup.Developer = false;
+            Engine.FrameDeltaTime = 0.2f;
+            try { Wait(200, () => { lock (server.Gate) return server.Benchmarks.Count > 0; }); }
+            finally { Engine.FrameDeltaTime = 0.05f; }
+            lock (server.Gate) Assert.Matches("mark=-?\\d+&fails=\\d+//\\d+", server.Benchmarks.Single());
+            Wait(5, () => Screen("Benchmark results saved"));
+            Assert.True(Screen("Mark: "));
         }
 
         [Theory]
-        [InlineData("Benchmark", "Benchmark2", 150)]
-        [InlineData("BotWars", "BotWars2", 60)]
-        [InlineData("AllUnits", "AllUnits", 5)]
-        [InlineData("Stability", "StabilityTest", 10)]
-        public void Explore_tests(string button, string scene, float secs)
+        [InlineData("AllUnits", "AllUnits")]
+        [InlineData("Stability", "StabilityTest")]
+        public void Test_scenes_line_up_their_units(string button, string scene)
         {
-            var log = new System.IO.StreamWriter("/tmp/sk/live-" + button + ".txt") { AutoFlush = true }; Console.SetOut(log);
-            try
+            Start(scene, "Options", "key LeftControl LeftShift LeftAlt F12", "Tests", button);
+            GlobalSetup.Developer = false;
+            Engine.RunSeconds(3);
+            var kinds = All<Monster>().Where(m => m.attackable.player == The.Players.Computer).GroupBy(m => m.MonsterKind).ToList();
+            if (scene == "AllUnits") Assert.True(kinds.Count > 10 && kinds.All(k => k.Count() == 1));
+            else
             {
-                var dbg = typeof(Engine).Assembly.GetType("UnityEngine.Runtime").GetField("Dbg");
-                new System.Threading.Thread(() => { for (int q = 0; q < 200; q++) { System.Threading.Thread.Sleep(1000); Console.WriteLine("DBG " + dbg.GetValue(null)); } }) { IsBackground = true }.Start();
-                MenuTests.Boot();
-                GameHost.Click("Options");
-                GameHost.Key(new[] { "LeftControl", "LeftShift", "LeftAlt", "F12" });
-                GameHost.Click("Tests");
-                GameHost.Click(button);
-                var t0 = DateTime.Now;
-                for (int i = 0; i < 2000 && !(Application.loadedLevelName == scene && The.gameLogic != null && The.gameLogic.GameStarted); i++) Engine.RunFrame();
-                output.WriteLine("loaded " + Application.loadedLevelName + " " + Session.GameType + " " + (DateTime.Now - t0));
-                t0 = DateTime.Now;
-                for (int k = 0; k < secs / 10; k++)
-                {
-                    for (int f = 0; f < 200; f++) { Engine.RunFrame(); Console.WriteLine("frame t=" + Time.time); }
-                    output.WriteLine(k + " buildings " + string.Join(",", UnityEngine.Object.FindObjectsOfType(typeof(Building)).Cast<Building>().Select(b => b.attackable.player.player + ":" + b.buildingRole + ":" + b.state)));
-                    output.WriteLine("monsters " + UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Length + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType(typeof(Monster)).Cast<Monster>().Select(b => b.attackable.player.player + ":" + b.MonsterKind).Distinct()));
-                }
-                output.WriteLine(secs + "s in " + (DateTime.Now - t0));
-                output.WriteLine(GameHost.ScreenText());
+                Assert.Equal(30, kinds.Single(k => k.Key == MonsterKind.SteamHero).Count());
+                GameHost.Key(new[] { "Space" });
+                Engine.RunSeconds(3);
+                Assert.Equal(30, All<Monster>().Count(m => m.MonsterKind == MonsterKind.RevoGirl));
             }
-            finally { GlobalSetup.Developer = false; output.WriteLine(log.ToString()); }
         }
     }
 }
