@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -22,10 +23,7 @@ namespace Game.Tests
         /// <summary>Starts the other game process with its own PlayerPrefs and web page; both sides' host names lead to the server stand-in and one MasterServer port.</summary>
         void StartOther(string partner = null)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            var map = "master.game.example=127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + ";" + server.HostMapSetting;
-            free.Stop();
+            var map = "master.game.example=127.0.0.1:" + FreePort() + ";" + server.HostMapSetting;
             foreach (var pair in map.Split(';')) HostMap.Add(pair.Split('=')[0], pair.Split('=')[1]);
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + (partner == null ? "" : " partner=" + partner)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.Environment["GAME_HOSTMAP"] = map;
@@ -41,6 +39,20 @@ namespace Game.Tests
             Other("wait 1", "click Skip");
         }
 
+        static int FreePort()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
+        }
+
+        /// <summary>The multiplayer menu's port field (on its connect-by-address screen) sets the port a game is then hosted on: a free one, so test runs side by side don't meet.</summary>
+        readonly string gamePort = FreePort().ToString();
+
+        string[] OtherOpensMultiplayer => new[] { "click Multiplayer", "wait 1", "click ConnectToIP", "wait 1", "type ServerPort=" + gamePort, "click Cancel", "wait 1" };
+
         public new void Dispose()
         {
             other?.Kill(true);
@@ -53,12 +65,12 @@ namespace Game.Tests
             foreach (var c in commands) other.StandardInput.WriteLine(c);
         }
 
-        /// <summary>Runs this side's frames, paced near real time as the other side runs, until done; fails after 40 s.</summary>
+        /// <summary>Runs this side's frames, paced near real time as the other side runs, until done; fails after 90 s (a loaded machine runs the other side's game time slower).</summary>
         void Paced(Func<bool> done)
         {
-            for (var end = DateTime.Now.AddSeconds(40); !done(); Thread.Sleep(20))
+            for (var end = DateTime.Now.AddSeconds(90); !done(); Thread.Sleep(20))
             {
-                Assert.True(DateTime.Now < end, "Timed out. This side:\n" + GameHost.ScreenText() + "\nOther side:\n" + output);
+                if (DateTime.Now > end) lock (output) Assert.Fail("Timed out. This side:\n" + GameHost.ScreenText() + "\nOther side:\n" + output);
                 Engine.RunFrame();
             }
         }
@@ -90,7 +102,8 @@ namespace Game.Tests
             StartOther();
             Boot();
             OtherShows("[Multiplayer]");
-            Other("click Multiplayer", "wait 1", "click CreateGame", "wait 1", "click CreateGame");
+            Other(OtherOpensMultiplayer);
+            Other("click CreateGame", "wait 1", "click CreateGame");
             OtherShows("WaitingForPlayers");
             Click("Multiplayer");
         }
@@ -105,15 +118,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_game_created_on_one_side_is_joined_from_the_list_and_both_load_its_map()
+        public void A_game_created_on_one_side_is_joined_from_the_list_and_the_side_whose_main_building_falls_loses()
         {
             OtherCreatesAGame();
             Click("GameList");
             Paced(() => GameHost.ScreenText().Contains("AllYouNeed Deathmatch"));
             GameHost.Click("ConnectToGame");
-            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
-            Assert.Equal("AllYouNeed", Session.CurrentLevel.Scene);
-            OtherShows("ReceiveClientInfoRPC 11");
+            Paced(() => Application.loadedLevelName == "AllYouNeed" && The.gameLogic.GameStarted && The.Players.Local.Main != null);
+            OtherShows("== screen: AllYouNeed");
+            Assert.Equal(GameType.Network, Session.GameType);
+            // The other side builds its main building there, and it is seen here; each side's once.
+            Paced(() => The.gameLogic.FindAnyBuilding(The.Players.RemotePlayer.player, BuildingRole.Main) != null);
+            Engine.RunSeconds(1);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(Building)).Cast<Building>().Count(b => b.buildingRole == BuildingRole.Main));
+            var main = The.Players.Local.Main.attackable;
+            main.Hit(main.MaxHP * 2, DamageEffect.None);
+            Paced(() => The.gameLogic.GameEnded);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(LoseScreen)));
+            OtherShows("Win Screen:Win");
         }
 
         [Fact]
@@ -125,6 +147,7 @@ namespace Game.Tests
             {
                 Click("ConnectToIP");
                 ImGui.QueueText("ServerIP", "127.0.0.1");
+                ImGui.QueueText("ServerPort", gamePort);
                 Click("Connect");
                 Paced(() => GameHost.ScreenText().Contains("server use protocol version 11, but you - 10"));
             }
@@ -139,15 +162,17 @@ namespace Game.Tests
         {
             SignedIn(true);
             OtherShows("[Multiplayer]");
-            Other("wait 2", "click Multiplayer", "wait 1", "click QuickPlay", "wait 1", "click Play");
+            Other("wait 2");
+            Other(OtherOpensMultiplayer);
+            Other("click QuickPlay", "wait 1", "click Play");
             OtherShows("PlayersInQueue");
             Click("Multiplayer");
             Click("QuickPlay");
             Click("Play");
-            Paced(() => Session.GameType == GameType.Network && Application.loadedLevelName != "MainMenu");
+            Paced(() => Application.loadedLevelName == Session.CurrentLevel.Scene && The.gameLogic.GameStarted);
+            Assert.Equal(GameType.Network, Session.GameType);
             OtherShows("Registering host with gameId");
-            OtherShows("ReceiveClientInfoRPC 11");
-            Assert.Contains(Session.CurrentLevel.Scene, MultiplayerSetup.RandomScenes);
+            OtherShows("== screen: " + Session.CurrentLevel.Scene);
         }
 
         [Fact]
