@@ -194,7 +194,7 @@ public class Attackable : LivingCreature {
     }
 
     internal void HitWithConfig(SpellLevelConfig config, PlayerClass aggressor) {
-        Hit(config.GetDamage(this), config.DamageEffects, null, player);
+        Hit(config.GetDamage(this), config.DamageEffects, null, aggressor);
     }
 
     /// <summary>
