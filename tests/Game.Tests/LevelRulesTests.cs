@@ -8,24 +8,10 @@ namespace Game.Tests
     /// <summary>The rules a level rests on: damage after armour and kill rewards, win rewards per difficulty, the hero's death.</summary>
     public class LevelRulesTests : GameTest
     {
-        static SessionPlayer Play(Campaign campaign, int index, DifficultyLevel difficulty)
-        {
-            Session.GameType = GameType.Campaign;
-            Session.IntegrationService = null;
-            Session.RessurectMode = DefeatMode.None;
-            var save = Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(campaign);
-            save.DifficultyLevel = difficulty;
-            foreach (var done in CampaignSetup.Campaigns[campaign].Levels.Take(index - 1)) save.CompleteLevel(done);
-            Session.CurrentLevel = CampaignSetup.Campaigns[campaign].Levels[index - 1];
-            Application.LoadLevel(Session.CurrentLevel.Scene);
-            Engine.RunFrame();
-            return save;
-        }
-
         [Fact]
         public void A_hit_takes_damage_less_armour_and_a_kill_gives_the_killer_experience()
         {
-            var save = Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
+            var save = LevelTests.Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
             Monster enemy = null;
             for (int i = 0; i < 40 && enemy == null; i++)
             {
@@ -58,7 +44,7 @@ namespace Game.Tests
         {
             int Win(DifficultyLevel difficulty)
             {
-                var save = Play(Campaign.HumanCampaign, 3, difficulty);
+                var save = LevelTests.Play(Campaign.HumanCampaign, 3, difficulty);
                 Engine.RunSeconds(2);
                 int gold = (int)save.Gold[Campaign.HumanCampaign];
                 Session.SessionWin();
@@ -75,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void The_heros_death_with_the_main_building_standing_offers_resurrection_and_declining_loses()
         {
-            Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
+            LevelTests.Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
             Engine.RunSeconds(3);
             var hero = The.Players.Human.Hero.attackable;
             hero.Hit(hero.MaxHP * 10, DamageEffect.None, null, null);

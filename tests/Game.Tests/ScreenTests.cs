@@ -8,18 +8,6 @@ namespace Game.Tests
 {
     public class ScreenTests : GameTest
     {
-        /// <summary>The main menu's part: the integration service is started before any screen that needs it.</summary>
-        class Menu : IntegrationCallback
-        {
-            public void OnLoginFailed(string message) { }
-            public void OnConnectionFailed(string errorMessage) { }
-            public void OnAuthorizationSuccessSaveReady() { }
-            public void OnRubiesChanged() { }
-            public void OnLoadFromBackup() { }
-            public void OnFriendsReceived() { }
-            public void OnPaymentSystemInit() { }
-        }
-
         /// <summary>A human campaign save after the first level was won, and the integration service as the menu leaves it.</summary>
         static SessionPlayer Campaign(int levelsWon = 1)
         {
@@ -33,7 +21,7 @@ namespace Game.Tests
             foreach (var level in player.CurrentCampaignConfig.Levels.Take(levelsWon)) player.CompleteLevel(level);
             player.AddGold(5000);
             Session.SoftSave();
-            new GameObject("IntegrationService").AddComponent<IntegrationService>().Init(new Menu());
+            new GameObject("IntegrationService").AddComponent<IntegrationService>().Init(new ServiceRulesTests.Screen());
             return player;
         }
 

@@ -11,7 +11,8 @@ namespace Game.Tests
     /// <summary>Wealth rules, the payment service per launch argument, signed requests and replies, and the ruby shop.</summary>
     public class ServiceRulesTests : GameTest
     {
-        class Screen : IntegrationCallback
+        /// <summary>The main menu's part: the integration service's callback.</summary>
+        internal class Screen : IntegrationCallback
         {
             public void OnLoginFailed(string message) { }
             public void OnConnectionFailed(string errorMessage) { }
