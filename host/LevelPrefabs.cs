@@ -156,9 +156,15 @@ namespace Host
         static Component SpellPrefab(SpellKind kind)
         {
             var go = Prefab(kind.ToString());
-            UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            var spell = UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            if (spell is GrenadeSpell g) g.GrenadePrefab = Grenade(kind);
+            if (spell is CallTheBomb b) b.CallTheBombScript.grenadePrefab = Grenade(kind);
             return Ser(Add(go, "SpellPrefabConfig", ("SpellKind", kind)));
         }
+
+        /// <summary>The grenade a spell throws or drops: a blank prefab carrying the grenade script of its kind, its explosion a blank prefab.</summary>
+        static Transform Grenade(SpellKind kind) =>
+            UI(Prefab(kind + "Grenade", "NetworkView"), kind == SpellKind.SmokeGrenade ? "SmokeGrenadeScript" : "GrenadeScript", ("Explosion", Prefab("Explosion").transform)).transform;
 
         static GameObject Child(GameObject parent, string name, params string[] scripts)
         {

@@ -17,6 +17,40 @@ namespace Game.Tests
 
         static Attackable BestVictim(Spell spell) => (Attackable)typeof(Spell).GetMethod("GetBestVictim", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(spell, null);
 
+        static Spell Throw(SpellKind kind, Monster at)
+        {
+            The.Players.Human.UnlockSpellForScene(kind, 1);
+            The.Players.Human.ResearchSpell(kind, false);
+            var spell = The.Players.Human.Hero.SpellContainer.Get(kind);
+            Assert.True(spell.Cast(at.attackable));
+            spell.ProcessGraphTouchInput(at.graphTraveler.graphPosition);
+            spell.AllowAction();
+            return spell;
+        }
+
+        [Fact]
+        public void The_heros_grenade_hurts_enemies_where_it_lands_and_smoke_hides_units_from_enemies()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(2);
+            var hero = The.Players.Human.Hero;
+            hero.ai.Disable();
+            var near = Unit(The.Players.Computer, MonsterKind.RevoGirl, hero, 6);
+            var far = Unit(The.Players.Computer, MonsterKind.RevoGirl, near, 6);
+            Engine.RunFrame();
+            Throw(SpellKind.Grenade, near);
+            Engine.RunSeconds(2);
+            Assert.True(near.attackable.HP < near.attackable.MaxHP);
+            Assert.Equal((float)far.attackable.MaxHP, (float)far.attackable.HP);
+
+            var watcher = Unit(The.Players.Computer, MonsterKind.RevoGirl, hero, 4).SpellContainer.DefaultSpell;
+            Throw(SpellKind.SmokeGrenade, hero);
+            Engine.RunSeconds(1);
+            Assert.True(watcher.IsInRangeAndVision(hero.attackable));
+            Engine.RunSeconds(2);
+            Assert.False(watcher.IsInRangeAndVision(hero.attackable));
+        }
+
         [Fact]
         public void An_attack_picks_the_nearer_enemy_in_range_and_none_out_of_range()
         {
