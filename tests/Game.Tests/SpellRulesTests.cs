@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Spells cast by units on a level: range and target choice.</summary>
+    /// <summary>Spells cast by units on a level: range and target choice, the hero's grenades, cooldown groups.</summary>
     public class SpellRulesTests : GameTest
     {
         static Monster Unit(PlayerClass side, MonsterKind kind, Monster from = null, float distance = 0)
@@ -17,7 +17,7 @@ namespace Game.Tests
 
         static Attackable BestVictim(Spell spell) => (Attackable)typeof(Spell).GetMethod("GetBestVictim", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(spell, null);
 
-        static Spell Throw(SpellKind kind, Monster at)
+        static void Throw(SpellKind kind, Monster at)
         {
             The.Players.Human.UnlockSpellForScene(kind, 1);
             The.Players.Human.ResearchSpell(kind, false);
@@ -25,7 +25,6 @@ namespace Game.Tests
             Assert.True(spell.Cast(at.attackable));
             spell.ProcessGraphTouchInput(at.graphTraveler.graphPosition);
             spell.AllowAction();
-            return spell;
         }
 
         [Fact]
@@ -49,6 +48,24 @@ namespace Game.Tests
             Assert.True(watcher.IsInRangeAndVision(hero.attackable));
             Engine.RunSeconds(2);
             Assert.False(watcher.IsInRangeAndVision(hero.attackable));
+        }
+
+        [Fact]
+        public void A_cast_blocks_the_casters_spells_of_its_cooldown_group_for_its_global_cooldown_only()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var bear = Unit(The.Players.Computer, MonsterKind.Mastadont).SpellContainer;
+            var tank = Unit(The.Players.Computer, MonsterKind.SteamTank).SpellContainer;
+            Spell attack = bear.Get(SpellKind.BearAttack), charge = bear.Get(SpellKind.Charge), shot = tank.Get(SpellKind.TankShot), free = tank.Get(SpellKind.EmptySpell);
+            Engine.RunFrame();
+            Assert.True(charge.CanCast() && attack.Cast() && shot.Cast());
+            Engine.RunSeconds(0.6f);
+            Assert.False(charge.CanCast());
+            Assert.False(shot.CanCast());
+            Assert.True(free.CanCast());
+            Engine.RunSeconds(1);
+            Assert.True(charge.CanCast());
         }
 
         [Fact]
