@@ -41,11 +41,12 @@ namespace Host
             {
                 case "click": Click(arg); break;
                 case "key": Key(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
+                case "hold": Hold(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "type": var eq = arg.IndexOf('='); ImGui.QueueText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); Engine.RunFrame(); break;
                 case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "screen": Console.Write(ScreenText()); break;
                 case "quit": Application.Quit(); return false;
-                default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], wait <seconds>, screen, quit"); break;
+                default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
             }
             return !Engine.QuitRequested;
         }
@@ -67,7 +68,10 @@ namespace Host
                 Engine.RunFrame();
                 return;
             }
-            var go = Engine.SceneObjects.FirstOrDefault(o => o.activeInHierarchy && o.name == target)
+            var hash = target.LastIndexOf('#');
+            var nth = hash > 0 && int.TryParse(target.Substring(hash + 1), out var n) ? n : 1;
+            if (nth > 1 || target.EndsWith("#1")) target = target.Substring(0, hash);
+            var go = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.name == target).Skip(nth - 1).FirstOrDefault()
                      ?? Labels().Where(l => l.text == target).Select(l => Clickable(l.go)).FirstOrDefault(o => o != null);
             if (go == null) { Console.WriteLine("Host: nothing to click named '" + target + "'"); return; }
             UICamera.Click(go);
@@ -82,6 +86,16 @@ namespace Host
             Input.PressKey(codes.Last());
             Engine.RunFrame();
             foreach (var k in codes.Take(codes.Count - 1)) Input.SetKey(k, false);
+            Engine.RunFrame();
+        }
+
+        /// <summary>Holds keys down for that many seconds (e.g. `hold RightArrow 3` walks the hero right).</summary>
+        static void Hold(string[] args)
+        {
+            var codes = args.Take(args.Length - 1).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+            foreach (var k in codes) Input.SetKey(k, true);
+            Wait(float.Parse(args.Last(), CultureInfo.InvariantCulture));
+            foreach (var k in codes) Input.SetKey(k, false);
             Engine.RunFrame();
         }
 

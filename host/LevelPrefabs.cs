@@ -98,6 +98,8 @@ namespace Host
             cloud.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[23], uv = new Vector2[23] };
             Child(cloud, "Label", "UILabel");
             Child(Resources.Load("PriceCost") as GameObject, "Label", "UILabel", "TweenPosition");
+            foreach (var drop in new[] { "CrystalPrefab", "WoodPrefab", "GoldPrefab" })
+                Set(((GameObject)Resources.Load(drop)).GetComponent<DroppedResource>(), "floatingNumbers", Prefab("FloatingNumbers", "GUIText").GetComponent<GUIText>());
             foreach (var bar in new[] { "HealthBarRed", "HealthBarGreen", "HealthBarGray", "HealthBarBlack", "BulletBarBlue", "BulletBarBlack", "EnergyBarBlue", "EnergyBarBlack" })
                 Resources.Register("HealthBar/" + bar, Prefab(bar, "MeshRenderer"));
             foreach (var panel in new[] { "HeaderPanelLeft", "HeaderPanelResourcesLeft", "HeaderPanelResourcesRight", "HeaderPanelRight", "HeaderPanelTop" })

@@ -24,6 +24,13 @@ namespace Host
             ["Benchmark2"] = "BenchmarkScenario", ["AllUnits"] = "AllUnitsScenario", ["BotWars2"] = "BotWars2Scenario", ["StabilityTest"] = "StabilityTestScenario",
         };
 
+        /// <summary>Scenario points placed on the path by waypoint index where the level's play needs them in that order; other points take waypoints in turn.</summary>
+        static readonly Dictionary<string, Dictionary<string, int>> Places = new Dictionary<string, Dictionary<string, int>>
+        {
+            ["level01"] = new Dictionary<string, int> { ["HeroSpawn"] = 1, ["LumbermillPoint"] = 2, ["SecondLumbermillPoint"] = 3, ["girlsStopPoint"] = 4,
+                ["IdleAnts"] = 5, ["IdleArchers"] = 6, ["ShootTraningPoint"] = 5, ["AntMove"] = 5, ["ShootTraningSpawnPoint"] = 8, ["ShootTraningSpawnPoint2"] = 9 },
+        };
+
         public static void Register()
         {
             LevelPrefabs.Register();
@@ -112,10 +119,13 @@ namespace Host
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
                 {
                     var pick = way[1 + k++ % (Waypoints - 2)];
+                    int at = 0;
+                    var placed = Places.TryGetValue(scene, out var places) && places.TryGetValue(f.Name, out at);
+                    if (placed) pick = way[at];
                     if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
                     else if (f.FieldType == typeof(List<Node>)) f.SetValue(scenario, new List<Node> { pick });
                     else if (f.FieldType == typeof(Node[])) f.SetValue(scenario, new[] { pick });
-                    else if (f.FieldType == typeof(BuildingSpawn)) f.SetValue(scenario, spawns[k % spawns.Count]);
+                    else if (f.FieldType == typeof(BuildingSpawn)) f.SetValue(scenario, placed ? spawns.First(s => s.transform.parent == pick.transform) : spawns[k % spawns.Count]);
                     else if (f.FieldType == typeof(List<BuildingSpawn>)) f.SetValue(scenario, new List<BuildingSpawn> { spawns[k % spawns.Count] });
                     else if (f.FieldType == typeof(Transform)) f.SetValue(scenario, pick.transform);
                 }

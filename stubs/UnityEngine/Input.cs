@@ -98,7 +98,12 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return IsHeld(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return WentDown(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return WentUp(buttonName); }
-		public static float GetAxisRaw(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+		// The default "Horizontal" axis follows the arrow keys unless the host sets the axis itself.
+		public static float GetAxisRaw(string axisName)
+		{
+			if (axes.TryGetValue(axisName, out float v)) return v;
+			return axisName == "Horizontal" ? (IsHeld(KeyCode.RightArrow) ? 1f : 0f) - (IsHeld(KeyCode.LeftArrow) ? 1f : 0f) : 0f;
+		}
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 
 		public static void SetKey(KeyCode key, bool down) { Set(key, down); }
