@@ -55,6 +55,9 @@ namespace Host
             ["HeaderPanelResourcesRight"] = "ResourceListenerGold:ResourcesListener MaximizeMinimizeButton:BoxCollider SoundOnOffButton:BoxCollider",
             ["HeaderPanelLeft"] = "ConfigButton:BoxCollider",
             ["HeaderPanelRight"] = "ButtonBuild:BoxCollider",
+            ["facePanel"] = ".:BoxCollider",
+            ["GrenadePrefab"] = ".:GrenadeScript",
+            ["grenadePrefab"] = ".:GrenadeScript",
             ["AbilityButton"] = ".:BoxCollider,UIButton,UIButtonScale ShortCutPanel/KeycodeLabel:UILabel Price/Crystal/Label:UILabel Price/Wood/Label:UILabel Price/Energy/Label:UILabel Price/Bullets/Label:UILabel Price/Gold/Label:UILabel",
         };
 
@@ -82,8 +85,8 @@ namespace Host
             foreach (var (path, scripts) in new (string, string[])[]
             {
                 ("AudioListenerPrefab", new[] { "AudioListenerFollower" }), ("Level/SignSwitch", new[] { "Switch" }),
-                ("CrystalPrefab", new[] { "DroppedResource" }), ("WoodPrefab", new[] { "DroppedResource" }), ("GoldPrefab", new[] { "DroppedResource" }),
-                ("ArtifactPrefab", new[] { "ArtifactObject" }), ("MinimapCamera", new[] { "Camera", "Minimap" }),
+                ("CrystalPrefab", new[] { "DroppedResource", "Animation" }), ("WoodPrefab", new[] { "DroppedResource", "Animation" }), ("GoldPrefab", new[] { "DroppedResource", "Animation" }),
+                ("ArtifactPrefab", new[] { "ArtifactObject", "Animation" }), ("MinimapCamera", new[] { "Camera", "Minimap" }),
                 ("DialogCloud/DialogCloud", new[] { "DialogCloud", "SimpleDialog", "BoxCollider" }), ("BuildingExplosion", new string[0]), ("FogOfWar", new string[0]),
                 ("FloatingTextRed", new[] { "GUIText", "AccumulatedNumber" }), ("FloatingTextPurple", new[] { "GUIText", "AccumulatedNumber" }), ("PriceCost", new string[0]),
                 ("AimPoint/AimPoint", new[] { "Animation" }), ("ui/TutorialArrowAbilities", new string[0]), ("ui/BackFade", new[] { "UISprite", "BoxCollider" }),
@@ -156,7 +159,8 @@ namespace Host
         static Component SpellPrefab(SpellKind kind)
         {
             var go = Prefab(kind.ToString());
-            UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            var spell = UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            if (spell is MassAttackSpell mass) mass.MassAttackEffect = (MassAttackScript)UI(Prefab(kind + "Effect"), "BlizzardScript");
             return Ser(Add(go, "SpellPrefabConfig", ("SpellKind", kind)));
         }
 

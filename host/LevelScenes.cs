@@ -24,6 +24,12 @@ namespace Host
             ["Benchmark2"] = "BenchmarkScenario", ["AllUnits"] = "AllUnitsScenario", ["BotWars2"] = "BotWars2Scenario", ["StabilityTest"] = "StabilityTestScenario",
         };
 
+        /// <summary>Scenario fields naming a slot that holds a neutral Cage (node/spawn pairs are one slot), placed on the free middle waypoints.</summary>
+        static readonly Dictionary<string, string> Cages = new Dictionary<string, string>
+        {
+            ["nature01"] = "CageSlot", ["nature02"] = "MeetingPoint/CageSlot1 SpawnPoint10/CageSlot2", ["nature03"] = "CageSlot1", ["nature06"] = "Cage1",
+        };
+
         public static void Register()
         {
             LevelPrefabs.Register();
@@ -107,12 +113,21 @@ namespace Host
             // The scenario's own Node and BuildingSpawn fields point at the generated map.
             var scenario = Ser(Add(Obj("Scenario"), ScenarioOf(scene)));
             var way = nodes.Take(Waypoints).ToList();
+            var cages = new Dictionary<string, BuildingSpawn>();
+            foreach (var (slot, i) in (Cages.TryGetValue(scene, out var c) ? c.Split(' ') : new string[0]).Select((n, i) => (n, i)))
+            {
+                Ser(Add(way[4 + i].gameObject, "Slot"));
+                var cage = (BuildingSpawn)Ser(Add(Obj("BuildingSpawn", way[4 + i].transform), "BuildingSpawn", ("InitialBuilding", BuildingKind.Cage), ("InitialPlayer", Player.Neutral)));
+                cage.transform.localPosition = Vector3.zero;
+                foreach (var name in slot.Split('/')) cages[name] = cage;
+            }
             int k = 0;
             for (var t = scenario.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
                 {
                     var pick = way[1 + k++ % (Waypoints - 2)];
-                    if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
+                    if (cages.TryGetValue(f.Name, out var cage)) f.SetValue(scenario, f.FieldType == typeof(Node) ? cage.transform.parent.GetComponent<Node>() : (object)cage);
+                    else if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
                     else if (f.FieldType == typeof(List<Node>)) f.SetValue(scenario, new List<Node> { pick });
                     else if (f.FieldType == typeof(Node[])) f.SetValue(scenario, new[] { pick });
                     else if (f.FieldType == typeof(BuildingSpawn)) f.SetValue(scenario, spawns[k % spawns.Count]);
