@@ -30,7 +30,7 @@ namespace Host
             ["BuildUnit"] = "UnitBuildSpell", ["BuildUnitOnSlot"] = "UnitBuildSpell", ["GiantAntPoison"] = "Poison", ["Replicate"] = "Duplicate",
             ["JetPack"] = "Accelerate", ["MindControl"] = "Grab", ["FireWindAir"] = "DragonBreath", ["Rocket"] = "CopterRocket",
             ["AlienShot"] = "SteamShot", ["EmptySpell"] = "SimpleSpell", ["WaveOfSteam"] = "SelfSplashSpell", ["Destruction"] = "SelfSplashSpell",
-            ["GlobalLightning"] = "MassAttackSpell", ["Lightning"] = "MassAttackSpell", ["ChainLightning"] = "MassAttackSpell", ["Blizzard"] = "MassAttackSpell",
+            ["GlobalLightning"] = "NormalAttack", ["Lightning"] = "MassAttackSpell", ["ChainLightning"] = "NormalAttack", ["Blizzard"] = "MassAttackSpell",
             ["VolcanoEruption"] = "MassAttackSpell", ["Tornado"] = "MassAttackSpell", ["BallLightning"] = "MassAttackSpell", ["SkyFall"] = "MassAttackSpell",
             ["Thunderbolt"] = "MassAttackSpell", ["InstantReinforcements"] = "SimpleSpell", ["AlienShield"] = "SimpleSpell", ["RepairStation"] = "SimpleSpell",
             ["MageEquipment"] = "SimpleSpell", ["WindfallBoost"] = "SimpleSpell", ["Fury"] = "SimpleSpell", ["SpawnAnt"] = "SimpleSpell",

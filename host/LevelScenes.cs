@@ -30,6 +30,12 @@ namespace Host
             ["nature01"] = "CageSlot", ["nature02"] = "MeetingPoint/CageSlot1 SpawnPoint10/CageSlot2", ["nature03"] = "CageSlot1", ["nature06"] = "Cage1",
         };
 
+        /// <summary>Scene objects a scenario finds by name (GameObject.Find), above the middle of the path.</summary>
+        static readonly Dictionary<string, string> Marks = new Dictionary<string, string>
+        {
+            ["level07"] = "AntSpawn1 AntSpawn2 AntSpawn3 AntSpawn4 AntSpawn5 AntSpawn6",
+        };
+
         public static void Register()
         {
             LevelPrefabs.Register();
@@ -91,6 +97,9 @@ namespace Host
                 n.transform.position = new Vector3(i * (Waypoints - 1) * Step, 0, 0);
                 if (i == 0) nodes.Add(n); else nodes[nodes.Count - 1].Next = n;
             }
+
+            foreach (var (mark, i) in (Marks.TryGetValue(scene, out var m) ? m.Split(' ') : new string[0]).Select((n, i) => (n, i)))
+                Obj(mark, map.transform).transform.position = new Vector3((4 + i) * Step, 6, 0);
 
             var root = Obj("GameLogic", null, "GameLogic", "GameGUI", "NetworkLogic", "Waves", "UI", "ScreenManager", "NetworkView");
             foreach (var c in root.GetComponents<MonoBehaviour>()) Ser(c);
