@@ -30,7 +30,7 @@ namespace Host
             ["BuildUnit"] = "UnitBuildSpell", ["BuildUnitOnSlot"] = "UnitBuildSpell", ["GiantAntPoison"] = "Poison", ["Replicate"] = "Duplicate",
             ["JetPack"] = "Accelerate", ["MindControl"] = "Grab", ["FireWindAir"] = "DragonBreath", ["Rocket"] = "CopterRocket",
             ["AlienShot"] = "SteamShot", ["EmptySpell"] = "SimpleSpell", ["WaveOfSteam"] = "SelfSplashSpell", ["Destruction"] = "SelfSplashSpell",
-            ["GlobalLightning"] = "MassAttackSpell", ["Lightning"] = "MassAttackSpell", ["ChainLightning"] = "MassAttackSpell", ["Blizzard"] = "MassAttackSpell",
+            ["GlobalLightning"] = "NormalAttack", ["Lightning"] = "MassAttackSpell", ["ChainLightning"] = "NormalAttack", ["Blizzard"] = "MassAttackSpell",
             ["VolcanoEruption"] = "MassAttackSpell", ["Tornado"] = "MassAttackSpell", ["BallLightning"] = "MassAttackSpell", ["SkyFall"] = "MassAttackSpell",
             ["Thunderbolt"] = "MassAttackSpell", ["InstantReinforcements"] = "SimpleSpell", ["AlienShield"] = "SimpleSpell", ["RepairStation"] = "SimpleSpell",
             ["MageEquipment"] = "SimpleSpell", ["WindfallBoost"] = "SimpleSpell", ["Fury"] = "SimpleSpell", ["SpawnAnt"] = "SimpleSpell",
@@ -55,6 +55,7 @@ namespace Host
             ["HeaderPanelResourcesRight"] = "ResourceListenerGold:ResourcesListener MaximizeMinimizeButton:BoxCollider SoundOnOffButton:BoxCollider",
             ["HeaderPanelLeft"] = "ConfigButton:BoxCollider",
             ["HeaderPanelRight"] = "ButtonBuild:BoxCollider",
+            ["facePanel"] = ".:BoxCollider",
             ["AbilityButton"] = ".:BoxCollider,UIButton,UIButtonScale ShortCutPanel/KeycodeLabel:UILabel Price/Crystal/Label:UILabel Price/Wood/Label:UILabel Price/Energy/Label:UILabel Price/Bullets/Label:UILabel Price/Gold/Label:UILabel",
         };
 
@@ -82,8 +83,8 @@ namespace Host
             foreach (var (path, scripts) in new (string, string[])[]
             {
                 ("AudioListenerPrefab", new[] { "AudioListenerFollower" }), ("Level/SignSwitch", new[] { "Switch" }),
-                ("CrystalPrefab", new[] { "DroppedResource" }), ("WoodPrefab", new[] { "DroppedResource" }), ("GoldPrefab", new[] { "DroppedResource" }),
-                ("ArtifactPrefab", new[] { "ArtifactObject" }), ("MinimapCamera", new[] { "Camera", "Minimap" }),
+                ("CrystalPrefab", new[] { "DroppedResource", "Animation" }), ("WoodPrefab", new[] { "DroppedResource", "Animation" }), ("GoldPrefab", new[] { "DroppedResource", "Animation" }),
+                ("ArtifactPrefab", new[] { "ArtifactObject", "Animation" }), ("MinimapCamera", new[] { "Camera", "Minimap" }),
                 ("DialogCloud/DialogCloud", new[] { "DialogCloud", "SimpleDialog", "BoxCollider" }), ("BuildingExplosion", new string[0]), ("FogOfWar", new string[0]),
                 ("FloatingTextRed", new[] { "GUIText", "AccumulatedNumber" }), ("FloatingTextPurple", new[] { "GUIText", "AccumulatedNumber" }), ("PriceCost", new string[0]),
                 ("AimPoint/AimPoint", new[] { "Animation" }), ("ui/TutorialArrowAbilities", new string[0]), ("ui/BackFade", new[] { "UISprite", "BoxCollider" }),
@@ -161,6 +162,7 @@ namespace Host
             var spell = UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
             if (spell is GrenadeSpell g) g.GrenadePrefab = Grenade(kind);
             if (spell is CallTheBomb b) b.CallTheBombScript.grenadePrefab = Grenade(kind);
+            if (spell is MassAttackSpell mass) mass.MassAttackEffect = (MassAttackScript)UI(Prefab(kind + "Effect"), "BlizzardScript");
             return Ser(Add(go, "SpellPrefabConfig", ("SpellKind", kind)));
         }
 

@@ -31,6 +31,18 @@ namespace Host
                 ["IdleAnts"] = 5, ["IdleArchers"] = 6, ["ShootTraningPoint"] = 5, ["AntMove"] = 5, ["ShootTraningSpawnPoint"] = 8, ["ShootTraningSpawnPoint2"] = 9 },
         };
 
+        /// <summary>Scenario fields naming a slot that holds a neutral Cage (node/spawn pairs are one slot), placed on the free middle waypoints.</summary>
+        static readonly Dictionary<string, string> Cages = new Dictionary<string, string>
+        {
+            ["nature01"] = "CageSlot", ["nature02"] = "MeetingPoint/CageSlot1 SpawnPoint10/CageSlot2", ["nature03"] = "CageSlot1", ["nature06"] = "Cage1",
+        };
+
+        /// <summary>Scene objects a scenario finds by name (GameObject.Find), above the middle of the path.</summary>
+        static readonly Dictionary<string, string> Marks = new Dictionary<string, string>
+        {
+            ["level07"] = "AntSpawn1 AntSpawn2 AntSpawn3 AntSpawn4 AntSpawn5 AntSpawn6",
+        };
+
         public static void Register()
         {
             LevelPrefabs.Register();
@@ -93,6 +105,9 @@ namespace Host
                 if (i == 0) nodes.Add(n); else nodes[nodes.Count - 1].Next = n;
             }
 
+            foreach (var (mark, i) in (Marks.TryGetValue(scene, out var m) ? m.Split(' ') : new string[0]).Select((n, i) => (n, i)))
+                Obj(mark, map.transform).transform.position = new Vector3((4 + i) * Step, 6, 0);
+
             var root = Obj("GameLogic", null, "GameLogic", "GameGUI", "NetworkLogic", "Waves", "UI", "ScreenManager", "NetworkView");
             foreach (var c in root.GetComponents<MonoBehaviour>()) Ser(c);
             Set(root.GetComponent<GameLogic>(), "prefabConfig", new[] { Config });
@@ -114,6 +129,14 @@ namespace Host
             // The scenario's own Node and BuildingSpawn fields point at the generated map.
             var scenario = Ser(Add(Obj("Scenario"), ScenarioOf(scene)));
             var way = nodes.Take(Waypoints).ToList();
+            var cages = new Dictionary<string, BuildingSpawn>();
+            foreach (var (slot, i) in (Cages.TryGetValue(scene, out var c) ? c.Split(' ') : new string[0]).Select((n, i) => (n, i)))
+            {
+                Ser(Add(way[4 + i].gameObject, "Slot"));
+                var cage = (BuildingSpawn)Ser(Add(Obj("BuildingSpawn", way[4 + i].transform), "BuildingSpawn", ("InitialBuilding", BuildingKind.Cage), ("InitialPlayer", Player.Neutral)));
+                cage.transform.localPosition = Vector3.zero;
+                foreach (var name in slot.Split('/')) cages[name] = cage;
+            }
             int k = 0;
             for (var t = scenario.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
@@ -122,7 +145,8 @@ namespace Host
                     int at = 0;
                     var placed = Places.TryGetValue(scene, out var places) && places.TryGetValue(f.Name, out at);
                     if (placed) pick = way[at];
-                    if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
+                    if (cages.TryGetValue(f.Name, out var cage)) f.SetValue(scenario, f.FieldType == typeof(Node) ? cage.transform.parent.GetComponent<Node>() : (object)cage);
+                    else if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
                     else if (f.FieldType == typeof(List<Node>)) f.SetValue(scenario, new List<Node> { pick });
                     else if (f.FieldType == typeof(Node[])) f.SetValue(scenario, new[] { pick });
                     else if (f.FieldType == typeof(BuildingSpawn)) f.SetValue(scenario, placed ? spawns.First(s => s.transform.parent == pick.transform) : spawns[k % spawns.Count]);
