@@ -203,7 +203,8 @@ public static class Utils
 
     public static int CeilToInt(this float v)
     {
-        return Mathf.CeilToInt(v);
+        // Float noise left by lfloat's encoding (1 reads back as 1.0000001) does not round up.
+        return Mathf.CeilToInt(v - (0.001f + Mathf.Abs(v) * 1e-6f));
     }
 
     public static bool IsBetween(float x, float a, float b)

@@ -65,5 +65,14 @@ namespace Game.Tests
             Assert.Equal(before + stars, save.GetEarnedStars(Campaign.HumanCampaign));
             Assert.Equal(stars, Session.ToStars(save.CompletedLevels["level01"]));
         }
+
+        [Theory]
+        [InlineData(7, 1)]
+        [InlineData(8, 0)]
+        public void A_campaign_setting_reads_back_whole_at_each_level(int level, int heroEnabled)
+        {
+            Assert.Equal(heroEnabled, CampaignAiSetup.ComputerHeroEnabled[Campaign.NatureCampaign].GetIntValue(level, DifficultyLevel.Easy));
+            Assert.Equal(19, new lfloat(18.2f, 0f).GetIntValue(1, DifficultyLevel.Easy));
+        }
     }
 }
