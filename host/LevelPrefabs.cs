@@ -139,7 +139,8 @@ namespace Host
 
         static Component MonsterPrefab(MonsterKind kind)
         {
-            var go = Prefab(kind.ToString(), "NetworkView", "Monster", "Attackable", "GraphTraveler", "HealthBar", "MobAnimatorEmpty", "AudioSource");
+            var go = Prefab(kind.ToString(), "NetworkView", "Monster", "Attackable", "GraphTraveler", "HealthBar", "AudioSource");
+            Shots(go, MonstersSetup.GetMonsterConfig(kind).SpellConfig);
             if (!Heroes.Contains(kind))
                 Add(go, kind == MonsterKind.SteamoCopter || kind == MonsterKind.SteamoCopterBoss ? "CopterAI" : kind == MonsterKind.Druid ? "DruidAI" : "MobAI");
             foreach (var c in go.GetComponents<MonoBehaviour>()) Ser(c);
@@ -150,16 +151,35 @@ namespace Host
 
         static Component BuildingPrefab(BuildingKind kind)
         {
-            var go = Prefab(kind.ToString(), "NetworkView", "Building", "Attackable", "GraphTraveler", "HealthBar", "MobAnimatorEmpty", "AudioSource");
+            var go = Prefab(kind.ToString(), "NetworkView", "Building", "Attackable", "GraphTraveler", "HealthBar", "AudioSource");
+            Shots(go, BuildingsSetup.GetBuildingConfig(kind).SpellConfig);
             if (BuildingsSetup.GetBuildingConfig(kind).SpellConfig.Any()) Add(go, "MobAI");
             foreach (var c in go.GetComponents<MonoBehaviour>()) Ser(c);
             return Ser(Add(go, "BuildingPrefabConfig", ("BuildingKind", kind)));
         }
 
+        /// <summary>
+        /// The animator: blank, except that a ranged attack's shot is passed to a child whose AnimationEventShot plays its
+        /// MobAnimatorLaunchProjectile, which launches a blank projectile at the target.
+        /// </summary>
+        static void Shots(GameObject go, IEnumerable<SpellConfig> spells)
+        {
+            var shots = spells.Select(s => s.SpellKind).Where(k => typeof(ProjectileSpell).IsAssignableFrom(Type(ScriptOf(k)))).ToList();
+            Add(go, shots.Any() ? "MobAnimatorSimplePassthrow" : "MobAnimatorEmpty");
+            foreach (var kind in shots)
+            {
+                var shot = Obj("Shot" + kind, go.transform);
+                Ser(Add(shot, "AnimationEventShot", ("filter", kind)));
+                Ser(Add(shot, "MobAnimatorLaunchProjectile", ("rocketPrefab", Ser(Add(Prefab(kind + "Projectile"), "Projectile"))), ("speed", 40f)));
+            }
+        }
+
+        static string ScriptOf(SpellKind kind) => SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack";
+
         static Component SpellPrefab(SpellKind kind)
         {
             var go = Prefab(kind.ToString());
-            var spell = UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            var spell = UI(go, ScriptOf(kind));
             if (spell is GrenadeSpell g) g.GrenadePrefab = Grenade(kind);
             if (spell is CallTheBomb b) b.CallTheBombScript.grenadePrefab = Grenade(kind);
             if (spell is MassAttackSpell mass) mass.MassAttackEffect = (MassAttackScript)UI(Prefab(kind + "Effect"), "BlizzardScript");

@@ -51,6 +51,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_archers_arrow_flies_to_its_target_and_hurts_it()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var archer = Unit(The.Players.Computer, MonsterKind.ElfArcher);
+            var target = Unit(The.Players.Human, MonsterKind.RevoGirl, archer, 4);
+            Engine.RunFrame();
+            Assert.True(archer.SpellContainer.Get(SpellKind.ArcherAttack).Cast(target.attackable));
+            Engine.RunSeconds(2);
+            Assert.True(target.attackable.HP < target.attackable.MaxHP);
+        }
+
+        [Fact]
         public void A_cast_blocks_the_casters_spells_of_its_cooldown_group_for_its_global_cooldown_only()
         {
             LevelTests.Play(Campaign.HumanCampaign, 3);
