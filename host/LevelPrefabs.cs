@@ -29,8 +29,8 @@ namespace Host
             ["Grenade"] = "GrenadeSpell", ["SmokeGrenade"] = "GrenadeSpell", ["GrenadeLauncher"] = "GrenadeSpell", ["SteamReload"] = "ReloadSpell",
             ["BuildUnit"] = "UnitBuildSpell", ["BuildUnitOnSlot"] = "UnitBuildSpell", ["GiantAntPoison"] = "Poison", ["Replicate"] = "Duplicate",
             ["JetPack"] = "Accelerate", ["MindControl"] = "Grab", ["FireWindAir"] = "DragonBreath", ["Rocket"] = "CopterRocket",
-            ["AlienShot"] = "SteamShot", ["EmptySpell"] = "SimpleSpell", ["WaveOfSteam"] = "SelfSplashSpell", ["Destruction"] = "SelfSplashSpell",
-            ["GlobalLightning"] = "MassAttackSpell", ["Lightning"] = "MassAttackSpell", ["ChainLightning"] = "MassAttackSpell", ["Blizzard"] = "MassAttackSpell",
+            ["EmptySpell"] = "SimpleSpell", ["WaveOfSteam"] = "SelfSplashSpell", ["Destruction"] = "SelfSplashSpell",
+            ["GlobalLightning"] = "MassAttackSpell", ["ChainLightning"] = "MassAttackSpell", ["Blizzard"] = "MassAttackSpell",
             ["VolcanoEruption"] = "MassAttackSpell", ["Tornado"] = "MassAttackSpell", ["BallLightning"] = "MassAttackSpell", ["SkyFall"] = "MassAttackSpell",
             ["Thunderbolt"] = "MassAttackSpell", ["InstantReinforcements"] = "SimpleSpell", ["AlienShield"] = "SimpleSpell", ["RepairStation"] = "SimpleSpell",
             ["MageEquipment"] = "SimpleSpell", ["WindfallBoost"] = "SimpleSpell", ["Fury"] = "SimpleSpell", ["SpawnAnt"] = "SimpleSpell",
@@ -156,7 +156,8 @@ namespace Host
         static Component SpellPrefab(SpellKind kind)
         {
             var go = Prefab(kind.ToString());
-            UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            var spell = UI(go, SpellScripts.TryGetValue(kind.ToString(), out var script) ? script : Type(kind.ToString()) != null ? kind.ToString() : "NormalAttack");
+            if (spell is GrenadeSpell g && kind != SpellKind.SmokeGrenade) UI(g.GrenadePrefab.gameObject, "GrenadeScript");
             return Ser(Add(go, "SpellPrefabConfig", ("SpellKind", kind)));
         }
 

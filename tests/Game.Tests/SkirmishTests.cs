@@ -44,13 +44,9 @@ namespace Game.Tests
             Start("BotWars2", "Options", "key LeftControl LeftShift LeftAlt F12", "Tests", "BotWars");
             GlobalSetup.Developer = false;
             Assert.Equal(PlayerControl.Computer, The.Players.Human.Control);
-            Engine.RunSeconds(30);
-            Assert.All(new[] { The.Players.Human, The.Players.Computer }, p => Assert.Contains(All<Monster>(), m => m.attackable.player == p && !m.IsHero));
-            var main = The.Players.Computer.Main.attackable;
-            main.Hit(main.HP, DamageEffect.None);
-            Engine.RunSeconds(2);
-            Assert.False(Building.IsAlive(The.Players.Computer.Main));
-            Assert.True(Building.IsAlive(The.Players.Human.Main));
+            var mains = new[] { The.Players.Human.Main, The.Players.Computer.Main };
+            for (int t = 0; t < 300 && mains.All(Building.IsAlive); t += 10) Engine.RunSeconds(10);
+            Assert.Single(mains, m => !Building.IsAlive(m));
         }
 
         [Fact]
