@@ -110,7 +110,7 @@ public class AllUnitsScenario : NativeScenario
 	void Add(MonsterKind monsterKind)
 	{
 		added.Add(monsterKind);
-		var m = Spawn(monsterKind, Player.Computer, The.AllGraph.Left, true);
+		var m = Spawn(monsterKind, Player.Computer, The.AllGraph.Left, true, 1);
 		monsters.Add(m);
 		Edge e = The.AllGraph.Left.GetEdge(The.AllGraph.Right);
 

@@ -71,7 +71,7 @@ namespace Game.Tests
             GlobalSetup.Developer = false;
             Engine.RunSeconds(3);
             var kinds = All<Monster>().Where(m => m.attackable.player == The.Players.Computer).GroupBy(m => m.MonsterKind).ToList();
-            if (scene == "AllUnits") Assert.True(kinds.Count > 10 && kinds.All(k => k.Count() == 1));
+            if (scene == "AllUnits") Assert.Equal(Enum.GetValues(typeof(MonsterKind)).Cast<MonsterKind>().Distinct().Count() - 1, kinds.Count(k => k.Count() == 1));
             else
             {
                 Assert.Equal(30, kinds.Single(k => k.Key == MonsterKind.SteamHero).Count());
