@@ -57,18 +57,24 @@ namespace Host
                 Engine.RunFrame();
         }
 
-        /// <summary>Clicks an IMGUI button by its label, else a GameObject by name, else the object of an NGUI label with that text.</summary>
+        /// <summary>
+        /// Clicks an IMGUI button by its label, else a GameObject by name, else the object of an NGUI label with that text;
+        /// "target#n" clicks the n-th of equal ones.
+        /// </summary>
         public static void Click(string target)
         {
             Engine.RunFrame();
-            if (ImGui.Drawn.Contains("[" + target + "]"))
+            int hash = target.LastIndexOf('#'), n = 1;
+            var name = hash > 0 && int.TryParse(target.Substring(hash + 1), out n) && n > 0 ? target.Substring(0, hash) : target;
+            if (name == target) n = 1;
+            if (ImGui.Drawn.Count(d => d == "[" + name + "]") >= n)
             {
                 ImGui.QueueClick(target);
                 Engine.RunFrame();
                 return;
             }
-            var go = Engine.SceneObjects.FirstOrDefault(o => o.activeInHierarchy && o.name == target)
-                     ?? Labels().Where(l => l.text == target).Select(l => Clickable(l.go)).FirstOrDefault(o => o != null);
+            var go = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.name == name).Skip(n - 1).FirstOrDefault()
+                     ?? Labels().Where(l => l.text == name).Select(l => Clickable(l.go)).Where(o => o != null).Skip(n - 1).FirstOrDefault();
             if (go == null) { Console.WriteLine("Host: nothing to click named '" + target + "'"); return; }
             UICamera.Click(go);
             Engine.RunFrame();

@@ -26,9 +26,10 @@ namespace Game.Tests
         [Fact]
         public void Skirmish_from_the_menu_plays_against_the_AI_and_ends_when_a_main_building_falls()
         {
-            Start("Small", "Skirmish", "Human", "Small", "Easy", "StartPlay");
+            Start("Small", "Skirmish", "Nature", "Human#2", "Small", "Easy", "StartPlay");
             Assert.Equal(GameType.Skirmish, Session.GameType);
-            Assert.Equal(Race.Human, The.Players.Human.Race);
+            Assert.Equal(Race.Nature, The.Players.Human.Race);
+            Assert.Equal(Race.Human, The.Players.Computer.Race);
             Assert.NotNull(The.Players.Computer.skirmishAI);
             Engine.RunSeconds(60);
             Assert.Contains(All<Building>(), b => b.attackable.player == The.Players.Computer && b.buildingRole != BuildingRole.Main);

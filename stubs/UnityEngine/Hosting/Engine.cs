@@ -91,6 +91,7 @@ namespace UnityEngine.Hosting
 		public static List<string> Drawn { get { return drawn; } }
 
 		public static void BeginFrame() { drawn.Clear(); }
+		/// <summary>"label#n" clicks the n-th button drawn with that label.</summary>
 		public static void QueueClick(string label) { clicks.Add(label); }
 
 		/// <summary>Text typed into the field drawn next after the label; kept until that field takes it.</summary>
@@ -106,7 +107,7 @@ namespace UnityEngine.Hosting
 		public static bool Button(string label)
 		{
 			drawn.Add("[" + label + "]");
-			return clicks.Remove(label);
+			return clicks.Remove(label) || clicks.Remove(label + "#" + drawn.FindAll(d => d == "[" + label + "]").Count);
 		}
 
 		public static void Label(string text) { drawn.Add(text); }
