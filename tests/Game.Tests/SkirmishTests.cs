@@ -26,9 +26,10 @@ namespace Game.Tests
         [Fact]
         public void Skirmish_from_the_menu_plays_against_the_AI_and_ends_when_a_main_building_falls()
         {
-            Start("Small", "Skirmish", "Human", "Small", "Easy", "StartPlay");
+            Start("Small", "Skirmish", "Nature", "Human#2", "Small", "Easy", "StartPlay");
             Assert.Equal(GameType.Skirmish, Session.GameType);
-            Assert.Equal(Race.Human, The.Players.Human.Race);
+            Assert.Equal(Race.Nature, The.Players.Human.Race);
+            Assert.Equal(Race.Human, The.Players.Computer.Race);
             Assert.NotNull(The.Players.Computer.skirmishAI);
             Engine.RunSeconds(60);
             Assert.Contains(All<Building>(), b => b.attackable.player == The.Players.Computer && b.buildingRole != BuildingRole.Main);
@@ -44,13 +45,9 @@ namespace Game.Tests
             Start("BotWars2", "Options", "key LeftControl LeftShift LeftAlt F12", "Tests", "BotWars");
             GlobalSetup.Developer = false;
             Assert.Equal(PlayerControl.Computer, The.Players.Human.Control);
-            Engine.RunSeconds(30);
-            Assert.All(new[] { The.Players.Human, The.Players.Computer }, p => Assert.Contains(All<Monster>(), m => m.attackable.player == p && !m.IsHero));
-            var main = The.Players.Computer.Main.attackable;
-            main.Hit(main.HP, DamageEffect.None);
-            Engine.RunSeconds(2);
-            Assert.False(Building.IsAlive(The.Players.Computer.Main));
-            Assert.True(Building.IsAlive(The.Players.Human.Main));
+            var mains = new[] { The.Players.Human.Main, The.Players.Computer.Main };
+            for (int t = 0; t < 300 && mains.All(Building.IsAlive); t += 10) Engine.RunSeconds(10);
+            Assert.Single(mains, m => !Building.IsAlive(m));
         }
 
         [Fact]
@@ -75,7 +72,7 @@ namespace Game.Tests
             GlobalSetup.Developer = false;
             Engine.RunSeconds(3);
             var kinds = All<Monster>().Where(m => m.attackable.player == The.Players.Computer).GroupBy(m => m.MonsterKind).ToList();
-            if (scene == "AllUnits") Assert.True(kinds.Count > 10 && kinds.All(k => k.Count() == 1));
+            if (scene == "AllUnits") Assert.Equal(Enum.GetValues(typeof(MonsterKind)).Cast<MonsterKind>().Distinct().Count() - 1, kinds.Count(k => k.Count() == 1));
             else
             {
                 Assert.Equal(30, kinds.Single(k => k.Key == MonsterKind.SteamHero).Count());
