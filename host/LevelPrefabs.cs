@@ -47,6 +47,8 @@ namespace Host
             ["LoseScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
             ["WinScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
             ["WinScreenNew"] = "shareButtonBig/Icon:UISprite",
+            ["newItemPrefab"] = ".:BoxCollider,UIPanel ItemPanel/LabelCount:UILabel ItemPanel/QtyPanel ItemPanel/Sprite:UISprite ItemPanel/TimeoutPanel/Timer:CountDown Label:UILabel",
+            ["ButtonPanel"] = "PanelBackground",
             ["goalPanel"] = "Background:UISprite Top",
             ["MinimapObjectPrefab"] = "Image:UISprite",
             ["DialogCloudCinematic"] = ".:UIPanel,SimpleDialog nextDialog:BoxCollider",
