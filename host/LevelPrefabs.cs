@@ -80,7 +80,7 @@ namespace Host
                 .Select(n => new Texture2D(2, 2) { name = n }).ToList());
             Set(pc, "MusicTracks", Kinds<MusicTrackKind>().Select(k => Add(Prefab(k + "Music"), "MusicConfig", ("TrackKind", k))).ToList());
             Set(pc, "Popups", typeof(IngamePopup).Assembly.GetTypes().Where(t => typeof(IngamePopup).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => UI(Prefab(t.Name), t.Name)).ToList());
+                .Select(t => t == typeof(DifficultySelector) ? MenuScenes.DifficultySelector().GetComponent(t) : UI(Prefab(t.Name), t.Name)).ToList());
 
             foreach (var (path, scripts) in new (string, string[])[]
             {

@@ -123,7 +123,7 @@ namespace Host
         static GameObject LifePopup() => Popup("LifePopup", "LifePopup", t =>
             new[] { ("LivesListener", (object)Fill(Add(Obj("LivesListener", t, "UILabel"), "ResourcesListenerSmall", ("ListenerResourceType", "Life")))) });
 
-        static GameObject DifficultySelector()
+        internal static GameObject DifficultySelector()
         {
             var go = Prefab("DifficultySelector", "UIPanel");
             Obj("WindowBack", go.transform);

@@ -132,8 +132,7 @@ namespace Host
             var buttons = new[] { "repairButton", "sharpenButton", "sellButton", "equipButton" }.Select(b => b + ":UIButton,BoxCollider").ToArray();
             var smalls = new[] { "SmallUnitPopup", "SmallSpellPopup", "SmallBuildingPopup" }.Select(s => Popup(s, small)).ToArray();
             foreach (var s in smalls) Set(s.GetComponent(Type("DefaultSmallPopup")), "ingamePopupPrefab", artifact);
-            var levels = new[] { "easyButton", "normalButton", "hardButton", "madButton" }.SelectMany(b => new[] { b + "/Check", b + "/Label:UILabel", b + "/RewardLabel:UILabel" });
-            return smalls.Concat(new[] { artifact, Popup("DifficultySelector", levels.Append("buyStarsButton/Label:UILabel").ToArray()), Popup("ArtifactMenuPopup", buttons), Popup("WinScreenNewItemsAvailable"),
+            return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), Popup("WinScreenNewItemsAvailable"),
                 Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale") }).ToArray();
         }
 

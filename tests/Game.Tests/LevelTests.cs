@@ -38,13 +38,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Level01_is_won_by_destroying_the_enemy_main_building() => Run(() =>
+        public void Level01_is_played_by_typed_input_to_a_win() => Run(() =>
         {
+            // The main menu binds these keys (MainMenu.InitKeys) before any level is played.
+            cInput.SetKey("Spell1", "Alpha1");
+            cInput.SetKey("Unit1", "F1");
             Play(Campaign.HumanCampaign, 1);
-            Engine.RunSeconds(3);
-            Assert.True(The.gameLogic.GameStarted);
-            Kill(The.Players.Computer.Main.attackable);
-            Engine.RunSeconds(6);
+            foreach (var line in new[] { "wait 12", "click smallBuildButtonPrefab(Clone)#2", "wait 6", "key F1", "wait 8", "key F1", "wait 20",
+                "click smallBuildButtonPrefab(Clone)#2", "wait 20", "hold RightArrow 4", "wait 3", "hold RightArrow 2", "wait 3", "hold Alpha1 2", "wait 5" })
+                GameHost.Execute(line);
+            for (int i = 0; i < 14 && Object.FindObjectOfType(typeof(WinScreenNew)) == null; i++)
+                foreach (var line in new[] { "key F1", "hold RightArrow 2", "hold Alpha1 6", "click MaxHp" })
+                    GameHost.Execute(line);
             Assert.NotNull(Object.FindObjectOfType(typeof(WinScreenNew)));
             var saved = SessionPlayer.LoadProgressRaw(string.Empty);
             Assert.True(saved.IsLevelCompleted("level01"));
