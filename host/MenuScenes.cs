@@ -22,7 +22,7 @@ namespace Host
             Fill(Add(friendButton, "FriendButton"));
             Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup"), ProfilePanel(), BuyScreen(),
                 Popup("SendMassGiftPopup", "SendMassGiftPopup", t => new[] { ("extistingFriendButtonPrefab", (object)friendButton) }) }
-                .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "ReceivedGiftPopup" }.Select(n => Popup(n, n))).ToArray())));
+                .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "BonusPopupArtifact", "ReceivedGiftPopup" }.Select(n => Popup(n, n))).ToArray())));
             Scenes.Register("Loader", Loader);
             for (var i = 1; i <= 8; i++)
             {

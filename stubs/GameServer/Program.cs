@@ -13,6 +13,13 @@ namespace GameServer
             using var server = new Server().Start(int.Parse(Arg("port", "8080")), int.Parse(Arg("stats", "8044")));
             Console.WriteLine("Game server stand-in on 127.0.0.1:" + server.Port + ", statistics on UDP " + server.StatsPort + ". Start the game with:");
             Console.WriteLine("GAME_HOSTMAP=\"" + server.HostMapSetting + "\"");
+            // The operator's grant, typed here: "bonus <uid> <rewardType> <amount> [name]" (e.g. "bonus 100500 ITEM 1 HydraulicServoAmplifier");
+            // the player gets it with the next sign-in or ping.
+            for (string line; (line = Console.ReadLine()) != null;)
+            {
+                var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (w.Length >= 4 && w[0] == "bonus") server.GrantBonus(w[1], "ONE_TIME", w[2], int.Parse(w[3]), w.Length > 4 ? w[4] : "");
+            }
             Thread.Sleep(Timeout.Infinite);
         }
     }
