@@ -252,6 +252,8 @@ public abstract class Spell : Script
             yield break;
         spellContainer.SetDelayTillNextAttack(config.ColldownGroup, Time.time + config.GlobalCooldown);
         yield return StartCoroutine(SpellAction(target));
+        // A prediction the action did not spend (it hit another target, or none) ends with the cast.
+        UnpredictAllTargets();
         // An action that ends without its own cooldown leaves the spell castable at once.
         if (IsCurrentCast(id))
             StopShooting();

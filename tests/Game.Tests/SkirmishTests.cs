@@ -24,7 +24,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Skirmish_from_the_menu_plays_against_the_AI_and_ends_when_a_main_building_falls()
+        public void Skirmish_from_the_menu_plays_against_the_AI_until_its_army_fells_the_players_main_building()
         {
             Start("Small", "Skirmish", "Nature", "Human#2", "Small", "Easy", "StartPlay");
             Assert.Equal(GameType.Skirmish, Session.GameType);
@@ -33,8 +33,8 @@ namespace Game.Tests
             Assert.NotNull(The.Players.Computer.skirmishAI);
             Engine.RunSeconds(60);
             Assert.Contains(All<Building>(), b => b.attackable.player == The.Players.Computer && b.buildingRole != BuildingRole.Main);
-            The.Players.Human.Main.attackable.Hit(The.Players.Human.Main.attackable.HP, DamageEffect.None);
-            Engine.RunSeconds(3);
+            // Nobody defends the human side: the computer's army fells its main building.
+            for (int t = 0; t < 300 && !The.gameLogic.GameEnded; t += 10) Engine.RunSeconds(10);
             Assert.True(The.gameLogic.GameEnded);
             Assert.NotEmpty(All<LoseScreen>());
         }
