@@ -18,7 +18,7 @@ namespace GameServer
             for (string line; (line = Console.ReadLine()) != null;)
             {
                 var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (w.Length >= 4 && w[0] == "bonus") server.GrantBonus(w[1], "ONE_TIME", w[2], int.Parse(w[3]), w.Length > 4 ? w[4] : "");
+                if (w.Length >= 4 && w[0] == "bonus") { server.GrantBonus(w[1], "ONE_TIME", w[2], int.Parse(w[3]), w.Length > 4 ? w[4] : ""); Console.WriteLine("granted: " + line); }
             }
             Thread.Sleep(Timeout.Infinite);
         }
