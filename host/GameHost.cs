@@ -84,7 +84,7 @@ namespace Host
         /// <summary>Presses the last key while the ones before it (modifiers) are held.</summary>
         public static void Key(string[] keys)
         {
-            var codes = keys.Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+            var codes = Codes(keys);
             foreach (var k in codes.Take(codes.Count - 1)) Input.SetKey(k, true);
             Input.PressKey(codes.Last());
             Engine.RunFrame();
@@ -95,12 +95,14 @@ namespace Host
         /// <summary>Holds keys down for that many seconds (e.g. `hold RightArrow 3` walks the hero right).</summary>
         static void Hold(string[] args)
         {
-            var codes = args.Take(args.Length - 1).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
+            var codes = Codes(args.Take(args.Length - 1));
             foreach (var k in codes) Input.SetKey(k, true);
             Wait(float.Parse(args.Last(), CultureInfo.InvariantCulture));
             foreach (var k in codes) Input.SetKey(k, false);
             Engine.RunFrame();
         }
+
+        static List<KeyCode> Codes(IEnumerable<string> keys) => keys.Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToList();
 
         /// <summary>What the screen shows: the scene, IMGUI controls drawn last frame, visible NGUI labels.</summary>
         public static string ScreenText()

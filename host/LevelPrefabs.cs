@@ -154,8 +154,9 @@ namespace Host
         static Component BuildingPrefab(BuildingKind kind)
         {
             var go = Prefab(kind.ToString(), "NetworkView", "Building", "Attackable", "GraphTraveler", "HealthBar", "AudioSource");
-            Shots(go, BuildingsSetup.GetBuildingConfig(kind).SpellConfig);
-            if (BuildingsSetup.GetBuildingConfig(kind).SpellConfig.Any()) Add(go, "MobAI");
+            var spells = BuildingsSetup.GetBuildingConfig(kind).SpellConfig;
+            Shots(go, spells);
+            if (spells.Any()) Add(go, "MobAI");
             foreach (var c in go.GetComponents<MonoBehaviour>()) Ser(c);
             return Ser(Add(go, "BuildingPrefabConfig", ("BuildingKind", kind)));
         }

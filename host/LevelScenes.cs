@@ -90,11 +90,9 @@ namespace Host
                 (1, Player.Human, BuildingKind.None), (2, Player.Human, BuildingKind.None), (3, Player.Human, BuildingKind.None),
                 (Waypoints - 2, Player.Computer, BuildingKind.None), (Waypoints - 3, Player.Computer, BuildingKind.None), (Waypoints - 4, Player.Computer, BuildingKind.None) })
             {
-                Ser(Add(nodes[i].gameObject, "Slot"));
-                var spawn = (BuildingSpawn)Ser(Add(Obj("BuildingSpawn", nodes[i].transform), "BuildingSpawn", ("InitialBuilding", kind), ("InitialPlayer", player)));
+                var spawn = SlotAt(nodes[i], kind, player);
                 spawn.AllowedBuildings = kind != BuildingKind.None ? new List<BuildingRole> { BuildingRole.Main }
                     : new List<BuildingRole> { BuildingRole.WoodGenerator, BuildingRole.CrystalGenerator, BuildingRole.DefenseTower, BuildingRole.RallyPoint };
-                spawn.transform.localPosition = Vector3.zero;
                 if (kind == BuildingKind.None) spawns.Add(spawn);
             }
             foreach (var (i, end) in new[] { (0, "CameraLeft"), (1, "CameraRight") })
@@ -132,18 +130,17 @@ namespace Host
             var cages = new Dictionary<string, BuildingSpawn>();
             foreach (var (slot, i) in (Cages.TryGetValue(scene, out var c) ? c.Split(' ') : new string[0]).Select((n, i) => (n, i)))
             {
-                Ser(Add(way[4 + i].gameObject, "Slot"));
-                var cage = (BuildingSpawn)Ser(Add(Obj("BuildingSpawn", way[4 + i].transform), "BuildingSpawn", ("InitialBuilding", BuildingKind.Cage), ("InitialPlayer", Player.Neutral)));
-                cage.transform.localPosition = Vector3.zero;
+                var cage = SlotAt(way[4 + i], BuildingKind.Cage, Player.Neutral);
                 foreach (var name in slot.Split('/')) cages[name] = cage;
             }
+            Places.TryGetValue(scene, out var places);
             int k = 0;
             for (var t = scenario.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
                 {
                     var pick = way[1 + k++ % (Waypoints - 2)];
                     int at = 0;
-                    var placed = Places.TryGetValue(scene, out var places) && places.TryGetValue(f.Name, out at);
+                    var placed = places != null && places.TryGetValue(f.Name, out at);
                     if (placed) pick = way[at];
                     if (cages.TryGetValue(f.Name, out var cage)) f.SetValue(scenario, f.FieldType == typeof(Node) ? cage.transform.parent.GetComponent<Node>() : (object)cage);
                     else if (f.FieldType == typeof(Node)) f.SetValue(scenario, pick);
@@ -153,6 +150,15 @@ namespace Host
                     else if (f.FieldType == typeof(List<BuildingSpawn>)) f.SetValue(scenario, new List<BuildingSpawn> { spawns[k % spawns.Count] });
                     else if (f.FieldType == typeof(Transform)) f.SetValue(scenario, pick.transform);
                 }
+        }
+
+        /// <summary>A slot on the node with its building spawn.</summary>
+        static BuildingSpawn SlotAt(Node node, BuildingKind kind, Player player)
+        {
+            Ser(Add(node.gameObject, "Slot"));
+            var spawn = (BuildingSpawn)Ser(Add(Obj("BuildingSpawn", node.transform), "BuildingSpawn", ("InitialBuilding", kind), ("InitialPlayer", player)));
+            spawn.transform.localPosition = Vector3.zero;
+            return spawn;
         }
     }
 }

@@ -107,7 +107,7 @@ namespace UnityEngine.Hosting
 		public static bool Button(string label)
 		{
 			drawn.Add("[" + label + "]");
-			return clicks.Remove(label) || clicks.Remove(label + "#" + drawn.FindAll(d => d == "[" + label + "]").Count);
+			return clicks.Count > 0 && (clicks.Remove(label) || clicks.Remove(label + "#" + drawn.FindAll(d => d == "[" + label + "]").Count));
 		}
 
 		public static void Label(string text) { drawn.Add(text); }
