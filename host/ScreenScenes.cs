@@ -132,6 +132,8 @@ namespace Host
             var buttons = new[] { "repairButton", "sharpenButton", "sellButton", "equipButton" }.Select(b => b + ":UIButton,BoxCollider").ToArray();
             var smalls = new[] { "SmallUnitPopup", "SmallSpellPopup", "SmallBuildingPopup" }.Select(s => Popup(s, small)).ToArray();
             foreach (var s in smalls) Set(s.GetComponent(Type("DefaultSmallPopup")), "ingamePopupPrefab", artifact);
+            // An upgrade short of gold converts the missing gold from rubies.
+            smalls = smalls.Append(Popup("BuyGoldScreenNew")).ToArray();
             return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), Popup("WinScreenNewItemsAvailable"),
                 Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale") }).ToArray();
         }

@@ -192,7 +192,10 @@ namespace GameServer
                         ("secondsTillNext", w.Key == "LIVES" && me.LifeSince != null ? (long)Math.Ceiling(LifeIncomeDelay - (DateTime.UtcNow - me.LifeSince.Value).TotalSeconds) : 0L))).ToArray()).ToJsonString();
                 case "wealth":
                     foreach (JsonNode tx in q.AsArray())
+                    {
+                        Console.WriteLine("wealth: " + me.Uid + " " + tx["type"] + " " + tx["delta"] + " " + tx["txType"]);
                         Apply(me, (string)tx["type"], (int)tx["delta"], (string)tx["txType"]);
+                    }
                     me.Reports.Add(q.DeepClone());
                     return "";
                 case "payment":
@@ -207,7 +210,10 @@ namespace GameServer
                     me.Bonuses.Clear();
                     return ping.ToJsonString();
                 case "bonus/report":
-                    return Reply("BonusResponse", ("bonusType", "ONE_TIME"), ("rewardType", "RUBIES"), ("completed", false), ("name", S("bonusId"))).ToJsonString();
+                    // A bonus the server holds under that name is handed out now, as with the sign-in and the ping.
+                    JsonNode held = me.Bonuses.FirstOrDefault(b => (string)b["name"] == S("bonusId"));
+                    me.Bonuses.Remove(held);
+                    return (held ?? Reply("BonusResponse", ("bonusType", "ONE_TIME"), ("rewardType", "RUBIES"), ("completed", false), ("name", S("bonusId")))).ToJsonString();
                 case "integration/getFriends":
                     return Reply("GetFriendsResponse", ("friends", List(me.Friends))).ToJsonString();
                 case "integration/syncFriends":
@@ -282,7 +288,7 @@ namespace GameServer
             return token.ToJsonString();
         }
 
-        /// <summary>Spending is taken as reported; rubies and premium are credited only by payments (MarkPaid), lives also by rubies converted.</summary>
+        /// <summary>Spending is taken as reported; rubies and premium are credited only by payments (MarkPaid) and bonuses, lives also by rubies converted.</summary>
         void Apply(Account account, string type, int delta, string txType)
         {
             if (type == "LIVES")
@@ -345,11 +351,17 @@ namespace GameServer
             }
         }
 
-        /// <summary>A bonus for the player, handed out with the next sign-in or ping.</summary>
+        /// <summary>A bonus for the player, handed out with the next sign-in or ping (or the page's report of its name); rubies and lives are credited at once, as wealth the server keeps.</summary>
         public void GrantBonus(string uid, string bonusType, string rewardType, int amount, string name = "")
         {
             lock (Gate)
-                Find(uid).Bonuses.Add(Reply("BonusResponse", ("bonusType", bonusType), ("rewardType", rewardType), ("completed", true), ("amount", amount), ("name", name), ("day", 1)));
+            {
+                Account account = Find(uid);
+                account.Bonuses.Add(Reply("BonusResponse", ("bonusType", bonusType), ("rewardType", rewardType), ("completed", true), ("amount", amount), ("name", name), ("day", 1)));
+                if (rewardType == "RUBIES" || rewardType == "LIFE")
+                    account.Wealth[rewardType == "LIFE" ? "LIVES" : "RUBIES"] += amount;
+                Regain(account);
+            }
         }
 
         /// <summary>The payment provider's confirmation: only this credits a purchase (premium, or the rubies its item names).</summary>

@@ -170,6 +170,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_ruby_bonus_is_credited_and_buys_a_spent_life_from_the_profile()
+        {
+            server.GrantBonus("u11", "ONE_TIME", "RUBIES", RubySetup.LifeToRubyRatio);
+            Partner(PartnerKind.Inbox);
+            Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+            Session.SoftSave();
+            Boot("u11");
+            var service = Session.IntegrationService;
+            Until(() => service.Get(WealthType.RUBIES) == RubySetup.LifeToRubyRatio && service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+            Assert.True(service.Consume(WealthType.LIVES, 1, TransactionType.SpendLife));
+            foreach (var step in new[] { "click CloseButton", "click profileButton" }) GameHost.Execute(step);
+            Assert.True(Screen("[ruby] " + RubySetup.LifeToRubyRatio));
+            foreach (var step in new[] { "click lifeButton", "click LiveButton" }) GameHost.Execute(step);
+
+            Until(() => { lock (server.Gate) return Account("u11").Wealth["RUBIES"] == 0 && Account("u11").Wealth["LIVES"] == RubySetup.MaxLives; });
+            Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
+        }
+
+        [Fact]
         public void Chat_messages_go_to_the_room_and_come_back()
         {
             Partner(PartnerKind.Inbox);
