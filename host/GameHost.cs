@@ -44,11 +44,20 @@ namespace Host
                 case "hold": Hold(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "type": var eq = arg.IndexOf('='); ImGui.QueueText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); Engine.RunFrame(); break;
                 case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "page": Page(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "screen": Console.Write(ScreenText()); break;
                 case "quit": Application.Quit(); return false;
                 default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
             }
             return !Engine.QuitRequested;
+        }
+
+        /// <summary>Hands the portal's page an action of its user (`page signin|invite|pay|bonus|result [args]`).</summary>
+        static void Page(string[] words)
+        {
+            if (WebPage.Handler == null) Console.WriteLine("Host: page <action> [args] needs a portal's page (partner=vk, kongregate, mm, ...)");
+            else Portal.Page.Current.Act(words.FirstOrDefault(), words.Skip(1).ToArray());
+            Engine.RunFrame();
         }
 
         static void Wait(float seconds)

@@ -94,8 +94,8 @@ namespace Portal
 					Define("SendMessageToUnity", (Native)(a => Send(a[0], a[1], a[2])));
 					string login = Script.Json(Obj(("vid", me["uid"]), ("session_key", me["token"]), ("app_id", "1"), ("window_id", "1")));
 					Define("passLoginData", (Native)(a => Send("IntegrationService", "LoadLoginData", Convert.ToBase64String(Encoding.UTF8.GetBytes(login)))));
-					// The invitation dialog closes with nobody chosen.
-					var invite = Do(Invites, "mailru.app.friends.invite", a => Fire("friendsInvitation", Obj(("status", "closed"), ("data", new List<object>()))));
+					// The invitation dialog closes with the friends the settings' "invite" list names chosen (nobody without one).
+					var invite = Do(Invites, "mailru.app.friends.invite", a => Invited(me.TryGetValue("invite", out object chosen) ? ((List<object>)chosen).Select(Script.ToStr) : new string[0]));
 					var app = Obj(("events", Obj(("friendsInvitation", "friendsInvitation"))), ("friends", Obj(("invite", invite))),
 						("payments", Obj(("showDialog", Do(Windows, "mailru.app.payments.showDialog")))));
 					Native getInfo = a => Script.Call(a[0], a.Length > 1 ? friends.Where(f => ((List<object>)a[1]).Contains(f["uid"])).Select(MailUser).ToList() : new List<object> { MailUser(me) });
@@ -104,6 +104,36 @@ namespace Portal
 					Define("mailru", Obj(("events", Obj(("listen", (Native)(a => Listen(a[0], a[1]))))), ("app", app), ("common", common)));
 					break;
 			}
+		}
+
+		/// <summary>
+		/// What the page's user does on the page itself (typed `page <action> [args]`), answered as the page does: signin [uid name token]
+		/// on Kongregate (its login event, the settings' user if none given), invite uid... (friends chosen in mail.ru's invitation dialog),
+		/// the page's pay and bonus &lt;id&gt; buttons, result &lt;text&gt;.
+		/// </summary>
+		public void Act(string action, string[] args)
+		{
+			switch (action)
+			{
+				case "signin":
+					if (args.Length == 3) { me["uid"] = args[0]; me["name"] = args[1]; me["token"] = args[2]; }
+					Debug.Log("Page: signed in as " + S(me, "uid"));
+					Fire("login", null);
+					break;
+				case "invite": Invited(args); break;
+				case "pay": Send("IntegrationService", "OpenPaymentWindow", ""); break;
+				case "bonus" when args.Length == 1: Send("IntegrationService", "ReportBonus", args[0]); break;
+				case "result": Send("IntegrationService", "ReceiveResult", string.Join(" ", args)); break;
+				default: Debug.Log("Page: its actions are signin [uid name token], invite uid..., pay, bonus <id>, result <text>"); break;
+			}
+		}
+
+		/// <summary>mail.ru's invitation dialog closed with those of the page's friends chosen (their uids as numbers).</summary>
+		void Invited(IEnumerable<string> uids)
+		{
+			var chosen = friends.Select(f => S(f, "uid")).Where(uids.Contains).Select(u => double.TryParse(u, out double n) ? n : (object)u).ToList();
+			Debug.Log("Page: invitation closed with " + chosen.Count + " of the page's friends chosen");
+			Fire("friendsInvitation", Obj(("status", "closed"), ("data", chosen)));
 		}
 
 		void Define(string name, object value) => page.Vars[name] = value;

@@ -60,6 +60,17 @@ namespace Game.Tests
             Assert.Equal(new[] { "100501", "100502" }, Account(Guest).Friends.Select(f => (string)f["uid"]));
         }
 
+        [Fact]
+        public void A_Kongregate_sign_in_on_the_page_moves_the_account_to_the_signed_in_user()
+        {
+            Start(PartnerKind.Kongregate, "kongregate");
+            Until(() => Session.IntegrationService.Ready);
+            var account = Account(Guest);
+            GameHost.Execute("page signin 100600 Kong kong-token");
+
+            Until(() => { lock (server.Gate) return account.Uid == "100600" && account.Name == "Kong"; });
+        }
+
         [Theory]
         [InlineData(PartnerKind.Vk, "vk", "VKCallMethod(\"showInviteBox\")", "shareLevelUp(\"English\", \"HumanCampaign\", {\"level\":\"2\"})")]
         [InlineData(PartnerKind.Kongregate, "kongregate", "kongregate.services.showInvitationBox", "kongregate.services.showShoutBox")]
