@@ -74,12 +74,14 @@ namespace Host
         static GameObject WorldMapPrefab()
         {
             var map = Prefab("WorldMap");
-            foreach (var (name, campaign) in new[] { ("HumanMap", Campaign.HumanCampaign), ("NatureMap", Campaign.NatureCampaign) })
+            // The campaigns' maps are prefabs of their own, which WorldMap copies into its draggable panel.
+            GameObject human = Prefab("HumanMap"), nature = Prefab("NatureMap");
+            foreach (var (campaignMap, campaign) in new[] { (human, Campaign.HumanCampaign), (nature, Campaign.NatureCampaign) })
             {
-                Tree(map, name + "/Texture:UITexture");
+                Tree(campaignMap, "Texture:UITexture");
                 foreach (var level in CampaignSetup.Campaigns[campaign].Levels)
                 {
-                    var b = Tree(map, name + "/LevelButtons/Level" + level.Index + ":BoxCollider,UIButton");
+                    var b = Tree(campaignMap, "LevelButtons/Level" + level.Index + ":BoxCollider,UIButton");
                     Tree(b, "Icon:UISprite", "Dialog/Label:UILabel", "Dialog/DialogWindow:UISprite", "Stars/StarsDone:UISprite", "Stars/StarsUndone:UISprite", "Dots");
                     Add(b, "LevelButtonNew", ("levelIndex", level.Index));
                 }
@@ -89,7 +91,7 @@ namespace Host
             Tree(chat, "textList:BoxCollider", "chatInput:BoxCollider", "ChatLog:UILabel", "InputText:UILabel");
             Wire(chat, "ChatWindow");
             Wire(Tree(map, "friendList"), "FriendList", ("chatWindowPrefab", chat));
-            Wire(map, "WorldMap", ("HumanMap", map.transform.Find("HumanMap").gameObject), ("NatureMap", map.transform.Find("NatureMap").gameObject));
+            Wire(map, "WorldMap", ("HumanMap", human), ("NatureMap", nature));
             return map;
         }
 
@@ -106,7 +108,11 @@ namespace Host
             Tree(equipment, "smallMenu:UIPanel");
             foreach (ArtifactSlot slot in System.Enum.GetValues(typeof(ArtifactSlot)))
                 for (var i = 0; slot != ArtifactSlot.None && slot != ArtifactSlot.Backpack && slot != ArtifactSlot._LastDoNotUse && i < ArtifactsSetup.SlotCount[slot]; i++)
-                    Wire(Tree(Tree(equipment, slot + "Slot" + i), slotPaths), "EquipmentSlot", ("slot", slot), ("slotNumber", i));
+                {
+                    var s = Tree(equipment, slot + "Slot" + i);
+                    Tree(s, slotPaths);
+                    Wire(s, "EquipmentSlot", ("slot", slot), ("slotNumber", i));
+                }
             Wire(Tree(equipment, "smallMenu/EquipButton:UIButton,BoxCollider"), "EquipButton");
             Wire(Tree(equipment, "backpack"), "Backpack", ("template", storage), ("background", null));
             Wire(equipment, "EquipmentScreen");
@@ -132,7 +138,11 @@ namespace Host
             var buttons = new[] { "repairButton", "sharpenButton", "sellButton", "equipButton" }.Select(b => b + ":UIButton,BoxCollider").ToArray();
             var smalls = new[] { "SmallUnitPopup", "SmallSpellPopup", "SmallBuildingPopup" }.Select(s => Popup(s, small)).ToArray();
             foreach (var s in smalls) Set(s.GetComponent(Type("DefaultSmallPopup")), "ingamePopupPrefab", artifact);
-            return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), Popup("WinScreenNewItemsAvailable"),
+            var items = Popup("WinScreenNewItemsAvailable", "ButtonPanel/PanelBackground", "shareButton/Icon:UISprite");
+            var item = Prefab("newItemPrefab", "BoxCollider", "UIPanel");
+            Tree(item, "ItemPanel/LabelCount:UILabel", "ItemPanel/QtyPanel", "ItemPanel/Sprite:UISprite", "ItemPanel/TimeoutPanel", "Label:UILabel");
+            Set(items.GetComponent(Type("WinScreenNewItemsAvailable")), "newItemPrefab", item);
+            return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), items,
                 Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale") }).ToArray();
         }
 
