@@ -42,6 +42,8 @@ namespace Host
             ["SmallUpgradeButton"] = ".:BoxCollider LoadingFill:UIFilledSprite Life:UIFilledSprite Image:UISprite Border:UISprite BorderBG:UISprite Enqued Price Level/InfoLabel:UILabel UpgradeLabel:UILabel,UILocalize",
             ["SmallBuildButton"] = ".:BoxCollider Image:UISprite Border:UISlicedSprite BorderBG:UISlicedSprite Life:UIFilledSprite Enqued Resleft:UILabel Price:UILabel",
             ["skillUpgradeButtonPrefab"] = ".:SkillUpgradeButton,BoxCollider",
+            ["skillSmallButtonPrefab"] = ".:UIButton",
+            ["SkillInfoPopup"] = "shareButton:UIButton",
             ["SkillPickPanel"] = "InnerPanel/Close:BoxCollider Header/Name:UILabel InnerPanel/Footer/Level:UILabel InnerPanel/Footer/SkillPoints:UILabel",
             ["LevelUpParticlesMeshPrefab"] = ".:TweenScale",
             ["LoseScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
