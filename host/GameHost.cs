@@ -42,11 +42,11 @@ namespace Host
                 case "click": Click(arg); break;
                 case "key": Key(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "hold": Hold(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
-                case "type": var eq = arg.IndexOf('='); ImGui.QueueText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); Engine.RunFrame(); break;
+                case "type": var eq = arg.IndexOf('='); TypeText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); break;
                 case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "screen": Console.Write(ScreenText()); break;
                 case "quit": Application.Quit(); return false;
-                default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
+                default: Console.WriteLine("Host: commands are click <label|object>, type <label|input>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
             }
             return !Engine.QuitRequested;
         }
@@ -78,6 +78,20 @@ namespace Host
                      ?? Labels().Where(l => l.text == name).Select(l => Clickable(l.go)).Where(o => o != null).Skip(n - 1).FirstOrDefault();
             if (go == null) { Console.WriteLine("Host: nothing to click named '" + target + "'"); return; }
             UICamera.Click(go);
+            Engine.RunFrame();
+        }
+
+        /// <summary>Types text into the NGUI input of that name and submits it (Return), else into the IMGUI field drawn after that label.</summary>
+        static void TypeText(string target, string text)
+        {
+            var input = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.name == target).Select(o => o.GetComponent<UIInput>()).FirstOrDefault(i => i != null);
+            if (input == null) ImGui.QueueText(target, text);
+            else
+            {
+                input.selected = true;
+                input.text = text;
+                input.Submit();
+            }
             Engine.RunFrame();
         }
 

@@ -163,8 +163,12 @@ namespace Host
         static GameObject FriendList()
         {
             var chat = Prefab("ChatWindow");
+            var textList = Obj("textList", chat.transform, "UITextList", "BoxCollider", "UILabel");
+            var input = Obj("chatInput", chat.transform, "CustomChatInput", "BoxCollider");
+            Add(textList, "UITextList", ("textLabel", textList));
             Fill(Add(chat, "ChatWindow", ("ChatLog", Obj("ChatLog", chat.transform, "UILabel")), ("InputText", Obj("InputText", chat.transform, "UILabel")),
-                ("chatInput", Obj("chatInput", chat.transform, "CustomChatInput", "BoxCollider")), ("textList", Obj("textList", chat.transform, "UITextList", "BoxCollider"))));
+                ("chatInput", input), ("textList", textList)));
+            Add(input, "CustomChatInput", ("chatWindow", chat), ("textList", textList));
             var go = Prefab("FriendList", "UIPanel");
             Fill(Add(go, "FriendList", ("chatWindowPrefab", chat), ("extistingFriendButtonPrefab", friendButton), ("newFriendButtonPrefab", friendButton)));
             return go;

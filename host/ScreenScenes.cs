@@ -88,8 +88,11 @@ namespace Host
             }
             Tree(map, "draggablePanel:UIPanel", "fullScreenButton/Background:UISprite", "soundButton/Background:UISprite");
             var chat = Prefab("ChatWindow");
-            Tree(chat, "textList:BoxCollider", "chatInput:BoxCollider", "ChatLog:UILabel", "InputText:UILabel");
+            var textList = Tree(chat, "textList:BoxCollider,UITextList,UILabel");
+            Tree(chat, "chatInput:BoxCollider", "ChatLog:UILabel", "InputText:UILabel");
+            Add(textList, "UITextList", ("textLabel", textList));
             Wire(chat, "ChatWindow");
+            Set(chat.transform.Find("chatInput").GetComponent<CustomChatInput>(), "textList", textList);
             Wire(Tree(map, "friendList"), "FriendList", ("chatWindowPrefab", chat));
             Wire(map, "WorldMap", ("HumanMap", human), ("NatureMap", nature));
             return map;

@@ -226,6 +226,7 @@ namespace GameServer
                     me.Name = S("name");
                     return "";
                 case "chat/send":
+                    Console.WriteLine("chat/send " + S("type") + " in " + S("rmNm") + ": " + S("msg"));
                     Chat.Add(Reply("ChatMsg", ("roomName", S("rmNm")), ("id", Chat.Count + 1), ("name", me.Name), ("time", Now), ("text", S("msg")), ("type", S("type"))));
                     goto case "chat/get";
                 case "chat/get":

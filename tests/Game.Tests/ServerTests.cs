@@ -184,6 +184,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_chat_line_typed_in_the_chat_window_goes_to_the_server_and_shows_in_the_window()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("c1");
+            Then("chat/send", () => GameHost.Click("Multiplayer"));
+            GameHost.Execute("type chatInput=hello from c1");
+            Until(() => Screen(": hello from c1"));
+            lock (server.Gate) Assert.EndsWith(": hello from c1", (string)server.Chat.Last()["text"]);
+        }
+
+        [Fact]
         public void The_logger_receives_the_game_statistics()
         {
             GlobalSetup.StatisticEnabled = true;

@@ -174,6 +174,9 @@ public class UIInput : MonoBehaviour
 			else if (UICamera.selectedObject == gameObject) UICamera.selectedObject = null;
 		}
 	}
+
+	/// <summary>Return in the selected input: NGUI sends OnSubmit to the input's object.</summary>
+	public void Submit() { if (selected) SendMessage("OnSubmit", mText, SendMessageOptions.DontRequireReceiver); }
 }
 
 public class UITextList : MonoBehaviour
