@@ -54,8 +54,16 @@ namespace Host
         static void Wait(float seconds)
         {
             if (!RealTime) { Engine.RunSeconds(seconds); return; }
-            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !Engine.QuitRequested; System.Threading.Thread.Sleep((int)(Engine.FrameDeltaTime * 1000)))
-                Engine.RunFrame();
+            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !Engine.QuitRequested;) RealFrame();
+        }
+
+        /// <summary>Runs one frame and sleeps only the rest of its time, so game time keeps up with real time.</summary>
+        public static void RealFrame()
+        {
+            var start = DateTime.Now;
+            Engine.RunFrame();
+            var rest = Engine.FrameDeltaTime * 1000 - (DateTime.Now - start).TotalMilliseconds;
+            if (rest > 0) System.Threading.Thread.Sleep((int)rest);
         }
 
         /// <summary>

@@ -31,11 +31,7 @@ namespace Host
                     if (!GameHost.Execute(command)) break;
                 }
                 else if (commands.IsCompleted) break;
-                else
-                {
-                    Engine.RunFrame();
-                    Thread.Sleep((int)(Engine.FrameDeltaTime * 1000));
-                }
+                else GameHost.RealFrame();
             }
             UnityEngine.Application.Quit();
         }
