@@ -42,12 +42,12 @@ namespace Host
                 case "click": Click(arg); break;
                 case "key": Key(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "hold": Hold(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
-                case "type": var eq = arg.IndexOf('='); ImGui.QueueText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); Engine.RunFrame(); break;
+                case "type": var eq = arg.IndexOf('='); TypeText(arg.Substring(0, Math.Max(eq, 0)), arg.Substring(eq + 1)); break;
                 case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "page": Page(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
                 case "screen": Console.Write(ScreenText()); break;
                 case "quit": Application.Quit(); return false;
-                default: Console.WriteLine("Host: commands are click <label|object>, type <label>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
+                default: Console.WriteLine("Host: commands are click <label|object>, type <label|input>=<text>, key <KeyCode> [KeyCode...], hold <KeyCode> [KeyCode...] <seconds>, wait <seconds>, screen, quit"); break;
             }
             return !Engine.QuitRequested;
         }
@@ -63,8 +63,16 @@ namespace Host
         static void Wait(float seconds)
         {
             if (!RealTime) { Engine.RunSeconds(seconds); return; }
-            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !Engine.QuitRequested; System.Threading.Thread.Sleep((int)(Engine.FrameDeltaTime * 1000)))
-                Engine.RunFrame();
+            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end && !Engine.QuitRequested;) RealFrame();
+        }
+
+        /// <summary>Runs one frame and sleeps only the rest of its time, so game time keeps up with real time.</summary>
+        public static void RealFrame()
+        {
+            var start = DateTime.Now;
+            Engine.RunFrame();
+            var rest = Engine.FrameDeltaTime * 1000 - (DateTime.Now - start).TotalMilliseconds;
+            if (rest > 0) System.Threading.Thread.Sleep((int)rest);
         }
 
         /// <summary>
@@ -87,6 +95,20 @@ namespace Host
                      ?? Labels().Where(l => l.text == name).Select(l => Clickable(l.go)).Where(o => o != null).Skip(n - 1).FirstOrDefault();
             if (go == null) { Console.WriteLine("Host: nothing to click named '" + target + "'"); return; }
             UICamera.Click(go);
+            Engine.RunFrame();
+        }
+
+        /// <summary>Types text into the NGUI input of that name and submits it (Return), else into the IMGUI field drawn after that label.</summary>
+        static void TypeText(string target, string text)
+        {
+            var input = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.name == target).Select(o => o.GetComponent<UIInput>()).FirstOrDefault(i => i != null);
+            if (input == null) ImGui.QueueText(target, text);
+            else
+            {
+                input.selected = true;
+                input.text = text;
+                input.Submit();
+            }
             Engine.RunFrame();
         }
 
