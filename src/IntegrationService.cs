@@ -165,6 +165,8 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
         // Wealth and pending transactions are read before the payment service initialises, because
         // the service may change wealth through callbacks.
         playerWealth = ReadPrefs<ServerSynchronizedWealth>("wealth");
+        // A new player (no wealth stored yet) starts with full lives, as a new server account does.
+        if (!PlayerPrefs.HasKey(GetPrefsKeyFor("wealth")) && !PlayerPrefs.HasKey("wealth")) playerWealth.Set(WealthType.LIVES, RubySetup.MaxLives);
         transactionContainer = ReadPrefs<TransactionContainer>("wealthTransactions");
 
         try

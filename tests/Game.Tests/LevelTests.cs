@@ -177,5 +177,20 @@ namespace Game.Tests
             GameHost.Key(new[] { "Space" });
             Until(() => Application.loadedLevelName == "level02");
         }
+
+        /// <summary>Lives kept by the game itself: a new mobile or no-partner player has a full stock, as a new account on the server has.</summary>
+        [Theory]
+        [InlineData(PartnerKind.Soomla, "mda")]
+        [InlineData(PartnerKind.None, null)]
+        public void A_new_player_without_server_lives_starts_level01_with_a_life_spent_from_full(PartnerKind kind, string partner)
+        {
+            Partner(kind);
+            Boot(partner: partner);
+            NewProfile();
+            Until(() => Application.loadedLevelName == "level01comix" && Screen("[Skip]"));
+            GameHost.Click("Skip");
+            Until(() => Application.loadedLevelName == "level01" && The.gameLogic != null && The.gameLogic.GameStarted);
+            Assert.Equal(RubySetup.MaxLives - 1, Session.IntegrationService.Get(WealthType.LIVES));
+        }
     }
 }

@@ -118,6 +118,7 @@ namespace Game.Tests
             Assert.True(Screen("[HumanCampaign]"));
             Click("NatureCampaign");
             Assert.False(SessionPlayer.HasSave());
+            Session.IntegrationService.Consume(WealthType.LIVES, Session.IntegrationService.Get(WealthType.LIVES), TransactionType.SpendLife);
             Click("HumanCampaign");
             Assert.True(SessionPlayer.HasSave());
             Assert.Equal(Campaign.HumanCampaign, Session.LoadSave().CurrentCampaign);

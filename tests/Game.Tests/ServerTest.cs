@@ -73,6 +73,9 @@ namespace Game.Tests
 
         protected GameServer.Account Account(string uid) { lock (server.Gate) return server.Find(uid); }
 
+        /// <summary>Waits for the account's save on the server to carry that gold, as the save's description gives it (the game spaces its uploads 5 real seconds apart).</summary>
+        protected void UntilSavedGold(string uid, int gold) => Wait(200, () => Account(uid).SaveInfo is System.Text.Json.Nodes.JsonObject info && ((string)info["description"]).Split(';')[2] == gold.ToString());
+
         /// <summary>A profile made from the menu, as a new player makes it.</summary>
         protected static void NewProfile()
         {

@@ -33,7 +33,7 @@ namespace Game.Tests
             Session.Save.AddGold(700);
             int gold = Session.Save.CurrentGold;
             Session.SaveToServer();
-            Until(() => Account("u2").SaveInfo != null);
+            UntilSavedGold("u2", 700);
 
             PlayerPrefs.DeleteAll();
             Session.Save = Session.sessionPlayer = null;
@@ -54,7 +54,7 @@ namespace Game.Tests
             Session.Save.AddGold(700);
             int gold = Session.Save.CurrentGold;
             Session.SaveToServer();
-            Until(() => Account("u9").SaveInfo != null);
+            UntilSavedGold("u9", 700);
             Wait(0.5f);
             Boot("u9");
             Until(() => Session.IntegrationService.Ready);
@@ -83,12 +83,12 @@ namespace Game.Tests
             NewProfile();
             Session.Save.AddGold(700);
             Session.SaveToServer();
-            Until(() => Account("u10").SaveInfo != null);
+            UntilSavedGold("u10", 700);
             Wait(0.5f);
             Boot("u10");
             foreach (var step in new[] { "click Options", "click Reset profile", "click ConfirmButton" })
                 GameHost.Execute(step);
-            Until(() => ((string)Account("u10").SaveInfo["description"]).Split(';')[2] == "0");
+            UntilSavedGold("u10", 0);
         }
 
         [Fact]
@@ -99,7 +99,7 @@ namespace Game.Tests
             NewProfile();
             Session.Save.AddGold(700);
             Session.SaveToServer();
-            Until(() => Account("u3").SaveInfo != null);
+            UntilSavedGold("u3", 700);
             lock (server.Gate)
             {
                 var account = Account("u3");
