@@ -1,7 +1,6 @@
 public enum DifficultyLevel
 {
     None = 0,
-    UNSELECTED_DIFFICULTY = None,
     Easy = 1, Normal = 2, Hard = 3, Insane = 4,
     Random = 5
 }

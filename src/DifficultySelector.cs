@@ -16,9 +16,8 @@ public class DifficultySelector : IngamePopup
 
     void LoadLevel(DifficultyLevel difficultyLevel)
     {
-        Session.CurrentLevel = currentLevel;
         Session.sessionPlayer.DifficultyLevel = difficultyLevel;
-        Session.LoadGameLevel();
+        Session.LoadLevel(currentLevel);
     }
 
     public void SetLevel(LevelConfig levelConfig)

@@ -391,7 +391,7 @@ public class GuiBase {
 		        Session.LoadScene("UpgradeScreen", false);
 		    }   
             else if (Session.IntegrationService.Get(WealthType.LIVES) > 0 || Session.IntegrationService.HasEnchant(WealthType.PREMIUM_ACCOUNT)) {
-				if (currentLevelConfig.DefaultDifficulty == DifficultyLevel.UNSELECTED_DIFFICULTY) {
+				if (currentLevelConfig.DefaultDifficulty == DifficultyLevel.None) {
 					// The selector is created once and reused across calls.
 					if (difficultySelector == null) {
 						IngamePopup prefab = PrefabLibrary.GetPopup(typeof(DifficultySelector));

@@ -2727,7 +2727,7 @@ public class SessionPlayer
 
     public void LoadUpgradeScreenOrNextLevel()
     {
-        GuiBase.ShowDifficultySelector(null,DetectNextUnlockedLevel());
+        GuiBase.ShowDifficultySelector(null,Session.DetectNextUnlockedOrEndlessLevel());
     }
 
     public bool CanShowUpgradeScreen()

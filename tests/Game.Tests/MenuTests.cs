@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -123,6 +124,33 @@ namespace Game.Tests
             Assert.True(SessionPlayer.HasSave());
             Assert.Equal(Campaign.HumanCampaign, Session.LoadSave().CurrentCampaign);
             Assert.True(Screen("NoLives"));
+        }
+
+        [Fact]
+        public void Skirmish_lists_each_difficulty_once_and_selects_Normal_first()
+        {
+            Boot();
+            Click("Skirmish");
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(GameHost.ScreenText(), @"\[None\]"));
+            Assert.Equal(DifficultyLevel.Normal, Session.SelectedDifficultyLevel);
+        }
+
+        /// <summary>A save with the first levels won as the win screen leaves it, then Singleplayer and the campaign: level04 shows its comic once a difficulty is chosen, a finished campaign goes on to its endless level.</summary>
+        [Theory]
+        [InlineData(3, "Normal", "level04comix")]
+        [InlineData(24, null, "level13")]
+        public void Singleplayer_goes_on_from_the_won_levels_through_the_next_ones_intro(int won, string difficulty, string scene)
+        {
+            Boot();
+            var save = Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign);
+            save.DifficultyLevel = DifficultyLevel.Insane;
+            foreach (var level in save.CurrentCampaignConfig.Levels.Take(won + 1)) { save.UnlockLevel(level); if (level.Index <= won) save.CompleteLevel(level); }
+            Session.SoftSave();
+            Click("Singleplayer");
+            Click("HumanCampaign");
+            if (difficulty != null) Click(difficulty);
+            Until(() => Application.loadedLevelName == scene);
+            Assert.Equal(won == 24 ? LevelKind.Endless : LevelKind.Campaign, Session.CurrentLevel.LevelKind);
         }
 
         [Fact]
