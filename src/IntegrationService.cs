@@ -1955,13 +1955,14 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
                 }
                 catch (Error e)
                 {
-                    // A missing server save is silent only when ignoreNoSaveError is set. Every
-                    // other server error is shown.
+                    // A missing server save is silent only when ignoreNoSaveError is set, and then
+                    // goes on as a success. Every other server error is shown.
                     if (e.error != "NoSavesFound" || !ignoreNoSaveError)
                     {
                         Debug.Log("No saves on server: " + e);
                         Session.ShowMessageBox(e.ToString());
                     }
+                    else onSuccess();
                 }
                 catch (Exception e)
                 {
@@ -2286,8 +2287,8 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
 
     /// <summary>
     /// True means the bonus was applied and may be dropped from the queue. An unparsable artifact
-    /// name is logged and still returns true, so that bonus is discarded. A LIFE reward has no case
-    /// and throws.
+    /// name is logged and still returns true, so that bonus is discarded. A LIFE reward is credited
+    /// by the server, as rubies are, and only leaves the queue.
     /// </summary>
     private static bool ApplyBonusOnStartup(BonusResponse bonus)
     {
@@ -2295,6 +2296,8 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
         {
             case RewardType.RUBIES:
                 break;
+            case RewardType.LIFE:
+                return true;
             case RewardType.STARS:
                 SessionPlayer player = Session.LoadSave();
                 if (player != null)

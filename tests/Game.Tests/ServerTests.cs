@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner()
+        public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner_and_logs_out_to_a_new_players_progress()
         {
             Partner(PartnerKind.Inbox);
             Boot("u9");
@@ -73,6 +73,13 @@ namespace Game.Tests
 
             Assert.Equal(Account("u9").Token, Session.IntegrationService.CurrentAuth.loginToken);
             Assert.Equal(gold, Session.Save.CurrentGold);
+
+            // The device's own account, signed in again, has no save on the server.
+            int newPlayersGold = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).CurrentGold;
+            foreach (var step in new[] { "click Profile", "click Logout" })
+                GameHost.Execute(step);
+            Until(() => SessionPlayer.LoadProgressRaw(string.Empty).CurrentGold == newPlayersGold);
+            Assert.False(Session.IntegrationService.IsLoggedIn());
         }
 
         [Fact]
@@ -167,6 +174,19 @@ namespace Game.Tests
             server.Gift("u7", "u6");
             Until(() => UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup)) != null);
             Until(() => service.Get(WealthType.LIVES) == RubySetup.MaxLives);
+        }
+
+        [Fact]
+        public void A_life_bonus_shows_its_popup_once()
+        {
+            server.GrantBonus("u11", "ONE_TIME", "LIFE", 1);
+            Partner(PartnerKind.Inbox);
+            Boot("u11");
+            Until(() => Screen("1 [life]"));
+            GameHost.Click("CloseButton");
+            Wait(1);
+            Assert.False(Screen("1 [life]"));
+            Assert.Empty(Session.IntegrationService.LoginData.bonuses);
         }
 
         [Fact]
