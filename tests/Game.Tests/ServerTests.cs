@@ -33,7 +33,7 @@ namespace Game.Tests
             Session.Save.AddGold(700);
             int gold = Session.Save.CurrentGold;
             Session.SaveToServer();
-            Until(() => Account("u2").SaveInfo != null);
+            UntilSavedGold("u2", 700);
 
             PlayerPrefs.DeleteAll();
             Session.Save = Session.sessionPlayer = null;
@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner()
+        public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner_and_logs_out_to_a_new_players_progress()
         {
             Partner(PartnerKind.Inbox);
             Boot("u9");
@@ -54,7 +54,7 @@ namespace Game.Tests
             Session.Save.AddGold(700);
             int gold = Session.Save.CurrentGold;
             Session.SaveToServer();
-            Until(() => Account("u9").SaveInfo != null);
+            UntilSavedGold("u9", 700);
             Wait(0.5f);
             Boot("u9");
             Until(() => Session.IntegrationService.Ready);
@@ -73,6 +73,13 @@ namespace Game.Tests
 
             Assert.Equal(Account("u9").Token, Session.IntegrationService.CurrentAuth.loginToken);
             Assert.Equal(gold, Session.Save.CurrentGold);
+
+            // The device's own account, signed in again, has no save on the server.
+            int newPlayersGold = SessionPlayer.CreateDefaultSave(Campaign.HumanCampaign).CurrentGold;
+            foreach (var step in new[] { "click Profile", "click Logout" })
+                GameHost.Execute(step);
+            Until(() => SessionPlayer.LoadProgressRaw(string.Empty).CurrentGold == newPlayersGold);
+            Assert.False(Session.IntegrationService.IsLoggedIn());
         }
 
         [Fact]
@@ -83,12 +90,12 @@ namespace Game.Tests
             NewProfile();
             Session.Save.AddGold(700);
             Session.SaveToServer();
-            Until(() => Account("u10").SaveInfo != null);
+            UntilSavedGold("u10", 700);
             Wait(0.5f);
             Boot("u10");
             foreach (var step in new[] { "click Options", "click Reset profile", "click ConfirmButton" })
                 GameHost.Execute(step);
-            Until(() => ((string)Account("u10").SaveInfo["description"]).Split(';')[2] == "0");
+            UntilSavedGold("u10", 0);
         }
 
         [Fact]
@@ -99,7 +106,7 @@ namespace Game.Tests
             NewProfile();
             Session.Save.AddGold(700);
             Session.SaveToServer();
-            Until(() => Account("u3").SaveInfo != null);
+            UntilSavedGold("u3", 700);
             lock (server.Gate)
             {
                 var account = Account("u3");
@@ -186,6 +193,19 @@ namespace Game.Tests
 
             Until(() => { lock (server.Gate) return Account("u11").Wealth["RUBIES"] == 0 && Account("u11").Wealth["LIVES"] == RubySetup.MaxLives; });
             Assert.Equal(RubySetup.MaxLives, service.Get(WealthType.LIVES));
+        }
+
+        [Fact]
+        public void A_life_bonus_shows_its_popup_once()
+        {
+            server.GrantBonus("u11", "ONE_TIME", "LIFE", 1);
+            Partner(PartnerKind.Inbox);
+            Boot("u11");
+            Until(() => Screen("1 [life]"));
+            GameHost.Click("CloseButton");
+            Wait(1);
+            Assert.False(Screen("1 [life]"));
+            Assert.Empty(Session.IntegrationService.LoginData.bonuses);
         }
 
         [Fact]
