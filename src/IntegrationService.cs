@@ -1414,9 +1414,16 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
             }
             else
             {
-                SaveLogInfo info = WWWRequestEncoder.DecodeResponse<SaveLogInfo>(www);
-                if (info != null)
-                    saveState.remoteSaveHash = info.saveHash;
+                try
+                {
+                    SaveLogInfo info = WWWRequestEncoder.DecodeResponse<SaveLogInfo>(www);
+                    if (info != null)
+                        saveState.remoteSaveHash = info.saveHash;
+                }
+                catch (Error e)
+                {
+                    Debug.Log("Error while processing request:" + e + " request:" + www.www.InfoString());
+                }
             }
         }
 
