@@ -21,8 +21,10 @@ namespace Host
             friendButton = Prefab("FriendButton", "UIPanel", "BoxCollider");
             Fill(Add(friendButton, "FriendButton"));
             Prefabs = Fill(Add(Prefab("MenuPrefabs"), "PrefabConfig", ("Popups", new[] { ConfirmPopup(), DifficultySelector(), CampaignUnlockPopup(), LifePopup(), Popup("VipPopup", "VipPopup"), ProfilePanel(), BuyScreen(),
-                Popup("SendMassGiftPopup", "SendMassGiftPopup", t => new[] { ("extistingFriendButtonPrefab", (object)friendButton) }) }
-                .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "BonusPopupArtifact", "ReceivedGiftPopup" }.Select(n => Popup(n, n))).ToArray())));
+                Popup("SendMassGiftPopup", "SendMassGiftPopup", t => new[] { ("extistingFriendButtonPrefab", (object)friendButton) }), DailyBonusPopup(), CollectArtifactPopup(),
+                Popup("GiftNotSentTimerPopup", "GiftNotSentTimerPopup", t => new[] { ("timer", (object)Obj("timer", t, "UILabel", "GiftTimer")) }) }
+                .Concat(new[] { "BonusPopupGold", "BonusPopupRuby", "BonusPopupStars", "BonusPopupLife", "BonusPopupArtifact", "ReceivedGiftPopup", "SendGiftPopup", "GiftSentPopup",
+                    "MultipleGiftSentPopup", "PickAFriendPopup", "GiftNotSentInvitePopup" }.Select(n => Popup(n, n))).ToArray())));
             Scenes.Register("Loader", Loader);
             for (var i = 1; i <= 8; i++)
             {
@@ -122,6 +124,18 @@ namespace Host
 
         static GameObject LifePopup() => Popup("LifePopup", "LifePopup", t =>
             new[] { ("LivesListener", (object)Fill(Add(Obj("LivesListener", t, "UILabel"), "ResourcesListenerSmall", ("ListenerResourceType", "Life")))) });
+
+        /// <summary>The chained daily bonus: a day panel per day of the five, its "Back" sprite marking it.</summary>
+        static GameObject DailyBonusPopup() => Popup("DailyBonusPopup", "DailyBonusPopup", t => Enumerable.Range(1, 5).Select(i =>
+        {
+            var day = Obj("Day" + i, t);
+            Obj("Back", day.transform, "UISprite");
+            return ("Day" + i, (object)day.transform);
+        }).ToArray());
+
+        /// <summary>A collected artifact (an ITEM bonus, a pickup): icon, level, and a share button where the platform shares.</summary>
+        static GameObject CollectArtifactPopup() => Popup("CollectArtifactPopup", "CollectArtifactPopup", t =>
+            new[] { ("ShareButton", (object)Button("ShareButton", t, "Share", "UIImageButton")) });
 
         internal static GameObject DifficultySelector()
         {

@@ -342,6 +342,7 @@ namespace GameServer
                 to.Wealth["LIVES"]++;
                 Regain(to);
                 to.Gifts.Add(Reply("GiftResponse", ("sender", from.Name), ("uid", fromUid), ("type", giftType)));
+                Console.WriteLine("gift " + giftType + ": " + fromUid + " -> " + toUid);
             }
         }
 

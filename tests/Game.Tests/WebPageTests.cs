@@ -60,6 +60,29 @@ namespace Game.Tests
             Assert.Equal(new[] { "100501", "100502" }, Account(Guest).Friends.Select(f => (string)f["uid"]));
         }
 
+        [Fact]
+        public void A_gift_to_the_page_friends_shows_at_a_friends_next_sign_in_who_gifts_back()
+        {
+            Start(PartnerKind.Vk, "vk");
+            Until(() => Screen("[Anna]") && Screen("[Boris]"));
+            GameHost.Click("massSendButton");
+            GameHost.Click("sendGiftsButton");
+            Until(() => Account("100501").Gifts.Count == 1 && Account("100502").Gifts.Count == 1);
+
+            var page = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(page, "{\"uid\": \"100501\", \"name\": \"Anna\", \"token\": \"t2\", \"friends\": [{\"uid\": \"100500\", \"name\": \"Guest\", \"lastName\": \"Player\", \"photo\": \"\"}]}");
+            Environment.SetEnvironmentVariable("GAME_PAGE", page);
+            Boot(partner: "vk");
+            Environment.SetEnvironmentVariable("GAME_PAGE", null);
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup)) != null);
+            var received = (ReceivedGiftPopup)UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup));
+            Assert.Equal("Guest", received.FriendNameLabel.text);
+            UICamera.Click(received.GiftBackButton.gameObject);
+            Wait(1);
+            UICamera.Click(((SendGiftPopup)UnityEngine.Object.FindObjectOfType(typeof(SendGiftPopup))).SendGiftButton.gameObject);
+            Until(() => Account(Guest).Gifts.Count == 1);
+        }
+
         [Theory]
         [InlineData(PartnerKind.Vk, "vk", "VKCallMethod(\"showInviteBox\")", "shareLevelUp(\"English\", \"HumanCampaign\", {\"level\":\"2\"})")]
         [InlineData(PartnerKind.Kongregate, "kongregate", "kongregate.services.showInvitationBox", "kongregate.services.showShoutBox")]
