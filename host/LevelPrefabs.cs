@@ -46,7 +46,9 @@ namespace Host
             ["LevelUpParticlesMeshPrefab"] = ".:TweenScale",
             ["LoseScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
             ["WinScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
-            ["WinScreenNew"] = "shareButtonBig/Icon:UISprite",
+            ["WinScreenNew"] = "shareButtonBig:UIButton shareButtonBig/Icon:UISprite",
+            ["WinScreenNewBuildings"] = "shareButton:UIButton shareButton/Icon:UISprite",
+            ["ArtifactMenuPopup"] = "repairButton:UIButton sharpenButton:UIButton sellButton:UIButton equipButton:UIButton",
             ["newItemPrefab"] = ".:BoxCollider,UIPanel ItemPanel/LabelCount:UILabel ItemPanel/QtyPanel ItemPanel/Sprite:UISprite ItemPanel/TimeoutPanel/Timer:CountDown Label:UILabel",
             ["ButtonPanel"] = "PanelBackground",
             ["goalPanel"] = "Background:UISprite Top",
@@ -80,7 +82,8 @@ namespace Host
                 .Select(n => new Texture2D(2, 2) { name = n }).ToList());
             Set(pc, "MusicTracks", Kinds<MusicTrackKind>().Select(k => Add(Prefab(k + "Music"), "MusicConfig", ("TrackKind", k))).ToList());
             Set(pc, "Popups", typeof(IngamePopup).Assembly.GetTypes().Where(t => typeof(IngamePopup).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => t == typeof(DifficultySelector) ? MenuScenes.DifficultySelector().GetComponent(t) : UI(Prefab(t.Name), t.Name)).ToList());
+                .Select(t => t == typeof(DifficultySelector) ? MenuScenes.DifficultySelector().GetComponent(t) : t == typeof(BuyScreenNew) ? MenuScenes.BuyScreen().GetComponent(t)
+                    : UI(Prefab(t.Name), t.Name)).ToList());
 
             foreach (var (path, scripts) in new (string, string[])[]
             {

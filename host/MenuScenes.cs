@@ -193,7 +193,7 @@ namespace Host
         }
 
         /// <summary>The payment window: a button per ruby pack, its label showing the price.</summary>
-        static GameObject BuyScreen() => Popup("BuyScreenNew", "BuyScreenNew", t =>
+        internal static GameObject BuyScreen() => Popup("BuyScreenNew", "BuyScreenNew", t =>
         {
             var packs = Enumerable.Range(1, 6).Select(i => Button("Pack" + i, t, "", "UIButton")).ToArray();
             return new[] { ("PackButtons", (object)packs), ("PriceLabels", packs.Select(b => b.transform.Find("Label").gameObject).ToArray()) };

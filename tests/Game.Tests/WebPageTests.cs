@@ -83,6 +83,31 @@ namespace Game.Tests
             Until(() => Account(Guest).Gifts.Count == 1);
         }
 
+        [Fact]
+        public void A_vk_win_screen_shares_the_win_on_the_page_and_goes_on()
+        {
+            Start(PartnerKind.Vk, "vk");
+            var service = Session.IntegrationService;
+            Until(() => service.Ready);
+            LevelTests.Play(Campaign.HumanCampaign, 1);
+            Session.IntegrationService = service;
+            Wait(2);
+            The.Players.Computer.Main.attackable.Hit(The.Players.Computer.Main.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(WinScreenNew)) != null);
+            Wait(2);
+            GameHost.Click("shareButtonBig");
+            // Each window of what the win brought offers its share in place of Close; sharing closes it, then level02 loads.
+            Until(() =>
+            {
+                var items = (WinScreenNewBuildings)UnityEngine.Object.FindObjectOfType(typeof(WinScreenNewBuildings));
+                if (items != null && items.IsActive()) UICamera.Click(items.shareButton);
+                return UnityEngine.Application.loadedLevelName == "Loading";
+            });
+
+            Assert.StartsWith("shareWin(\"English\", \"HumanCampaign\"", Page.Current.Shares.First());
+            Assert.Contains(Page.Current.Shares, s => s.StartsWith("shareUpgrade("));
+        }
+
         [Theory]
         [InlineData(PartnerKind.Vk, "vk", "VKCallMethod(\"showInviteBox\")", "shareLevelUp(\"English\", \"HumanCampaign\", {\"level\":\"2\"})")]
         [InlineData(PartnerKind.Kongregate, "kongregate", "kongregate.services.showInvitationBox", "kongregate.services.showShoutBox")]
