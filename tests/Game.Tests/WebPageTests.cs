@@ -71,6 +71,54 @@ namespace Game.Tests
             Until(() => { lock (server.Gate) return account.Uid == "100600" && account.Name == "Kong"; });
         }
 
+        [Fact]
+        public void A_gift_to_the_page_friends_shows_at_a_friends_next_sign_in_who_gifts_back()
+        {
+            Start(PartnerKind.Vk, "vk");
+            Until(() => Screen("[Anna]") && Screen("[Boris]"));
+            GameHost.Click("massSendButton");
+            GameHost.Click("sendGiftsButton");
+            Until(() => Account("100501").Gifts.Count == 1 && Account("100502").Gifts.Count == 1);
+
+            var page = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(page, "{\"uid\": \"100501\", \"name\": \"Anna\", \"token\": \"t2\", \"friends\": [{\"uid\": \"100500\", \"name\": \"Guest\", \"lastName\": \"Player\", \"photo\": \"\"}]}");
+            Environment.SetEnvironmentVariable("GAME_PAGE", page);
+            Boot(partner: "vk");
+            Environment.SetEnvironmentVariable("GAME_PAGE", null);
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup)) != null);
+            var received = (ReceivedGiftPopup)UnityEngine.Object.FindObjectOfType(typeof(ReceivedGiftPopup));
+            Assert.Equal("Guest", received.FriendNameLabel.text);
+            UICamera.Click(received.GiftBackButton.gameObject);
+            Wait(1);
+            UICamera.Click(((SendGiftPopup)UnityEngine.Object.FindObjectOfType(typeof(SendGiftPopup))).SendGiftButton.gameObject);
+            Until(() => Account(Guest).Gifts.Count == 1);
+        }
+
+        [Fact]
+        public void A_vk_win_screen_shares_the_win_on_the_page_and_goes_on()
+        {
+            Start(PartnerKind.Vk, "vk");
+            var service = Session.IntegrationService;
+            Until(() => service.Ready);
+            LevelTests.Play(Campaign.HumanCampaign, 1);
+            Session.IntegrationService = service;
+            Wait(2);
+            The.Players.Computer.Main.attackable.Hit(The.Players.Computer.Main.attackable.MaxHP * 10, DamageEffect.None, null, null);
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(WinScreenNew)) != null);
+            Wait(2);
+            GameHost.Click("shareButtonBig");
+            // Each window of what the win brought offers its share in place of Close; sharing closes it, then level02 loads.
+            Until(() =>
+            {
+                var items = (WinScreenNewBuildings)UnityEngine.Object.FindObjectOfType(typeof(WinScreenNewBuildings));
+                if (items != null && items.IsActive()) UICamera.Click(items.shareButton);
+                return UnityEngine.Application.loadedLevelName == "Loading";
+            });
+
+            Assert.StartsWith("shareWin(\"English\", \"HumanCampaign\"", Page.Current.Shares.First());
+            Assert.Contains(Page.Current.Shares, s => s.StartsWith("shareUpgrade("));
+        }
+
         [Theory]
         [InlineData(PartnerKind.Vk, "vk", "VKCallMethod(\"showInviteBox\")", "shareLevelUp(\"English\", \"HumanCampaign\", {\"level\":\"2\"})")]
         [InlineData(PartnerKind.Kongregate, "kongregate", "kongregate.services.showInvitationBox", "kongregate.services.showShoutBox")]
