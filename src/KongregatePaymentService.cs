@@ -48,7 +48,7 @@ internal class KongregatePaymentService : AbstractWebPlatform
 		map.Add("artifactDescr", Localization.Localize(artifact.ArtifactKind + "Descr"));
 		map.Add("artifactLevel", artifact.Level.ToString());
 
-		CallStreamPublish(Session.IntegrationService.GetShareText("collect", KindKind.Artifact, Session.sessionPlayer.CurrentCampaign, map));
+		CallStreamPublish(Session.IntegrationService.GetShareText("collect", KindKind.Artifact, Session.LoadSave().CurrentCampaign, map));
 	}
 
 	public override void ShareWin(int starsCount, DifficultyLevel difficultyLevel)

@@ -218,7 +218,7 @@ internal class VKPaymentService : AbstractWebPlatform
 		extras.Add("artifactLevel",artifact.Level.ToString());
 		
 		string extrasJson = JsonWriter.Serialize(extras);
-		Application.ExternalEval("shareCollect('"+Localization.instance.currentLanguage+"','"+Session.sessionPlayer.CurrentCampaign+
+		Application.ExternalEval("shareCollect('"+Localization.instance.currentLanguage+"','"+Session.LoadSave().CurrentCampaign+
 		                          "','Artifact','"+artifact.ArtifactKind+"',"+extrasJson+");");
 	}
 }

@@ -95,6 +95,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_artifact_bonus_collected_in_the_main_menu_is_shared_on_the_page()
+        {
+            server.GrantBonus(Guest, "ONE_TIME", "ITEM", 1, "HydraulicServoAmplifier");
+            Start(PartnerKind.Vk, "vk");
+            Until(() => UnityEngine.Object.FindObjectOfType(typeof(CollectArtifactPopup)) != null);
+            UICamera.Click(((CollectArtifactPopup)UnityEngine.Object.FindObjectOfType(typeof(CollectArtifactPopup))).ShareButton.gameObject);
+
+            Assert.StartsWith("shareCollect(\"English\", \"HumanCampaign\", \"Artifact\", \"HydraulicServoAmplifier\"", Page.Current.Shares.Single());
+        }
+
+        [Fact]
         public void A_vk_win_screen_shares_the_win_on_the_page_and_goes_on()
         {
             Start(PartnerKind.Vk, "vk");
