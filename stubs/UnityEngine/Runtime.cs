@@ -432,8 +432,10 @@ namespace UnityEngine
 		static bool Copyable(Type t)
 		{
 			if (typeof(Delegate).IsAssignableFrom(t)) return false;
-			if (t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t) || !typeof(IEnumerable).IsAssignableFrom(t)) return true;
-			return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+			if (t == typeof(string) || t.IsArray || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
+			// A field of a class Unity does not serialize (no [Serializable], e.g. Attackable's BuffContainer) is not copied: the clone keeps its own.
+			return !typeof(IEnumerable).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		static object CloneValue(object v, Dictionary<object, object> map, int depth)

@@ -101,5 +101,21 @@ namespace Game.Tests
             Engine.RunFrame();
             Assert.Null(BestVictim(attack));
         }
+
+        [Fact]
+        public void A_scorpions_poison_hurts_the_bitten_unit_at_its_own_rate_with_others_of_its_kind_about()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var scorpion = Unit(The.Players.Computer, MonsterKind.Scorpion);
+            var bitten = Unit(The.Players.Human, MonsterKind.Hammer, scorpion, 2);
+            for (int i = 1; i <= 4; i++) Unit(The.Players.Human, MonsterKind.Hammer, bitten, 3 * i);
+            Engine.RunFrame();
+            var poison = scorpion.SpellContainer.Get(SpellKind.GiantAntPoison);
+            Assert.True(poison.Cast(bitten.attackable));
+            Engine.RunSeconds(poison.config.CastTime + poison.config.EffectDuration + 0.5f);
+            Assert.True(bitten.attackable.HP < bitten.attackable.MaxHP);
+            Assert.True(bitten.attackable.HP >= bitten.attackable.MaxHP - poison.config.AttackDamage - poison.config.EffectPower * (poison.config.EffectDuration + 0.2f));
+        }
     }
 }
