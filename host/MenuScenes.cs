@@ -174,7 +174,8 @@ namespace Host
             return go;
         }
 
-        static GameObject FriendList()
+        /// <summary>The chat window: its message list, and its input knowing the window and the list.</summary>
+        internal static GameObject ChatWindow()
         {
             var chat = Prefab("ChatWindow");
             var textList = Obj("textList", chat.transform, "UITextList", "BoxCollider", "UILabel");
@@ -183,6 +184,12 @@ namespace Host
             Fill(Add(chat, "ChatWindow", ("ChatLog", Obj("ChatLog", chat.transform, "UILabel")), ("InputText", Obj("InputText", chat.transform, "UILabel")),
                 ("chatInput", input), ("textList", textList)));
             Add(input, "CustomChatInput", ("chatWindow", chat), ("textList", textList));
+            return chat;
+        }
+
+        static GameObject FriendList()
+        {
+            var chat = ChatWindow();
             var go = Prefab("FriendList", "UIPanel");
             Fill(Add(go, "FriendList", ("chatWindowPrefab", chat), ("extistingFriendButtonPrefab", friendButton), ("newFriendButtonPrefab", friendButton)));
             return go;

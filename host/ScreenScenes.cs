@@ -87,13 +87,7 @@ namespace Host
                 }
             }
             Tree(map, "draggablePanel:UIPanel", "fullScreenButton/Background:UISprite", "soundButton/Background:UISprite");
-            var chat = Prefab("ChatWindow");
-            var textList = Tree(chat, "textList:BoxCollider,UITextList,UILabel");
-            Tree(chat, "chatInput:BoxCollider", "ChatLog:UILabel", "InputText:UILabel");
-            Add(textList, "UITextList", ("textLabel", textList));
-            Wire(chat, "ChatWindow");
-            Set(chat.transform.Find("chatInput").GetComponent<CustomChatInput>(), "textList", textList);
-            Wire(Tree(map, "friendList"), "FriendList", ("chatWindowPrefab", chat));
+            Wire(Tree(map, "friendList"), "FriendList", ("chatWindowPrefab", MenuScenes.ChatWindow()));
             Wire(map, "WorldMap", ("HumanMap", human), ("NatureMap", nature));
             return map;
         }
@@ -143,10 +137,8 @@ namespace Host
             foreach (var s in smalls) Set(s.GetComponent(Type("DefaultSmallPopup")), "ingamePopupPrefab", artifact);
             // An upgrade short of gold converts the missing gold from rubies.
             smalls = smalls.Append(Popup("BuyGoldScreenNew")).ToArray();
-            var items = Popup("WinScreenNewItemsAvailable", "ButtonPanel/PanelBackground", "shareButton/Icon:UISprite");
-            var item = Prefab("newItemPrefab", "BoxCollider", "UIPanel");
-            Tree(item, "ItemPanel/LabelCount:UILabel", "ItemPanel/QtyPanel", "ItemPanel/Sprite:UISprite", "ItemPanel/TimeoutPanel", "Label:UILabel");
-            Set(items.GetComponent(Type("WinScreenNewItemsAvailable")), "newItemPrefab", item);
+            // The new-items popup is the level's one (its item tiles, share button and panels).
+            var items = LevelPrefabs.UI(Prefab("WinScreenNewItemsAvailable"), "WinScreenNewItemsAvailable").gameObject;
             return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), items,
                 Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale") }).ToArray();
         }
