@@ -50,6 +50,7 @@ namespace Host
             ["WinScreen"] = "Logo/Text:UILabel Back:UISprite StatsWindow/Label:UILabel",
             ["WinScreenNew"] = "shareButtonBig:UIButton shareButtonBig/Icon:UISprite",
             ["WinScreenNewBuildings"] = "shareButton:UIButton shareButton/Icon:UISprite",
+            ["RepairPopup"] = "durability:UISlider",
             ["ArtifactMenuPopup"] = "repairButton:UIButton sharpenButton:UIButton sellButton:UIButton equipButton:UIButton",
             ["newItemPrefab"] = ".:BoxCollider,UIPanel ItemPanel/LabelCount:UILabel ItemPanel/QtyPanel ItemPanel/Sprite:UISprite ItemPanel/TimeoutPanel/Timer:CountDown Label:UILabel",
             ["ButtonPanel"] = "PanelBackground",

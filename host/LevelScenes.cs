@@ -29,6 +29,12 @@ namespace Host
         {
             ["level01"] = new Dictionary<string, int> { ["HeroSpawn"] = 1, ["LumbermillPoint"] = 2, ["SecondLumbermillPoint"] = 3, ["girlsStopPoint"] = 4,
                 ["IdleAnts"] = 5, ["IdleArchers"] = 6, ["ShootTraningPoint"] = 5, ["AntMove"] = 5, ["ShootTraningSpawnPoint"] = 8, ["ShootTraningSpawnPoint2"] = 9 },
+            // Nodes a won level's outro walks the hero right to stand at the computer's end, where no hero stands right of them.
+            ["level03"] = new Dictionary<string, int> { ["MeetingPoint"] = Waypoints - 1 },
+            ["level10"] = new Dictionary<string, int> { ["LastPoint"] = Waypoints - 1 }, ["level19"] = new Dictionary<string, int> { ["Main"] = Waypoints - 1 },
+            ["level20"] = new Dictionary<string, int> { ["SpawnP"] = Waypoints - 1 }, ["level21"] = new Dictionary<string, int> { ["Main"] = Waypoints - 1 },
+            ["level22"] = new Dictionary<string, int> { ["Main"] = Waypoints - 1 }, ["level23"] = new Dictionary<string, int> { ["MeetingPoint"] = Waypoints - 1 },
+            ["level24"] = new Dictionary<string, int> { ["MeetingPoint"] = Waypoints - 1, ["MeetingPoint1"] = Waypoints - 1, ["MeetingPoint2"] = Waypoints - 1 },
         };
 
         /// <summary>Scenario fields naming a slot that holds a neutral Cage (node/spawn pairs are one slot), placed on the free middle waypoints.</summary>

@@ -140,7 +140,7 @@ namespace Host
             // The new-items popup is the level's one (its item tiles, share button and panels).
             var items = LevelPrefabs.UI(Prefab("WinScreenNewItemsAvailable"), "WinScreenNewItemsAvailable").gameObject;
             return smalls.Concat(new[] { artifact, MenuScenes.DifficultySelector(), Popup("ArtifactMenuPopup", buttons), items,
-                Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale") }).ToArray();
+                Popup("SellPopup", "successIcon:TweenAlpha,TweenScale"), Popup("SharpenPopup", "successIcon:TweenAlpha,TweenScale"), Popup("RepairPopup", "successIcon:TweenAlpha,TweenScale", "durability:UISprite,UISlider") }).ToArray();
         }
 
         static GameObject Popup(string script, params string[] paths)

@@ -78,7 +78,7 @@ internal class Facebook : AbstractWebPlatform
 
 	public override bool CanShare()
 	{
-		return true;
+		return false;
 	}
 	
 	public override string GetPartnerName()

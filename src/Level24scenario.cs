@@ -78,7 +78,7 @@ class Level24scenario : NativeScenario
         
         // Atara is spawned as Neutral at MeetingPoint2 so she can speak in the outro without
         // taking part in combat.
-        Monster Atara1 = Spawn(MonsterKind.Atara, Player.Neutral,  MeetingPoint2);
+        Monster Atara1 = Spawn(MonsterKind.Atara, Player.Neutral,  MeetingPoint2, false, null, false);
 
         GameLogic.CollectAllResources();
 

@@ -265,6 +265,7 @@ public class SteamHeroSpells
 			{
 				SpellKind = SpellKind.Healing,
 				SpellRange = SpellRange.Ranged,
+				Reqs = new Requirements(),
 				CanWalkAndCast = true,
 				Kind = SpellTarget.OnFriend,
 				MaxFireAngle=90,

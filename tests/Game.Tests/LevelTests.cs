@@ -73,6 +73,27 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void Level24_outro_has_Atara_and_the_hero_speak_and_goes_on_to_the_final_comic() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 24);
+            // Past the intro, whose end leaves cinematic mode.
+            Engine.RunSeconds(30);
+            Kill(The.Players.Computer.Main.attackable);
+            var faces = new System.Collections.Generic.HashSet<string>();
+            // The outro's dialogs pause the game and time out in real time.
+            for (int i = 0; i < 600 && Application.loadedLevelName != "HumanFinishComix"; i++)
+            {
+                Engine.RunSeconds(0.1f);
+                System.Threading.Thread.Sleep(30);
+                foreach (DialogCloudCinematic d in Object.FindObjectsOfType(typeof(DialogCloudCinematic))) if (d.gameObject.activeInHierarchy) faces.Add(d.dialogFaceTexture.mainTexture?.name);
+            }
+            Assert.Equal("HumanFinishComix", Application.loadedLevelName);
+            Assert.Equal(new[] { "atara-monster-icon300", "steamhero-monster-icon300" }, faces.Where(f => f != null).OrderBy(f => f));
+            Assert.DoesNotContain("Exception", log.ToString());
+            return 0;
+        });
+
+        [Fact]
         public void Waves_spawn_and_units_fight() => Run(() =>
         {
             Play(Campaign.HumanCampaign, 3);

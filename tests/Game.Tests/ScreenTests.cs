@@ -83,6 +83,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Hero_tab_repairs_a_worn_artifact_for_rubies_and_saves_it()
+        {
+            var player = Campaign();
+            var artifact = player.CreateArtifact(ArtifactKind.HydraulicServoAmplifier, 1);
+            player.CollectArtifactRaw(artifact);
+            player.EquipArtifact(artifact);
+            artifact.Durability = 0.5f;
+            Session.SoftSave();
+            Session.IntegrationService.Set(WealthType.RUBIES, 100);
+            Application.LoadLevel("UpgradeScreen");
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("heroButton");
+            Engine.RunSeconds(0.5f);
+            UICamera.Click(Object.FindObjectsOfType(typeof(EquipmentSlot)).Cast<EquipmentSlot>().Single(s => s.artifact == artifact).gameObject);
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("repairButton");
+            Engine.RunSeconds(0.5f);
+            GameHost.Click("sharpenButtonGold");
+            Engine.RunSeconds(2);
+            Assert.Equal(100 - artifact.GetRepairPrice(), Session.IntegrationService.Get(WealthType.RUBIES));
+            Assert.Equal(1f, Saved().Artifacts[artifact.Serial].Durability);
+            Assert.NotNull(Object.FindObjectOfType(typeof(ArtifactPopup)));
+        }
+
+        [Fact]
         public void Campaign_end_comic_leads_to_the_final_screen_and_back_to_the_main_menu()
         {
             var player = Campaign(99);

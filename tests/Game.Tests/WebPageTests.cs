@@ -105,10 +105,13 @@ namespace Game.Tests
             Assert.StartsWith("shareCollect(\"English\", \"HumanCampaign\", \"Artifact\", \"HydraulicServoAmplifier\"", Page.Current.Shares.Single());
         }
 
-        [Fact]
-        public void A_vk_win_screen_shares_the_win_on_the_page_and_goes_on()
+        /// <summary>A platform that can share offers the share in place of the reward button; one that can't (facebook) keeps the reward button.</summary>
+        [Theory]
+        [InlineData(PartnerKind.Vk, "vk", "shareButtonBig")]
+        [InlineData(PartnerKind.Facebook, "facebook", "rewardButton")]
+        public void A_win_screen_shares_the_win_where_the_platform_can_and_goes_on(PartnerKind kind, string partner, string button)
         {
-            Start(PartnerKind.Vk, "vk");
+            Start(kind, partner);
             var service = Session.IntegrationService;
             Until(() => service.Ready);
             LevelTests.Play(Campaign.HumanCampaign, 1);
@@ -117,15 +120,17 @@ namespace Game.Tests
             The.Players.Computer.Main.attackable.Hit(The.Players.Computer.Main.attackable.MaxHP * 10, DamageEffect.None, null, null);
             Until(() => UnityEngine.Object.FindObjectOfType(typeof(WinScreenNew)) != null);
             Wait(2);
-            GameHost.Click("shareButtonBig");
-            // Each window of what the win brought offers its share in place of Close; sharing closes it, then level02 loads.
+            GameHost.Click(button);
+            // Each window of what the win brought offers its share in place of Close where the platform shares; either closes it, then level02 loads.
             Until(() =>
             {
                 var items = (WinScreenNewBuildings)UnityEngine.Object.FindObjectOfType(typeof(WinScreenNewBuildings));
-                if (items != null && items.IsActive()) UICamera.Click(items.shareButton);
+                if (items != null && items.IsActive()) UICamera.Click(NGUITools.GetActive(items.CloseButton.gameObject) ? items.CloseButton.gameObject : items.shareButton);
                 return UnityEngine.Application.loadedLevelName == "Loading";
             });
 
+            Assert.Equal("level02", Session.CurrentLevel.Name);
+            if (kind != PartnerKind.Vk) { Assert.Empty(Page.Current.Shares); return; }
             Assert.StartsWith("shareWin(\"English\", \"HumanCampaign\"", Page.Current.Shares.First());
             Assert.Contains(Page.Current.Shares, s => s.StartsWith("shareUpgrade("));
         }
@@ -145,8 +150,7 @@ namespace Game.Tests
             GameHost.Click("CloseButton");
             GameHost.Click("inviteFriends");
             Session.sessionPlayer = Session.Save;
-            if (kind == PartnerKind.Facebook) Assert.Throws<NotImplementedException>(() => service.ShareLevelUp(2));
-            else if (service.CanShare()) service.ShareLevelUp(2);
+            if (service.CanShare()) service.ShareLevelUp(2);
 
             Assert.Equal(invite, Page.Current.Invites.SingleOrDefault()?.Substring(0, invite?.Length ?? 0));
             Assert.Equal(share, Page.Current.Shares.SingleOrDefault()?.Substring(0, share?.Length ?? 0));
