@@ -36,6 +36,9 @@ namespace Host
             ["MageEquipment"] = "SimpleSpell", ["WindfallBoost"] = "SimpleSpell", ["Fury"] = "SimpleSpell", ["SpawnAnt"] = "SimpleSpell",
         };
 
+        /// <summary>The small unlock and upgrade popups' buttons with their label and background.</summary>
+        const string SmallPopup = "buttonUpgrade:UIButton,BoxCollider buttonUpgrade/ButtonLabel:UILabel buttonUpgrade/ButtonBg:UISprite buttonUpgradeRuby:UIButton,BoxCollider buttonUpgradeRuby/ButtonLabel:UILabel buttonUpgradeRuby/ButtonBg:UISprite panelContents:UIPanel";
+
         /// <summary>Children a UI script finds by name (Transform.FindChild), per script: path[:Script,Script].</summary>
         static readonly Dictionary<string, string> Trees = new Dictionary<string, string>
         {
@@ -51,6 +54,7 @@ namespace Host
             ["WinScreenNew"] = "shareButtonBig:UIButton shareButtonBig/Icon:UISprite",
             ["WinScreenNewBuildings"] = "shareButton:UIButton shareButton/Icon:UISprite",
             ["RepairPopup"] = "durability:UISlider",
+            ["SmallSpellPopup"] = SmallPopup, ["SmallUnitPopup"] = SmallPopup, ["SmallBuildingPopup"] = SmallPopup,
             ["ArtifactMenuPopup"] = "repairButton:UIButton sharpenButton:UIButton sellButton:UIButton equipButton:UIButton",
             ["newItemPrefab"] = ".:BoxCollider,UIPanel ItemPanel/LabelCount:UILabel ItemPanel/QtyPanel ItemPanel/Sprite:UISprite ItemPanel/TimeoutPanel/Timer:CountDown Label:UILabel",
             ["ButtonPanel"] = "PanelBackground",
