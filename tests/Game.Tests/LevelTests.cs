@@ -75,7 +75,9 @@ namespace Game.Tests
         [Fact]
         public void Level24_outro_has_Atara_and_the_hero_speak_and_goes_on_to_the_final_comic() => Run(() =>
         {
-            Play(Campaign.HumanCampaign, 24);
+            var save = Play(Campaign.HumanCampaign, 24);
+            // One of each artifact owned: none drops, so no artifact popup waits on the way.
+            foreach (var kind in ArtifactsSetup.Artifacts.Keys) save.CollectArtifactRaw(save.CreateArtifact(kind, 1));
             // Past the intro, whose end leaves cinematic mode.
             Engine.RunSeconds(30);
             Kill(The.Players.Computer.Main.attackable);
