@@ -36,8 +36,8 @@ namespace Host
             ["MageEquipment"] = "SimpleSpell", ["WindfallBoost"] = "SimpleSpell", ["Fury"] = "SimpleSpell", ["SpawnAnt"] = "SimpleSpell",
         };
 
-        /// <summary>The small unlock and upgrade popups' buttons with their label and background.</summary>
-        const string SmallPopup = "buttonUpgrade:UIButton,BoxCollider buttonUpgrade/ButtonLabel:UILabel buttonUpgrade/ButtonBg:UISprite buttonUpgradeRuby:UIButton,BoxCollider buttonUpgradeRuby/ButtonLabel:UILabel buttonUpgradeRuby/ButtonBg:UISprite panelContents:UIPanel";
+        /// <summary>The small unlock and upgrade popups' buttons with their label and background (the upgrade screen's copies too).</summary>
+        internal const string SmallPopup = "buttonUpgrade:UIButton,BoxCollider buttonUpgrade/ButtonLabel:UILabel buttonUpgrade/ButtonBg:UISprite buttonUpgradeRuby:UIButton,BoxCollider buttonUpgradeRuby/ButtonLabel:UILabel buttonUpgradeRuby/ButtonBg:UISprite panelContents:UIPanel";
 
         /// <summary>Children a UI script finds by name (Transform.FindChild), per script: path[:Script,Script].</summary>
         static readonly Dictionary<string, string> Trees = new Dictionary<string, string>

@@ -130,7 +130,7 @@ namespace Host
         /// <summary>The popups the upgrade and equipment screens open through PrefabLibrary.GetPopup.</summary>
         static GameObject[] Popups()
         {
-            var small = new[] { "buttonUpgrade/ButtonLabel:UILabel", "buttonUpgrade/ButtonBg:UISprite", "buttonUpgradeRuby/ButtonLabel:UILabel", "buttonUpgradeRuby/ButtonBg:UISprite", "panelContents:UIPanel" };
+            var small = LevelPrefabs.SmallPopup.Split(' ');
             var artifact = Popup("ArtifactPopup");
             var buttons = new[] { "repairButton", "sharpenButton", "sellButton", "equipButton" }.Select(b => b + ":UIButton,BoxCollider").ToArray();
             var smalls = new[] { "SmallUnitPopup", "SmallSpellPopup", "SmallBuildingPopup" }.Select(s => Popup(s, small)).ToArray();
