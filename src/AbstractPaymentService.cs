@@ -136,7 +136,14 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
 				}
 				else
 				{
-					loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth);
+					try
+					{
+						loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth);
+					}
+					catch (Exception e)
+					{
+						Debug.Log(Time.time + ": onFail(decode)" + e);
+					}
 					if (loginToken != null)
 					{
 						break;
