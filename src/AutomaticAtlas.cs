@@ -122,6 +122,7 @@ public class AutomaticAtlas : MonoBehaviour
             Mesh mesh = meshRenderer.GetComponent<MeshFilter>().mesh;
             var objectTransform = meshRenderer;
             var worldSpace = new GameObject(objectTransform.name + "_Baked").transform;
+            worldSpace.parent = objectTransform.parent;
             worldSpace.position = objectTransform.position;
             worldSpace.rotation = objectTransform.rotation;
             worldSpace.localScale = Vector3.one;
