@@ -24,7 +24,7 @@ public class Blocker : Script, IGraphObject {
         // A walker outside includeCategory passes. With blockFriendlies set, or with no owner, it
         // passes for any category, and otherwise only friendly walkers pass.
         if (includeCategory == UnitCategory.Unclassified || (walker.config.Category & includeCategory) != includeCategory) {
-			if (blockFriendlies || graphTraveler == null || !graphTraveler.player.IsFriend(walker.player)) {
+			if (blockFriendlies || graphTraveler == null || graphTraveler.player.IsFriend(walker.player)) {
             	return WalkResult.None;		
 			} 
         }
