@@ -46,9 +46,9 @@ class CallTheBomb : AttackSpell
 
 	protected override IEnumerator SpellAction(Attackable target)
 	{
-					// With neither a placed aim marker nor a target there is no point to drop on,
+					// With neither a stored aim position nor a target there is no point to drop on,
 					// so the cast ends without cooldown.
-					if (aimPoint == null && target == null)
+					if (aimPosition == null && target == null)
 					{
 						Debug.LogError("Aimpoint is null when calling callTheBomb. Are you X-root?");
 						yield break;
