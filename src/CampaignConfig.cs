@@ -55,7 +55,7 @@ public static class CampaignAiSetup
 		// level.
 		dictionary.Add(Campaign.NatureCampaign, new lfloat(1f, 0f, 0f) { new Curve(8, 8, -1f, 0f) });
 		dictionary.Add(Campaign.AliensCampaign, new lfloat(1f, 0f, 0f));
-		dictionary.Add(Campaign.DemoCampaign, new lfloat(2f, int.MaxValue, 1f));
+		dictionary.Add(Campaign.DemoCampaign, new lfloat(0f, 0f, 0f) { new Curve(2, int.MaxValue, 1f, 0f) });
 		ComputerHeroEnabled = dictionary;
 		dictionary = new Dictionary<Campaign, lfloat>();
 		// Hero level grows by 1 per level index, lowered by a fixed amount per difficulty, so Easy
