@@ -135,7 +135,7 @@ public class CampaignSelectionScreen : IngamePopup
         {
             // Slots start disabled; enabling the collider is what makes the slot clickable.
             Campaigns[c1].collider.enabled = true;
-            NGUITools.SetActive(campaign1.transform.FindChild("Button").gameObject, true);
+            NGUITools.SetActive(Campaigns[c1].transform.FindChild("Button").gameObject, true);
             // Toggling the component off and on makes it refresh its sprite for the newly enabled
             // state.
             Campaigns[c1].transform.GetComponent<UIImageButton>().enabled = false;
