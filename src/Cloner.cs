@@ -26,9 +26,10 @@ public static class Cloner
             // else branch and are copied as they are.
             if ((fieldType.IsClass || fieldType.IsInterface) && fieldType.IsEnum == false && value != null)
             {
-                // ~BindingFlags.Static finds instance Clone methods, public or not. A field whose
-                // type has one is always cloned through it, even if it is also a collection.
-                var method = fieldType.GetMethod("Clone", ~BindingFlags.Static);
+                // ~(Static | DeclaredOnly) finds instance Clone methods, public or not, inherited
+                // ones included. A field whose type has one is always cloned through it, even if
+                // it is also a collection.
+                var method = fieldType.GetMethod("Clone", ~(BindingFlags.Static | BindingFlags.DeclaredOnly));
                 if (method != null)
                 {
                     object obj;
