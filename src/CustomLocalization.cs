@@ -42,7 +42,12 @@ public class CustomLocalization : Localization
 				Debug.Log("No allowed language. Setting to default = " + this.startingLanguage);
 			}
 			// A saved player choice overrides the starting and argument languages.
-			this.currentLanguage = PlayerPrefs.GetString("Language", this.startingLanguage);
+			string savedLanguage = PlayerPrefs.GetString("Language", this.startingLanguage);
+			if (this.languages.Length > 0 && !this.languages.Any((TextAsset x) => x.name == savedLanguage))
+			{
+				savedLanguage = this.startingLanguage;
+			}
+			this.currentLanguage = savedLanguage;
 			if (string.IsNullOrEmpty(this.mLanguage) && this.languages != null && this.languages.Length > 0)
 			{
 				this.currentLanguage = this.languages[0].name;
