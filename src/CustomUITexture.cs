@@ -18,6 +18,8 @@ public class CustomUITexture : UIWidget
     private bool mCreatingMat;
     private Material mDynamicMat;
     private int mPMA = -1;
+    private Texture2D mMainTex;
+    private TextAsset mMainTexSource;
 
     /// <summary>
     ///     Drawing rectangle for the texture
@@ -140,14 +142,19 @@ public class CustomUITexture : UIWidget
         {
             if (NativeTexture != null)
             {
-                // Every read builds a new Texture2D from the raw bytes, so each call allocates a
-                // separate texture; LoadImage takes its size and format from the image data, not
-                // from Width and Height.
+                if (mMainTex != null && mMainTexSource == NativeTexture)
+                    return mMainTex;
+                if (mMainTex != null && (mDynamicMat == null || mDynamicMat.mainTexture != mMainTex))
+                    NGUITools.Destroy(mMainTex);
+                // The Texture2D is built from the raw bytes once per NativeTexture asset and reused;
+                // LoadImage takes its size and format from the image data, not from Width and Height.
                 var tex = new Texture2D(Width, Height, TextureFormat.DXT1, false);
                 tex.LoadImage(NativeTexture.bytes);
                 // Clamp keeps edge pixels from wrapping around when uvRect reaches 0 or 1.
                 tex.wrapMode = TextureWrapMode.Clamp;
                 tex.Apply();
+                mMainTex = tex;
+                mMainTexSource = NativeTexture;
                 return tex;
             }
             return null;
@@ -181,6 +188,11 @@ public class CustomUITexture : UIWidget
     private void OnDestroy()
     {
         Cleanup();
+        if (mMainTex != null)
+        {
+            NGUITools.Destroy(mMainTex);
+            mMainTex = null;
+        }
     }
 
     /// <summary>
@@ -200,7 +212,7 @@ public class CustomUITexture : UIWidget
     /// </summary>
     public override void MakePixelPerfect()
     {
-        // Builds a fresh texture only to read its size; for a 256x128 image with uvRect width 0.5
+        // Reads the decoded texture only for its size; for a 256x128 image with uvRect width 0.5
         // the scale becomes 128x128.
         Texture tex = mainTexture;
 
