@@ -69,7 +69,8 @@ public class DialogCloud : Script
         SetY(SayerDelta.y, new[] {14});
         SetX(SayerDelta.x, new[] {14});
 
-        // A fresh mesh is assigned on every update.
+        // A fresh mesh is assigned on every update; the previous one is destroyed.
+        Object.Destroy(meshFilter.mesh);
         var mesh = new Mesh();
         meshFilter.mesh = mesh;
         mesh.vertices = Vertextes;
