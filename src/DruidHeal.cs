@@ -43,7 +43,7 @@ class DruidHeal : Spell {
     }
 
     protected internal override void Effect(Vector3 casterPosition, Vector3 targetPosition, Attackable theTarget) {
-        victims.RemoveWhere(x => x == null || !x.IsAlive() || x.buffs.HasBuff(BuffType.Healing));
+        victims.RemoveWhere(x => x == null || !x.IsAlive() || !x.buffs.HasBuff(BuffType.Healing));
         // With SplashMaxMonsterCount set, nobody is healed once the tracked set has reached it.
         if (config.SplashMaxMonsterCount.HasValue) {
             if (victims.Count >= config.SplashMaxMonsterCount.Value) {
