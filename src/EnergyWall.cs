@@ -63,6 +63,7 @@ public class EnergyWall : AttackSpell
 									throw new System.Exception("No target position");
 
 					monster.graphTraveler.SetGraphPosition(startPosition.Value);
+					startPosition = null;
 					if (aimPoint != null)
 					{
 									Destroy(aimPoint.gameObject);
