@@ -68,6 +68,7 @@ public class EquipButton : MonoBehaviour {
 			}
 			else
 			{
+				this.transform.SetEnabled(true);
 				buttonPrice.text = "";
 			}
 		}
