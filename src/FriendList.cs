@@ -105,7 +105,7 @@ public class FriendList : MonoBehaviour {
       var label = toggleChatFriendsButton.GetComponentInChildren<UILabel>();
       if (label != null) {
         // The label names the opposite panel; when friends are unsupported it always offers chat.
-        if (panelState == PanelState.Chat || !Session.IntegrationService.IsFriendsSupported()) {
+        if (panelState == PanelState.Friends || !Session.IntegrationService.IsFriendsSupported()) {
           label.text = Localization.Localize("GoToChat");
         } else {
           label.text = Localization.Localize("GoToFriends");
