@@ -413,7 +413,7 @@ public class GameLogic : Script
             speedHackWarnings++;
 
             // average lag in seconds for each warning
-            var averageLag = (speedHackWarnings - 1)/timeFromStart;
+            var averageLag = timeFromStart/(speedHackWarnings - 1);
             Debug.Log("Speed hack warning " + speedHackWarnings + " " + averageLag);
             // Flagging needs at least three warnings, and the current interval must be longer than
             // one second.
