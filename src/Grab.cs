@@ -39,6 +39,7 @@ public class Grab : Spell {
         // Gives up if the state left Casting while a caster exists, or if the target no longer
         // fits the category.
         if (spellState != SpellState.Casting && caster != null || !FitCategory(target)) {
+            RemoveVictim(target);
             StopShooting();
             yield break;
         }
@@ -83,6 +84,7 @@ public class Grab : Spell {
                 Vector3 whereToDrop = nearestPosition.GetGraphPosition();
                 target.monster.DropAndChangeCategory(whereToDrop, GetDamage(target));
             }
+            RemoveVictim(target);
         } else {
             // Only this caster's own claim is released.
             RemoveVictim(target);
