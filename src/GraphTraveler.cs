@@ -555,8 +555,8 @@ public class GraphTraveler : Script {
     if (attackable != null && attackable.IsNetworkOwner) {
       this.networkView.RPC("FlyRPC",
                            RPCMode.Others,
-                           flyTime,
-                           liftSpeed);
+                           (float)flyTime,
+                           (float)liftSpeed);
     }
 
     StartCoroutine(StartFlyAndDelegateCoroutine(flyTime, liftSpeed, action));
