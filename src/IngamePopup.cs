@@ -332,7 +332,7 @@ public class IngamePopup : MonoBehaviour
     /// </summary>
     public static void CloseAll(IngamePopup currentPopup)
     {
-        foreach (IngamePopup popup in popups)
+        foreach (IngamePopup popup in new List<IngamePopup>(popups))
         {
             if (popup != currentPopup)
             {
@@ -578,7 +578,7 @@ public class IngamePopup : MonoBehaviour
                 {
                     return Vector3.zero; 
                 }
-                if(lastPopup == this.transform)
+                if(lastPopup == this)
                 {
                     return Vector3.zero;
                 }
