@@ -83,6 +83,7 @@ public class Joystick : MonoBehaviour
 				// Touches remain but none is the stick's, so the stick hides and movement stops.
 				if (!flag)
 				{
+					this.joystickActivated = false;
 					this.Hide();
 				}
 			}
