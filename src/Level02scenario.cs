@@ -62,7 +62,7 @@ class Level02scenario: Tutorial
         The.gameLogic.gui.bottomPanel.UpdateSpellButtons();
         yield return new WaitForSeconds(0.5f);
 
-		var dialog = Dialogs.MakeSimple(new DialogConfig(hero, "hum_mis_02_ig_01_nica"));
+		var dialog = Dialogs.MakeSimple(new DialogConfig(Nica, "hum_mis_02_ig_01_nica"));
 		yield return new WaitForSeconds(0.5f);
 		while (The.Players.Local.Hero != null && Vector3.Distance(The.Players.Local.Hero.transform.position, LumbermillPoint.transform.position) > 5)
 		{
