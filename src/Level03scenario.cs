@@ -35,6 +35,7 @@ class Level03scenario : Tutorial
     
     float mastaCurrentHp = 350f;
     float mastaMaxHp = 1500f;
+    private bool girlRetreating;
     protected override void StartScenario()
     {
         hero = SpawnHero(Player.Human, HeroSpawn);
@@ -192,7 +193,7 @@ class Level03scenario : Tutorial
                     }
                     yield return null;
                 }
-                else
+                else if (!girlRetreating)
                 {
                     girl.ai.Enable();
                     girl.attackable.ClearInvul();
@@ -304,6 +305,7 @@ class Level03scenario : Tutorial
         yield return StartCoroutine(WaitForUnitHpLessPercent(girl.attackable, 0.25f));
         girl.ai.Disable();
         girl.attackable.SetInvul();
+        girlRetreating = true;
         girl.StartMove(GraphDirection.Left);
         yield return ShowDialog(new DialogConfig(girl, "gir_hp_dia_03", 1.5f), false);
         yield return new WaitForSeconds(4.5f);
@@ -317,6 +319,7 @@ class Level03scenario : Tutorial
         // Once she is back above 65%, RestoreCategory undoes the invulnerability, and the cycle
         // starts over so it can repeat.
         girl.attackable.RestoreCategory();
+        girlRetreating = false;
         StartCoroutine(GirlHP());
     }
 
