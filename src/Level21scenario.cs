@@ -57,8 +57,8 @@ internal class Level21scenario : NativeScenario
         // Start dialog
         yield return new WaitForSeconds(1.0f);
         yield return StartCoroutine(ShowDialogsList(0.5f,
-            new DialogConfig(Atara1, "hum_mis_21_in_02_atara", 3.5f, null, "start", false),
-            new DialogConfig(hero, "hum_mis_21_in_01_vince", 3.5f, null, "start", false)
+            new DialogConfig(hero, "hum_mis_21_in_01_vince", 3.5f, null, "start", false),
+            new DialogConfig(Atara1, "hum_mis_21_in_02_atara", 3.5f, null, "start", false)
         ));
         yield return new WaitForSeconds(1.0f);
         The.ui.SetCinematicMode(false);
