@@ -125,6 +125,7 @@ public abstract class LivingCreature : Script
 	{
 		invisibilityGroup = 0;
 		invisibilityForced = 0;
+		invisibilityForcedTimer = null;
 	}
 
 	public abstract bool IsAlive();
