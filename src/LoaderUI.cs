@@ -93,8 +93,8 @@ public class LoaderUI : LoadingCommon {
 		StartLoading();
 
 		yield return StartCoroutine(WaitForLevel(startScenes));
-		// If MainMenu cannot be streamed yet, this exits without loading anything.
-		while (!Application.CanStreamedLevelBeLoaded("MainMenu")) { yield break; }
+		// If MainMenu cannot be streamed yet, this waits until it can.
+		while (!Application.CanStreamedLevelBeLoaded("MainMenu")) { yield return null; }
 		yield return StartCoroutine(LoadSceneWithProgress("MainMenu"));
 	}
 
