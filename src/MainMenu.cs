@@ -745,14 +745,14 @@ public class MainMenu : Script, IntegrationCallback
 
     /// <summary>
     /// With no current auth there is no profile to return to, so the session is logged out and the
-    /// menu goes back to Initialization.
+    /// menu goes back to Initialization, or to Main once the main menu has been shown.
     /// </summary>
     private void CancelLoginMenu()
     {
         if (Session.IntegrationService.CurrentAuth == null)
         {
             Session.IntegrationService.Logout();
-            SetState(MainMenuState.Initialization);
+            SetState(mainMenuShowed ? MainMenuState.Main : MainMenuState.Initialization);
         }
         else
         {
