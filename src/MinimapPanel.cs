@@ -71,7 +71,7 @@ public class MinimapPanel : MonoBehaviour
 				// A switch exists only where a node has at least two edges in one direction.
 				if (kvNode.Value.Edges[dir].Count >= 2 && kvNode.Key.AllowSwitch)
 				{
-					switches.Add(kvNode.Value, dir);
+					switches[kvNode.Value] = dir;
 				}
 			}
 		}
