@@ -120,6 +120,7 @@ public class MobAI : AbstractAI
         }
         // The AI coroutine starts after every loop exit, including death or disable, and checks
         // those conditions itself.
+        isIdle = false;
         StartCoroutine("AI");
     }
 
