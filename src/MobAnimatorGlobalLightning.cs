@@ -12,6 +12,9 @@ class MobAnimatorGlobalLightning : MobAnimatorAbstractEffect
 	/// </summary>
 	public override void Play (MobAnimator parent, Attackable target)
 	{
+		if (target == null)
+			return;
+
 		var g = Instantiate(Explosion, target.Position, Quaternion.identity) as Transform;
 		Destroy(g.gameObject, duration);
 
