@@ -7,11 +7,12 @@ public class MobAnimatorInstantiateEffect : MobAnimatorAbstractEffect
 
 	public override void Play (MobAnimator parent, Attackable target)
 	{
-		// The copy is placed at the target and destroyed after duration seconds, so Stop has
+		// The copy is placed at the target, if there is one, and destroyed after duration seconds, so Stop has
 		// nothing to clean up.
 		var g = Instantiate(effectPrefab) as Transform;
-		g.position = target.transform.position;
 		Destroy (g.gameObject, duration);
+		if (target != null)
+			g.position = target.transform.position;
 	}
 
 	public override void Stop (MobAnimator parent, Attackable target)
