@@ -117,8 +117,8 @@ public class MobAnimatorSimplePassthrow : MobAnimator
 	}
 
 	/// <summary>
-	/// Each child's animators get this as parent; a nested animator is started again and added
-	/// again by every ancestor animator above it.
+	/// Each child's animators get this as parent; animators below a nested passthrough animator
+	/// are left to that animator.
 	/// </summary>
 	public override void ManualStart(Monster monster1, Attackable attackable1, MobAnimator parent1)
 	{
@@ -130,13 +130,28 @@ public class MobAnimatorSimplePassthrow : MobAnimator
 			var t = gameObject.transform.GetChild(j);
 			// GetComponentsInChildren also returns components from inactive objects only with
 			// includeInactive, so animators on inactive children are skipped.
-			var childrens = t.GetComponentsInChildren<MobAnimator>();
+			var childrens = new List<MobAnimator>();
+			foreach (var found in t.GetComponentsInChildren<MobAnimator>())
+			{
+				if (!IsUnderNestedPassthrow(found.transform))
+					childrens.Add(found);
+			}
 			foreach (var script in childrens)
 			{
 				script.ManualStart(monster, attackable, this);
 			}
 			childAnimators.AddRange(childrens);
 		}
+	}
+
+	private bool IsUnderNestedPassthrow(Transform t)
+	{
+		for (var p = t.parent; p != null && p != transform; p = p.parent)
+		{
+			if (p.GetComponent<MobAnimatorSimplePassthrow>() != null)
+				return true;
+		}
+		return false;
 	}
 	public override void AimAt (Vector3? target)
 	{
