@@ -20,7 +20,7 @@ public class MonsterSpawner : MonoBehaviour
 			AddUnit();
 		}
 		if (period != 0 || initialDelay != 0) {
-			nextSpawnTime = Time.time + initialDelay;
+			nextSpawnTime = Time.time + (initialDelay == 0 ? period : initialDelay);
 		}
 	}
 	
