@@ -184,12 +184,12 @@ class Nature16Scenario : NativeScenario
         The.ui.SetCinematicMode(true, false);
         GameLogic.CollectAllResources();
         MoveAllMonstersToRight();
-        // The first loop pushes the hero right until he is at least 8 units from MeetingPoint2.
-        // The second keeps pushing until he comes back within 8. Together they bring him past the
-        // point and into range of it.
+        // The first loop walks the hero left until he is at least 8 units from MeetingPoint2.
+        // The second pushes him right until he comes back within 8. Together they bring him up to
+        // the point from its left, into range of it.
         while (Vector3.Distance(MeetingPoint2.transform.position, hero.transform.position) < 8f)
         {
-            The.Players.Local.MoveHero(GraphDirection.Right);
+            The.Players.Local.MoveHero(GraphDirection.Left);
             yield return null;
         }
         while (Vector3.Distance(MeetingPoint2.transform.position, hero.transform.position) > 8f)
