@@ -100,15 +100,15 @@ class Nature17Scenario : NativeScenario {
 		GameLogic.CollectAllResources();
         MoveAllMonstersToRight();
         
-        // Two loops, in order: first push the hero right until he is at least 8 units from
-        // MeetingPoint2, then keep pushing until he is again within 8 units. This way a hero who
-        // starts near the point still walks past it and back into range, and one who starts far
+        // Two loops, in order: first walk the hero left until he is at least 8 units from
+        // MeetingPoint2, then right until he is again within 8 units. This way a hero who
+        // starts near the point steps back and walks up to it, and one who starts far
         // walks up to it.
         while (Vector3.Distance(MeetingPoint2.transform.position, hero.transform.position) < 8f)
         {
             // MoveHero is re-issued every frame while the loop runs, so the hero keeps walking
             // until the distance check ends the loop.
-            The.Players.Local.MoveHero (GraphDirection.Right);
+            The.Players.Local.MoveHero (GraphDirection.Left);
             yield return null;
         }
         while (Vector3.Distance(MeetingPoint2.transform.position, hero.transform.position) > 8f)
