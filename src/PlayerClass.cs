@@ -1312,8 +1312,8 @@ public class PlayerClass : IGameResources
 			return false;
 		}
 		int num;
-		// Any crystal requirement above zero fails this check whatever resource is being tested.
-		if (requirements.TryGetValue(ResourceType.Crystal, out num) && num > 0)
+		// A crystal requirement above the crystal on hand fails the crystal check.
+		if (checkResource == ResourceType.Crystal && requirements.TryGetValue(ResourceType.Crystal, out num) && num > this.Resources[ResourceType.Crystal])
 		{
 			return false;
 		}
