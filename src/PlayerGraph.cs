@@ -44,8 +44,8 @@ public partial class PlayerGraph
     }
 
     /// <summary>
-    /// Rebuilds nodes, edges and all-pairs shortest distances and first-step edges. Nodes and
-    /// EdgeLength are cleared first but Edges is not, so a second call appends duplicate edges.
+    /// Rebuilds nodes, edges and all-pairs shortest distances and first-step edges. Nodes, Edges
+    /// and EdgeLength are cleared first, so a second call starts from scratch.
     /// </summary>
     public void BuildGraph()
     {
@@ -68,6 +68,7 @@ public partial class PlayerGraph
         Right = Nodes.Keys.Aggregate((x, y) => x.transform.position.x > y.transform.position.x ? x : y);
 
         EdgeLength.Clear();
+        Edges.Clear();
         foreach (var edge in Graph.edges)
         {
             if (Own(edge.left) && Own(edge.right))
@@ -467,9 +468,9 @@ public partial class PlayerGraph
         {
             var key = pair.Key;
             float distance = Vector3.Distance(key.position, position);
-            if (distance < nearestDistance)
+            if (distance < nearestDistance && pair.Value.AllEdges.Count > 0)
             {
-                nearestEdge = pair.Key.GetAnyEdge();
+                nearestEdge = pair.Value.AllEdges.First();
                 nearestDistance = distance;
             }
         }
