@@ -411,10 +411,13 @@ public class Players
                         break;
                 }
 
-                // Add throws if the level data already gave the computer one of these monsters.
+                // Monsters the level data already gave the computer keep their level-data value.
                 foreach (MonsterKind monsterKind in TiersSetup.GetMonsters(sessionPlayerComputer.Race, maxTier))
                 {
-                    sessionPlayerComputer.MonsterLevel.Add(monsterKind, The.gameLogic.DetectMonsterLevel(Session.CurrentCampaignConfig.Campaign, Player.Computer, monsterKind, Session.CurrentLevel.Index));
+                    if (!sessionPlayerComputer.MonsterLevel.ContainsKey(monsterKind))
+                    {
+                        sessionPlayerComputer.MonsterLevel.Add(monsterKind, The.gameLogic.DetectMonsterLevel(Session.CurrentCampaignConfig.Campaign, Player.Computer, monsterKind, Session.CurrentLevel.Index));
+                    }
                 }
 
                 // Per-level resources take priority; otherwise the campaign's scaling table is
