@@ -23,6 +23,7 @@ public class PreloseScreen : MonoBehaviour
 
     Vector3 logoPos;
     string statistics;
+    bool closed;
     void RestartFromPreloseScreen()
     {
         // With no integration service there is no lives count to check, so a retry is allowed.
@@ -99,7 +100,9 @@ public class PreloseScreen : MonoBehaviour
     /// </summary>
     void Close()
     {
-
+        if (closed)
+            return;
+        closed = true;
         NGUITools.DestroyImmediate(gameObject);
         The.gameLogic.PopPause();
         The.ui.cameraFX.enabled = true;
@@ -123,7 +126,8 @@ public class PreloseScreen : MonoBehaviour
     {
         if (!The.gameLogic.AllowRessurect)
         {
-            Close();
+            closed = true;
+            NGUITools.DestroyImmediate(gameObject);
             return;
         }
         The.gameLogic.gui.cinematic.RemoveCinematicLines();
