@@ -48,12 +48,16 @@ public class ProtectedResources {
     }
 
     /// <summary>
-    /// The indexer throws when either key is missing from requirements, so both Wood and Crystal
-    /// must be present.
+    /// A missing Wood or Crystal key in requirements counts as a zero cost.
     /// </summary>
     public void Decrease(Dictionary<ResourceType, int> requirements) {
-        this[ResourceType.Wood] -= requirements[ResourceType.Wood];
-        this[ResourceType.Crystal] -= requirements[ResourceType.Crystal];
+        int value;
+        if (requirements.TryGetValue(ResourceType.Wood, out value)) {
+            this[ResourceType.Wood] -= value;
+        }
+        if (requirements.TryGetValue(ResourceType.Crystal, out value)) {
+            this[ResourceType.Crystal] -= value;
+        }
     }
 
     public void Decrease(ResourceType resourceType, int amount) {
