@@ -60,11 +60,11 @@ public class Requirements : List<IRequirement> {
     }
 
 	/// <summary>
-	/// False only when more than one requirement exists and all of them are lacking. A single unmet
-	/// requirement still returns true. GetLacking is evaluated twice.
+	/// False only when at least one requirement exists and all of them are lacking.
+	/// GetLacking is evaluated twice.
 	/// </summary>
 	public bool FitsAtLeastOne(SessionPlayer player) {
-        if (GetLacking(player).Count > 1 && GetLacking(player).Count == Count) {
+        if (GetLacking(player).Count > 0 && GetLacking(player).Count == Count) {
             return false;
         }
 		return true;
