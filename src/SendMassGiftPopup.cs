@@ -94,10 +94,12 @@ public class SendMassGiftPopup : IngamePopup {
         if(friendButtonsList != null && friendButtonsList.Count > 0)
         {
             Debug.Log("friend list not empty!");
+            checkedFriends.Clear();
             foreach(FriendButton fBut in friendButtonsList)
             {
                 fBut.SetFriendInfo(GetRandomFriend());
                 fBut.reset();
+                CheckboxCallback(fBut.friendInfo, true);
             }
         }else
         {
@@ -112,9 +114,11 @@ public class SendMassGiftPopup : IngamePopup {
                     SetPosition(friendButton, i);
                     friendButtonsList.Add(friendButton);
                     friendButton.reset();
-                    // Adopted buttons get no checkbox callback here, so their checks never reach
-                    // checkedFriends.
+                    // Adopted buttons get the checkbox callback here, so their checks reach
+                    // checkedFriends, and start checked as new buttons do.
+                    friendButton.CheckboxCallback(CheckboxCallback);
                     friendButton.SetFriendInfo(GetRandomFriend());
+                    CheckboxCallback(friendButton.friendInfo, true);
                     i++;
                 }
             }else
