@@ -63,7 +63,7 @@ public class SimpleDialog : Dialog
     public void DefaultButtonClick()
     {
         // Setting expiry to now makes the next Update close the dialog with the default result.
-        this.expireTime = Time.time;
+        this.expireTime = this.config.Pause ? Time.realtimeSinceStartup : Time.time;
         this.Result = this.config.DefaultAccept;
     }
 }
