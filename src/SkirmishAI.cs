@@ -601,12 +601,12 @@ public class SkirmishAI : Script
                     break;
                 case Goal.RallyPoint:
                     if (GetFriendBuildingCount(BuildingRole.RallyPoint) == 0)
-                        result = ImproveResources(goal, BuildingRole.RallyPoint, towerSpawns);
+                        result = ImproveResources(goal, BuildingRole.RallyPoint, rallySpawns);
                     else
                         result = ActionResult.Failed;
                     break;
                 case Goal.DefenceTower:
-                    result = ImproveResources(goal, BuildingRole.DefenseTower, rallySpawns);
+                    result = ImproveResources(goal, BuildingRole.DefenseTower, towerSpawns);
                     break;
                 case Goal.Units:
                     result = BuildUnits(goal);
