@@ -153,6 +153,9 @@ public class SmallPopup : IngamePopup
         description.text = newText;
         description.lineWidth = 630;
         description.transform.localPosition = new Vector2(-315, 47);
+        description1.text = string.Empty;
+        description2.text = string.Empty;
+        description3.text = string.Empty;
 
         if (descriptionsList.Count > 0)
         {
