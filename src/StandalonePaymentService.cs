@@ -100,7 +100,7 @@ public abstract class StandalonePaymentService : AbstractPaymentService
 
 	/// <summary>
 	/// Credits lives earned while the game was closed. Example with a 600 s delay and 1500 s
-	/// elapsed: 2 lives are added and the next comes in 1500 % 600 = 300 s.
+	/// elapsed: 2 lives are added and the next comes in 600 - 1500 % 600 = 300 s.
 	/// </summary>
 	public override void Init (IPurchaseCallback anPurchaseCallback, IntegrationCallback aCallback, string userid)
 	{
@@ -124,7 +124,7 @@ public abstract class StandalonePaymentService : AbstractPaymentService
 			Session.IntegrationService.LastHeartIncrease = dt;
 		}else{
 			//Но если жизнь не была полностью восстановлена, то выставляем оставшийся счетчик
-			Session.IntegrationService.SetSecondsTilNextIncome(WealthType.LIVES,((long)(timeSpan.TotalSeconds % RubySetup.LifeIncomeDelay)));
+			Session.IntegrationService.SetSecondsTilNextIncome(WealthType.LIVES,((long)(RubySetup.LifeIncomeDelay - timeSpan.TotalSeconds % RubySetup.LifeIncomeDelay)));
 		}
 	}
 
