@@ -421,7 +421,7 @@ public abstract class StandartItemSlot : MonoBehaviour
 			if (this.lvlPanel != null)
 			{
 				// In Sell mode the level panel shows the sell price instead of the level.
-				if (StandartItemSlot.SlotMode == StandartItemSlot.ItemSlotMode.Sell)
+				if (StandartItemSlot.SlotMode == StandartItemSlot.ItemSlotMode.Sell && this.artifact != null)
 				{
 					NGUITools.SetActive(this.lvlPanel, true);
 					this.lvlLabel.text = this.artifact.GetSellPrice() + "[gold]";
