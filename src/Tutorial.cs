@@ -80,8 +80,8 @@ internal abstract class Tutorial : NativeScenario
             yield return new WaitForSeconds(1f);
         The.gameLogic.gui.AnimateTierUI(false, false);
         dialog.Close();
-        // Shows the remaining upgrade time every frame until it ends or tier 1 is reached.
-        while (!The.Players.Local.Main.upgradeProcess.IsEnded() && (The.Players.Local.GetCurrentTier() < 1))
+        // Shows the remaining upgrade time every frame until it ends or tier 2 is reached.
+        while (!The.Players.Local.Main.upgradeProcess.IsEnded() && (The.Players.Local.GetCurrentTier() < 2))
         {
             The.ui.SetInstantGoal("tut_step_02_goa_02", The.Players.Local.Main.upgradeProcess.Left());
             yield return null;
