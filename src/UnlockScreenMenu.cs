@@ -18,12 +18,12 @@ public class UnlockScreenMenu : IngamePopup
     private int selectedQualityLevel;
 	protected override void ManualStart()
 	{
-        // The slider has one step per allowed quality level; the lowest position stands for
+        // The slider has one step per allowed quality level plus one; the lowest position stands for
         // autodetect.
         localizedQualityNames = QualityDetection.GetAllowedQualityLevels().Select(x => Localization.Localize(x.ToString())).ToArray();
         autodetectQuality = QualityDetection.IsAutodetectQuality();
         selectedQualityLevel = PlayerPrefs.GetInt("SelectedQualityLevel", (int)QualityDetection.DetectQuality());
-        Quality.numberOfSteps = localizedQualityNames.Count();
+        Quality.numberOfSteps = localizedQualityNames.Count() + 1;
         // Level 0 of 3 levels puts the slider at 1/3, leaving position 0 for autodetect.
         Quality.sliderValue = (selectedQualityLevel + 1) * 1f / localizedQualityNames.Count();
         QualityLabel.text = string.Format(Localization.Localize("QualityName"), localizedQualityNames[selectedQualityLevel]);
