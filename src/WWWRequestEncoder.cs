@@ -125,6 +125,7 @@ internal class WWWRequestEncoder
 		StringBuilder sigData = new StringBuilder(64);
 		foreach(KeyValuePair<string, string> pair in request.additionalHeaders)
 		{
+			if(sigData.Length > 0) builder.Append('&');
 			builder.Append(pair.Key).Append('=').Append(pair.Value);
 			sigData.Append(pair.Key).Append('=').Append(pair.Value);
 		}
