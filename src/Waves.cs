@@ -92,7 +92,7 @@ class Waves : Script
                 {
                     // addLevel counts from 1 at FromWaveIndex: From 2, wave 4 gives 3, so
                     // MonsterCoountInWave 0.5 adds 1.5.
-                    var addLevel = i - woverride.FromWaveIndex + 1;
+                    var addLevel = i + 1 - woverride.FromWaveIndex + 1;
                     monsterCoountInWave += woverride.MonsterCoountInWave * addLevel;
                     waveDuration += woverride.WaveDuration * addLevel;
                     // ForceLevel is assigned, not added, so the last matching override decides the
@@ -303,9 +303,8 @@ class Waves : Script
             {
                 if (curve.FromWaveIndex <= i && i <= curve.ToWaveIndex)
                 {
-                    // Equals i - FromWaveIndex - 1, so the first wave in range gets -1 and extra
-                    // DeltaHP raises that threshold.
-                    var addLevel = -(curve.FromWaveIndex - i + 1);
+                    // addLevel counts from 1 at FromWaveIndex, as for the spell casts below.
+                    var addLevel = i - curve.FromWaveIndex + 1;
                     needHp -= curve.DeltaHP * addLevel;
                     WaveDuration += curve.WaveDuration * addLevel;
                     MonsterCoountInWave += curve.MonsterCoountInWave * addLevel;
@@ -334,7 +333,7 @@ class Waves : Script
             {
                 if (curve.FromCastIndex <= i && i <= curve.ToCastIndex)
                 {
-                    var addLevel = -(curve.FromCastIndex - i + 1);
+                    var addLevel = i - curve.FromCastIndex + 1;
                     needHp -= curve.DeltaHP * addLevel;
                 }
             }
