@@ -71,7 +71,7 @@ public class WinScreen : MonoBehaviour
             Session.LoadScene(nextScene);
         };
         // Campaign shows only continue and other modes show only quit; the switch below can also
-        // hide continue, so both buttons can end up hidden.
+        // hide continue, and then shows quit instead.
         if (Session.GameType == GameType.Campaign)
         {
             NGUITools.SetActive(QuitButton.gameObject, false);
@@ -82,7 +82,7 @@ public class WinScreen : MonoBehaviour
         }
         switch (nextScene)
         {
-            case "MainMenu": NGUITools.SetActive(PrepareButton.gameObject, false); break;
+            case "MainMenu": NGUITools.SetActive(PrepareButton.gameObject, false); NGUITools.SetActive(QuitButton.gameObject, true); break;
             // UpgradeScreen, and any other value, keeps the current visibility.
             case "UpgradeScreen": break;
         }
