@@ -152,12 +152,18 @@ public class WindowPanelUnlock : MonoBehaviour
 	public void CreatePanelHeader(WindowPanelUnlock.PanelType panelType, Dictionary<int, List<SpellKind>> spells = null, Dictionary<int, List<MonsterKind>> monsters = null)
 	{
 		StatisticCollector.PanelOpened(panelType);
-		this.heroButtonLabel.color = this.disabledColor;
+		if (this.heroButtonLabel != null)
+		{
+			this.heroButtonLabel.color = this.disabledColor;
+		}
 		this.buildButtonLabel.color = this.disabledColor;
 		this.levelsButtonLabel.color = this.disabledColor;
 		this.unlocksButtonLabel.color = this.disabledColor;
 		this.equipmentButtonLabel.color = this.disabledColor;
-		this.heroButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header";
+		if (this.heroButton != null)
+		{
+			this.heroButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header";
+		}
 		this.buildButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header";
 		this.levelsButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header";
 		this.unlocksButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header";
@@ -234,8 +240,14 @@ public class WindowPanelUnlock : MonoBehaviour
 			{
 				this.UpdateBuildScreenButtons();
 			};
-			this.heroButtonLabel.color = this.enabledColor;
-			this.heroButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header-active";
+			if (this.heroButtonLabel != null)
+			{
+				this.heroButtonLabel.color = this.enabledColor;
+			}
+			if (this.heroButton != null)
+			{
+				this.heroButton.transform.FindChild("Background").GetComponent<UISprite>().spriteName = "panel-header-active";
+			}
 			break;
 		case WindowPanelUnlock.PanelType.Build:
 			NGUITools.SetActive(this.PanelContentsBuildScreen.gameObject, true);
