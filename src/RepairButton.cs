@@ -63,6 +63,7 @@ public class RepairButton : MonoBehaviour {
 			}
 			else
 			{
+				this.transform.SetEnabled(true);
 				buttonPrice.text = string.Empty;
 			}
 		}

@@ -62,6 +62,7 @@ public class SharpenButton : MonoBehaviour {
 			}
 			else
 			{
+				this.transform.SetEnabled(true);
 				buttonPrice.text = string.Empty;
 			}
 		}
