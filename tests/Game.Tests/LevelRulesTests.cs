@@ -59,6 +59,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_computer_main_falling_past_its_first_trigger_sends_the_wave_with_its_curve_added()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);
+            Engine.RunSeconds(2);
+            int Archers() => The.Cells.GetAllUnitsForPlayer(The.Players.Computer).Count(u => u.monster != null && u.monster.MonsterKind == MonsterKind.ElfArcher);
+            int before = Archers();
+            // level03: one archer at 95% health, its curve adding one from the first wave on.
+            var main = The.Players.Computer.Main.attackable;
+            main.Hit(main.MaxHP * 0.06f, DamageEffect.None, null, null);
+            Engine.RunSeconds(2);
+            Assert.Equal(before + 2, Archers());
+        }
+
+        [Fact]
         public void The_heros_death_with_the_main_building_standing_offers_resurrection_and_declining_loses()
         {
             LevelTests.Play(Campaign.HumanCampaign, 3, DifficultyLevel.Easy);

@@ -95,6 +95,33 @@ namespace Game.Tests
             return 0;
         });
 
+        [Theory]
+        [InlineData(16, typeof(Nature16Scenario))]
+        [InlineData(17, typeof(Nature17Scenario))]
+        public void A_nature_level_is_won_with_the_hero_standing_by_its_last_meeting_point(int index, System.Type scenario) => Run(() =>
+        {
+            var save = Play(Campaign.NatureCampaign, index);
+            foreach (var kind in ArtifactsSetup.Artifacts.Keys) save.CollectArtifactRaw(save.CreateArtifact(kind, 1));
+            var hero = The.Players.Human.Hero;
+            hero.attackable.SetInvul();
+            // Past the intro, whose dialogs pause the game and time out in real time.
+            for (int i = 0; i < 600 && (Time.time < 10 || The.ui.CinematicMode); i++)
+            {
+                Engine.RunSeconds(0.1f);
+                System.Threading.Thread.Sleep(30);
+            }
+            var point = (Node)scenario.GetField("MeetingPoint2").GetValue(Object.FindObjectOfType(scenario));
+            hero.graphTraveler.SetGraphPosition(hero.graphTraveler.graph.GetNearestPosition(point.transform.position, GraphDirection.Right));
+            Kill(The.Players.Computer.Main.attackable);
+            for (int i = 0; i < 600 && Object.FindObjectOfType(typeof(WinScreenNew)) == null; i++)
+            {
+                Engine.RunSeconds(0.1f);
+                System.Threading.Thread.Sleep(30);
+            }
+            Assert.NotNull(Object.FindObjectOfType(typeof(WinScreenNew)));
+            return 0;
+        });
+
         [Fact]
         public void Waves_spawn_and_units_fight() => Run(() =>
         {

@@ -112,6 +112,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Cancelling_the_login_form_without_a_server_goes_back_to_the_main_menu()
+        {
+            Boot();
+            Click("Profile");
+            Click("SwitchAccount");
+            Assert.True(Screen("[Cancel]"));
+            Click("Cancel");
+            Assert.True(Screen("[Singleplayer]"));
+        }
+
+        [Fact]
         public void Singleplayer_creates_a_profile_and_refuses_play_without_lives()
         {
             Boot();
