@@ -26,13 +26,13 @@ public class WaitingRubyPopup : IngamePopup, IResourcesListener
 
 	public void UpdateResources()
 	{
-		int num = Session.IntegrationService.Get(WealthType.RUBIES);
+		int rubies = Session.IntegrationService.Get(WealthType.RUBIES);
 		// Only a rise above the stored balance counts, so a refresh with no change or a drop keeps
 		// the popup open.
-		int num2 = num - this.rubyCount;
-		if (num2 > 0)
+		int gainedRubies = rubies - this.rubyCount;
+		if (gainedRubies > 0)
 		{
-			GuiBase.ShowSmallItemPopup(base.transform, "ruby-icon", string.Format(Localization.Localize("GotRubies"), num2), null);
+			GuiBase.ShowSmallItemPopup(base.transform, "ruby-icon", string.Format(Localization.Localize("GotRubies"), gainedRubies), null);
 			this.Close();
 		}
 	}
