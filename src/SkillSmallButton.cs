@@ -79,9 +79,9 @@ public class SkillSmallButton : MonoBehaviour
     /// </summary>
     public void SetPositionIndex(int i)
     {
-        int num = i % 4;
-        int num2 = (i - num) / 4;
-        base.transform.localPosition = new Vector3((float) ((num * 240) - 360), (float) ((-num2 * 320) + 135), -10f);
+        int column = i % 4;
+        int row = (i - column) / 4;
+        base.transform.localPosition = new Vector3((float) ((column * 240) - 360), (float) ((-row * 320) + 135), -10f);
     }
 
     public void SetSessionPlayer(SessionPlayer player)
