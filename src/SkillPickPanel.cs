@@ -133,13 +133,13 @@ public class SkillPickPanel : MonoBehaviour
             // so visible buttons stay packed.
             if (ExpSetup.ShowInUI(this.sessionPlayer, skillKind))
             {
-                SkillUpgradeButton component = NGUITools.AddChild(this.innerPanel.gameObject, this.skillUpgradeButtonPrefab).GetComponent<SkillUpgradeButton>();
-                component.SetSessionPlayer(this.sessionPlayer);
-                component.SetPanel(this);
-                component.SetPositionIndex(buttonCount);
-                component.SetSkillKind(skillKind);
-                this.skillUpgradeButtons.Add(component);
-                component.Disable();
+                SkillUpgradeButton upgradeButton = NGUITools.AddChild(this.innerPanel.gameObject, this.skillUpgradeButtonPrefab).GetComponent<SkillUpgradeButton>();
+                upgradeButton.SetSessionPlayer(this.sessionPlayer);
+                upgradeButton.SetPanel(this);
+                upgradeButton.SetPositionIndex(buttonCount);
+                upgradeButton.SetSkillKind(skillKind);
+                this.skillUpgradeButtons.Add(upgradeButton);
+                upgradeButton.Disable();
                 buttonCount++;
             }
         }
@@ -154,11 +154,11 @@ public class SkillPickPanel : MonoBehaviour
                 if (ExpSetup.ShowInUI(this.sessionPlayer, pair.Key))
                 {
                     SkillKind key = pair.Key;
-                    int num2 = (int) this.sessionPlayer.CurrentHeroSkillLevel[key];
+                    int level = (int) this.sessionPlayer.CurrentHeroSkillLevel[key];
                     int maxLevel = ExpSetup.GetSkillConfig(this.sessionPlayer.CurrentCampaign, key).MaxLevel;
                     // Each line reads as "level/max name - description", with the name tinted cyan
                     // by the NGUI colour tag.
-                    builder.AppendLine(string.Concat(new object[] { num2, "/", maxLevel, " [00FFFF]", Localization.Localize(key.ToString()), "[-] - ", Localization.Localize("HeroStat" + key) }));
+                    builder.AppendLine(string.Concat(new object[] { level, "/", maxLevel, " [00FFFF]", Localization.Localize(key.ToString()), "[-] - ", Localization.Localize("HeroStat" + key) }));
                 }
             }
             GuiBase.OpenSkillInfoPopup(base.transform, this.sessionPlayer, null);
