@@ -172,7 +172,7 @@ public class RepairPopup : IngamePopup
 
 		// The outcome is decided only when the progress tween ends, so the animation always plays
 		// before success or failure is shown.
-		tsv.onFinished = delegate(UITweener obj) { 
+		tsv.onFinished = delegate(UITweener progressTween) { 
 			Debug.Log("Befor upgrade!");
 			if (Session.sessionPlayer != null && Session.sessionPlayer.RepairArtifact(artifact)) {
 				// Saved right after a successful repair so the spent rubies and new state persist.
@@ -194,7 +194,7 @@ public class RepairPopup : IngamePopup
 
 				// The result popup waits for the scale animation, and onRepairSuccess fires only
 				// when that popup is dismissed.
-				successIcon.GetComponent<TweenScale>().onFinished = delegate(UITweener obj2) {
+				successIcon.GetComponent<TweenScale>().onFinished = delegate(UITweener scaleTween) {
 
 					GuiBase.ShowArtifactPopup(transform, artifact, delegate() {
 						Debug.Log("onRepairSuccess calling!");
@@ -214,7 +214,7 @@ public class RepairPopup : IngamePopup
 				explosion.Play();
 				explosion.loop = false;
 				TweenColor t = TweenColor.Begin(Artifact2.gameObject, 0.5f, Color.black);
-				t.onFinished = delegate(UITweener obj1) { 
+				t.onFinished = delegate(UITweener colorTween) { 
 					Close();
 					GuiBase.ShowArtifactPopup(transform, artifact, null, ArtifactPopup.PopupType.ArtifactRepairFailed, Localization.Localize("RepairFailed"), Localization.Localize("RepairFailedDescr"), "repair-blue"); 
 					EnableButtons();
