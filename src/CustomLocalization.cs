@@ -15,14 +15,14 @@ public class CustomLocalization : Localization
 		{
 			Localization.mInstance = this;
 			Object.DontDestroyOnLoad(this.gameObject);
-			System.Collections.Generic.List<TextAsset> list = new System.Collections.Generic.List<TextAsset>();
+			System.Collections.Generic.List<TextAsset> allowedLanguages = new System.Collections.Generic.List<TextAsset>();
 			foreach (TextAsset asset in this.languages.ToList())
 			{
 				// Asset names must parse as Language values, otherwise Enum.Parse throws here.
 				Language language = (Language)System.Enum.Parse(typeof(Language), asset.name);
 				if (GlobalSetup.IsLanguageAllowed(language))
 				{
-					list.Add(asset);
+					allowedLanguages.Add(asset);
 				}
 			}
 			string argument = Utils.GetArgument("language");
@@ -31,7 +31,7 @@ public class CustomLocalization : Localization
 				this.currentLanguage = (this.startingLanguage = argument);
 				Debug.Log("Starting language from arguments = " + this.startingLanguage);
 			}
-			this.languages = list.ToArray();
+			this.languages = allowedLanguages.ToArray();
 			// If the starting language was filtered out, the first allowed language is used
 			// instead.
 			if (this.languages.Length > 0 && (from x in this.languages
@@ -97,8 +97,8 @@ public class CustomLocalization : Localization
 					if (this.languages != null)
 					{
 						int i = 0;
-						int num = this.languages.Length;
-						while (i < num)
+						int languageCount = this.languages.Length;
+						while (i < languageCount)
 						{
 							TextAsset textAsset = this.languages[i];
 							if (textAsset != null && textAsset.name == value)
@@ -111,10 +111,10 @@ public class CustomLocalization : Localization
 					}
 					if (Utils.AllowResourceLoad())
 					{
-						TextAsset textAsset2 = Resources.Load(value, typeof(TextAsset)) as TextAsset;
-						if (textAsset2 != null)
+						TextAsset loadedAsset = Resources.Load(value, typeof(TextAsset)) as TextAsset;
+						if (loadedAsset != null)
 						{
-							this.Load(textAsset2);
+							this.Load(loadedAsset);
 							return;
 						}
 					}
