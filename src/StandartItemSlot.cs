@@ -156,10 +156,10 @@ public abstract class StandartItemSlot : MonoBehaviour
 
 	private static void HighlightSlots(Artifact item)
 	{
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(EquipmentSlot));
-		for (int i = 0; i < array.Length; i++)
+		UnityEngine.Object[] equipmentSlots = UnityEngine.Object.FindObjectsOfType(typeof(EquipmentSlot));
+		for (int i = 0; i < equipmentSlots.Length; i++)
 		{
-			EquipmentSlot equipmentSlot = (EquipmentSlot)array[i];
+			EquipmentSlot equipmentSlot = (EquipmentSlot)equipmentSlots[i];
 			if (equipmentSlot.canEquip(item))
 			{
 				TweenScale tweenScale = TweenScale.Begin(equipmentSlot.gameObject, 1f, Vector3.one);
@@ -175,10 +175,10 @@ public abstract class StandartItemSlot : MonoBehaviour
 			{
 				// Slots that cannot take the item lose their pulse tween and get their scale
 				// reset, otherwise they would stay frozen mid-pulse.
-				TweenScale component = equipmentSlot.GetComponent<TweenScale>();
-				if (component != null)
+				TweenScale pulseTween = equipmentSlot.GetComponent<TweenScale>();
+				if (pulseTween != null)
 				{
-					UnityEngine.Object.Destroy(component);
+					UnityEngine.Object.Destroy(pulseTween);
 					equipmentSlot.transform.localScale = Vector3.one;
 				}
 				if (equipmentSlot.background != null)
@@ -235,28 +235,28 @@ public abstract class StandartItemSlot : MonoBehaviour
 		}
 		// Swap: the dragged item goes into this slot, and whatever comes back becomes the new
 		// dragged item.
-		Artifact artifact = this.Replace(StandartItemSlot.draggedArtifact);
-		if (artifact != null)
+		Artifact returnedArtifact = this.Replace(StandartItemSlot.draggedArtifact);
+		if (returnedArtifact != null)
 		{
-			Debug.Log("Getting:" + artifact.ArtifactKind);
+			Debug.Log("Getting:" + returnedArtifact.ArtifactKind);
 		}
 		else
 		{
 			Debug.Log("Getting null");
 		}
-		if (artifact != null)
+		if (returnedArtifact != null)
 		{
 			// The returned item no longer belongs to a slot, so a later SetArtifact will not try
 			// to clear it from here.
-			artifact.CurrentSlot = null;
+			returnedArtifact.CurrentSlot = null;
 		}
 		// The same item coming back means the slot refused it. It stays on the cursor with the
 		// error sound.
-		if (StandartItemSlot.draggedArtifact == artifact)
+		if (StandartItemSlot.draggedArtifact == returnedArtifact)
 		{
 			NGUITools.PlaySound(this.errorSound);
 		}
-		else if (artifact != null)
+		else if (returnedArtifact != null)
 		{
 			NGUITools.PlaySound(this.grabSound);
 		}
@@ -264,10 +264,10 @@ public abstract class StandartItemSlot : MonoBehaviour
 		{
 			NGUITools.PlaySound(this.placeSound);
 		}
-		StandartItemSlot.SetDraggedArtifact(artifact);
-		if (artifact != null)
+		StandartItemSlot.SetDraggedArtifact(returnedArtifact);
+		if (returnedArtifact != null)
 		{
-			Debug.Log("SetDraggedArtifact:" + artifact.ArtifactKind);
+			Debug.Log("SetDraggedArtifact:" + returnedArtifact.ArtifactKind);
 		}
 		else
 		{
@@ -345,13 +345,13 @@ public abstract class StandartItemSlot : MonoBehaviour
 		ArtifactKind artifactKind = (this.artifact == null) ? ArtifactKind.None : this.artifact.ArtifactKind;
 		if (this.label != null)
 		{
-			string text = (this.artifact == null) ? Localization.Localize("ArtifactNone") : Localization.Localize(this.artifact.ArtifactKind.ToString());
+			string localizedName = (this.artifact == null) ? Localization.Localize("ArtifactNone") : Localization.Localize(this.artifact.ArtifactKind.ToString());
 			// The label's original text is cached once and used when localization returns null.
 			if (string.IsNullOrEmpty(this.mText))
 			{
 				this.mText = this.label.text;
 			}
-			this.label.text = ((text == null) ? this.mText : text);
+			this.label.text = ((localizedName == null) ? this.mText : localizedName);
 		}
 		if (artifactKind != ArtifactKind.None)
 		{
@@ -368,7 +368,7 @@ public abstract class StandartItemSlot : MonoBehaviour
 						"[",
 						NGUITools.EncodeColor(Color.Lerp(Color.red, Color.green, this.artifact.Durability)),
 						"]",
-						(int)((float)ArtifactsSetup.Artifacts[artifactKind].DurabilityLifeTime * this.artifact.Durability),
+						(int)(ArtifactsSetup.Artifacts[artifactKind].DurabilityLifeTime * this.artifact.Durability),
 						"[-]/",
 						ArtifactsSetup.Artifacts[artifactKind].DurabilityLifeTime
 					});
@@ -397,9 +397,9 @@ public abstract class StandartItemSlot : MonoBehaviour
 					// gone.
 					if (this.artifact.ExpireAfter() > 0)
 					{
-						CountDown component = this.expireLabel.GetComponent<CountDown>();
-						component.SetTimer(this.artifact.ExpireAfter(), 0, false);
-						component.action = delegate
+						CountDown countDown = this.expireLabel.GetComponent<CountDown>();
+						countDown.SetTimer(this.artifact.ExpireAfter(), 0, false);
+						countDown.action = delegate
 						{
 							Debug.Log("Destroying Artifact" + this.artifact.ArtifactKind);
 							Session.sessionPlayer.DestroyArtifact(this.artifact);
