@@ -39,20 +39,19 @@ public abstract class Comix : MonoBehaviour
 				Debug.LogWarning("Null Dialog baloon");
 			}
 		}
-		UIWidget[] array = this.comixFrames;
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < this.comixFrames.Length; j++)
 		{
-			UIWidget comixFrame = array[j];
+			UIWidget comixFrame = this.comixFrames[j];
 			if (comixFrame != null)
 			{
 				comixFrame.enabled = false;
 			}
 		}
-		foreach (UIPanel comixFrame2 in this.comixFramesPanels)
+		foreach (UIPanel framePanel in this.comixFramesPanels)
 		{
-			if (comixFrame2 != null)
+			if (framePanel != null)
 			{
-				Comix.RegisterFramePanel(comixFrame2);
+				Comix.RegisterFramePanel(framePanel);
 			}
 		}
 		foreach (GameObject comixPage in this.comixPages)
@@ -68,10 +67,9 @@ public abstract class Comix : MonoBehaviour
 
 	private static void RegisterBaloon(GameObject dialogBaloon)
 	{
-		Transform transform = dialogBaloon.transform;
 		// Moves each bubble 30 units toward the camera so it draws in front of the frames;
 		// repeated registration of the same bubble would stack the offset.
-		transform.localPosition += new Vector3(0f, 0f, -30f);
+		dialogBaloon.transform.localPosition += new Vector3(0f, 0f, -30f);
 		dialogBaloon.GetComponent<UIPanel>().enabled = false;
 		NGUITools.SetActive(dialogBaloon, false);
 	}
@@ -95,9 +93,9 @@ public abstract class Comix : MonoBehaviour
 		comixPage.transform.localScale = Vector3.one;
 		this.comixPages.Add(comixPage.gameObject);
 		this.RegisterPage(comixPage.gameObject);
-		UIPanel component = comixPage.GetComponent<UIPanel>();
-		this.comixFramesPanels.Add(component);
-		Comix.RegisterFramePanel(component);
+		UIPanel pagePanel = comixPage.GetComponent<UIPanel>();
+		this.comixFramesPanels.Add(pagePanel);
+		Comix.RegisterFramePanel(pagePanel);
 		GameObject baloon = comixPage.Baloon;
 		this.dialogBaloons.Add(baloon);
 		Comix.RegisterBaloon(baloon);
@@ -237,10 +235,10 @@ public abstract class Comix : MonoBehaviour
 
 	private void SetTweenAlpha(GameObject comixPage, float animTime)
 	{
-		UIPanel[] componentsInChildren = comixPage.GetComponentsInChildren<UIPanel>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UIPanel[] panels = comixPage.GetComponentsInChildren<UIPanel>();
+		for (int i = 0; i < panels.Length; i++)
 		{
-			UIPanel panel = componentsInChildren[i];
+			UIPanel panel = panels[i];
 			// Only the last panel's tween is kept in tweenAlpha, so the waits and skips in
 			// ShowPage and SkipComixStep track that one alone. Each faded panel object is
 			// destroyed when its fade ends.
@@ -248,7 +246,7 @@ public abstract class Comix : MonoBehaviour
 			this.tweenAlpha.method = UITweener.Method.EaseIn;
 			this.tweenAlpha.onFinished = delegate(UITweener tween)
 			{
-				NGUITools.Destroy(((Component)tween).gameObject);
+				NGUITools.Destroy(tween.gameObject);
 			};
 		}
 		this.DisableParticles(comixPage);
@@ -256,10 +254,10 @@ public abstract class Comix : MonoBehaviour
 
 	private void DisableParticles(GameObject comixPage)
 	{
-		ParticleSystem[] componentsInChildren = comixPage.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		ParticleSystem[] particleSystems = comixPage.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particleSystems.Length; i++)
 		{
-			ParticleSystem particle = componentsInChildren[i];
+			ParticleSystem particle = particleSystems[i];
 			// Zero alpha on startColor hides only particles emitted from now on.
 			particle.startColor = new Color(0f, 0f, 0f, 0f);
 		}
@@ -293,7 +291,7 @@ public abstract class Comix : MonoBehaviour
 	{
 		Transform frameTransform = this.GetFrameTransform(frameNr);
 		Vector3 endPosition = frameTransform.localPosition;
-		Vector3 startPosition2 = new Vector3(startPosition.x, startPosition.y, endPosition.z);
+		Vector3 frameStartPosition = new Vector3(startPosition.x, startPosition.y, endPosition.z);
 		NGUITools.SetActive(frameTransform.gameObject, true);
 		if (frameTransform.GetComponent<CustomUITexture>() != null)
 		{
@@ -319,7 +317,7 @@ public abstract class Comix : MonoBehaviour
 			}
 			frameTransform.GetComponent<UIPanel>().enabled = true;
 		}
-		frameTransform.localPosition = startPosition2;
+		frameTransform.localPosition = frameStartPosition;
 		if (alpha)
 		{
 			if (this.tweenAlpha != null)
@@ -351,7 +349,7 @@ public abstract class Comix : MonoBehaviour
 			}
 			this.tweenPos = TweenPosition.Begin(frameTransform.gameObject, animTime, endPosition);
 			this.tweenPos.delay = delayBefore;
-			this.tweenPos.from = startPosition2;
+			this.tweenPos.from = frameStartPosition;
 			this.tweenPos.onFinished = delegate(UITweener a)
 			{
 				if (delayAfter > 0f && this.tweenPos.duration > 0.01f)
