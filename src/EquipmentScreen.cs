@@ -238,9 +238,9 @@ public class EquipmentScreen : MonoBehaviour {
 		{
 			sharpButton.updateSlotMode();
 		}
-		foreach(SellButton sharpButton in FindObjectsOfType(typeof(SellButton)))
+		foreach(SellButton sellButton in FindObjectsOfType(typeof(SellButton)))
 		{
-			sharpButton.updateSlotMode();
+			sellButton.updateSlotMode();
 		}
 		foreach (EquipButton equipButton in FindObjectsOfType(typeof(EquipButton)))
 		{
