@@ -187,13 +187,13 @@ public class UI : Script
                         // down from the top, so y is flipped.
                         position.y = UnityEngine.Screen.height - position.y;
 
-                        var i = config.Icon;
+                        var icon = config.Icon;
                         var stack = group[kind];
 
                         // Icons are centred in a row over the group, 40 px above the health bar
                         // point. With 3 icons 64 px wide, the first starts 96 px left of centre
                         // and each next one is 64 px further right.
-                        if(UnityEngine.GUI.Button(new UnityEngine.Rect(position.x - (showIconsFor.Count * i.width)/2f + i.width * (index-1), position.y - 40 - i.height/2, i.width, i.height), i))
+                        if(UnityEngine.GUI.Button(new UnityEngine.Rect(position.x - (showIconsFor.Count * icon.width)/2f + icon.width * (index-1), position.y - 40 - icon.height/2, icon.width, icon.height), icon))
                         {
                             CastCurrentSpellOnStack(stack);
                         }
@@ -556,14 +556,14 @@ public class UI : Script
 
     internal void NotifyBuildingStatusChange()
     {
-        foreach (var item in The.gameLogic.gui.smallUpgradeButtons)
+        foreach (var upgradeButton in The.gameLogic.gui.smallUpgradeButtons)
         {
-            item.NotifyBuildingStatusChange(uiStatus);
+            upgradeButton.NotifyBuildingStatusChange(uiStatus);
         }
 
-        foreach (var item in The.gameLogic.gui.smallBuildPanels)
+        foreach (var buildPanel in The.gameLogic.gui.smallBuildPanels)
         {
-            item.NotifyBuildingStatusChange(uiStatus);
+            buildPanel.NotifyBuildingStatusChange(uiStatus);
         }
     }
 
@@ -813,8 +813,8 @@ public class UI : Script
         if(QualityDetection.IsAtleast(Quality.Fast))
         {
             var screenPos = UnityEngine.Camera.main.WorldToViewportPoint(position);
-            var obj = Instantiate(floatingTextRedPrefab, screenPos, UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
-            var text = obj.GetComponent<UnityEngine.GUIText>();
+            var textObject = Instantiate(floatingTextRedPrefab, screenPos, UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
+            var text = textObject.GetComponent<UnityEngine.GUIText>();
             // Damage is shown rounded with no decimals, e.g. 12.6 becomes "-13".
             text.text = string.Format("-{0:0.}", totalDamage);
             return text;
