@@ -26,8 +26,8 @@ public class DamageOverTimeNonStack : Buff
             return false;
         }
 
-        var obj = NetworkLogic.NetworkInstantiate(prefab.transform);
-        var buff = obj.GetComponent<DamageOverTimeNonStack>();
+        var buffTransform = NetworkLogic.NetworkInstantiate(prefab.transform);
+        var buff = buffTransform.GetComponent<DamageOverTimeNonStack>();
         // ManualStart always returns true here, so the destroy branch is not reached with this
         // class.
         if (buff.ManualStart(damagePerSecond, minHpLeft, duration, owner, type, attacker))
