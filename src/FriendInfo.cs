@@ -32,11 +32,11 @@ public class FriendInfo
 			GetFriendInfoCallback(friendInfoResponse);
 	}
 
-	private void GetFriendInfoCallback(FriendInfoResponse obj)
+	private void GetFriendInfoCallback(FriendInfoResponse response)
 	{
-		friendInfoResponse = obj;
+		friendInfoResponse = response;
 
-		additionalDataCallback(obj);
+		additionalDataCallback(response);
 	}
 
 	/// <summary>
