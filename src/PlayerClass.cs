@@ -234,33 +234,33 @@ public class PlayerClass : IGameResources
 		this.friends = new bool[9];
 		this.enemies = new bool[9];
 		this.friends[(int)player1] = true;
-		foreach (Player current in _friends)
+		foreach (Player friend in _friends)
 		{
-			this.friends[(int)current] = true;
+			this.friends[(int)friend] = true;
 		}
-		foreach (Player current2 in _enemies)
+		foreach (Player enemy in _enemies)
 		{
-			this.enemies[(int)current2] = true;
+			this.enemies[(int)enemy] = true;
 		}
 	}
 
 	public void UpdateUnlocked()
 	{
-		foreach (System.Collections.Generic.KeyValuePair<MonsterKind, pint> current in this.sessionPlayer.MonsterLevel)
+		foreach (System.Collections.Generic.KeyValuePair<MonsterKind, pint> sessionMonsterLevel in this.sessionPlayer.MonsterLevel)
 		{
 			// Only kinds whose level differs from the session player's are pushed.
 			// UnlockMonsterForScene keeps the higher level, so a scene level is never lowered
 			// here.
-			if (!this.MonsterLevel.ContainsKey(current.Key) || this.MonsterLevel[current.Key] != current.Value)
+			if (!this.MonsterLevel.ContainsKey(sessionMonsterLevel.Key) || this.MonsterLevel[sessionMonsterLevel.Key] != sessionMonsterLevel.Value)
 			{
-				this.UnlockMonsterForScene(current.Key, current.Value);
+				this.UnlockMonsterForScene(sessionMonsterLevel.Key, sessionMonsterLevel.Value);
 			}
 		}
-		foreach (System.Collections.Generic.KeyValuePair<SpellKind, pint> current2 in this.sessionPlayer.HeroSpellLevel)
+		foreach (System.Collections.Generic.KeyValuePair<SpellKind, pint> sessionSpellLevel in this.sessionPlayer.HeroSpellLevel)
 		{
-			if (!this.HeroSpellLevel.ContainsKey(current2.Key) || this.HeroSpellLevel[current2.Key] != current2.Value)
+			if (!this.HeroSpellLevel.ContainsKey(sessionSpellLevel.Key) || this.HeroSpellLevel[sessionSpellLevel.Key] != sessionSpellLevel.Value)
 			{
-				this.UnlockSpellForScene(current2.Key, current2.Value);
+				this.UnlockSpellForScene(sessionSpellLevel.Key, sessionSpellLevel.Value);
 			}
 		}
 		this.AutoresearchUnlockedInCampaign();
@@ -270,7 +270,7 @@ public class PlayerClass : IGameResources
 		{
 			foreach (SpellKind spell in this.researchedSpells)
 			{
-				if (System.Linq.Enumerable.All<Spell>(this.heroSpells.allSpells, (Spell x) => x.spellKind != spell))
+				if (System.Linq.Enumerable.All<Spell>(this.heroSpells.allSpells, (Spell heroSpell) => heroSpell.spellKind != spell))
 				{
 					SpellPrefabConfig prefabConfig = PrefabLibrary.GetSpellPrefabConfig(spell, true);
 					SpellLevelConfig heroSpellLevelConfig = this.GetHeroSpellLevelConfig(spell, (int)this.HeroSpellLevel[spell], this.GetHeroLevelSpecial());
@@ -289,15 +289,15 @@ public class PlayerClass : IGameResources
 	private SpellLevelConfig GetHeroSpellLevelConfig(SpellKind spell, int level, int? monsterLevel)
 	{
 		SpellLevelConfig spellLevelConfig = SpellsSetup.GetSpellConfig(spell).MakeLevel(level, monsterLevel);
-		foreach (Artifact current in this.sessionPlayer.GetEquippedArtifacts(false))
+		foreach (Artifact artifact in this.sessionPlayer.GetEquippedArtifacts(false))
 		{
-			foreach (System.Collections.Generic.KeyValuePair<SpellKind, System.Collections.Generic.Dictionary<SpellParamKind, lfloat>> current2 in current.Config.SpellParams)
+			foreach (System.Collections.Generic.KeyValuePair<SpellKind, System.Collections.Generic.Dictionary<SpellParamKind, lfloat>> artifactSpellParams in artifact.Config.SpellParams)
 			{
-				if (current2.Key == spell)
+				if (artifactSpellParams.Key == spell)
 				{
-					foreach (System.Collections.Generic.KeyValuePair<SpellParamKind, lfloat> current3 in current2.Value)
+					foreach (System.Collections.Generic.KeyValuePair<SpellParamKind, lfloat> spellParam in artifactSpellParams.Value)
 					{
-						spellLevelConfig.AddParam(current3.Key, current3.Value.GetValue((int)current.Level, null));
+						spellLevelConfig.AddParam(spellParam.Key, spellParam.Value.GetValue((int)artifact.Level, null));
 					}
 				}
 			}
@@ -351,18 +351,18 @@ public class PlayerClass : IGameResources
 	{
 		if (Session.GameType == GameType.Campaign && GlobalSetup.AllowAutoResearchUnits)
 		{
-			foreach (MonsterKind current in TiersSetup.GetMonsters(this.Race, this.GetCurrentTier()))
+			foreach (MonsterKind monsterKind in TiersSetup.GetMonsters(this.Race, this.GetCurrentTier()))
 			{
-				if (this.IsAvailableForResearch(current) && PrefabLibrary.ContainsMonster(current))
+				if (this.IsAvailableForResearch(monsterKind) && PrefabLibrary.ContainsMonster(monsterKind))
 				{
-					this.ResearchMonster(current, false);
+					this.ResearchMonster(monsterKind, false);
 				}
 			}
-			foreach (SpellKind current2 in TiersSetup.GetSpells(this.Race, this.GetCurrentTier()))
+			foreach (SpellKind spellKind in TiersSetup.GetSpells(this.Race, this.GetCurrentTier()))
 			{
-				if (this.IsAvailableForResearch(current2))
+				if (this.IsAvailableForResearch(spellKind))
 				{
-					this.ResearchSpell(current2, false);
+					this.ResearchSpell(spellKind, false);
 				}
 			}
 		}
@@ -420,58 +420,58 @@ public class PlayerClass : IGameResources
 	{
 		// Starts at infinity so that any unit found replaces it; if none is found the result stays
 		// infinite and is reported as 0 owned field.
-		float num = float.PositiveInfinity;
-		foreach (Attackable current in The.Cells.GetAllUnitsForPlayer(this))
+		float nearestDistance = float.PositiveInfinity;
+		foreach (Attackable unit in The.Cells.GetAllUnitsForPlayer(this))
 		{
 			// Heroes are left out, so only regular units count toward how far this side has
 			// pushed.
-			if (current.monster != null && !current.monster.IsHero)
+			if (unit.monster != null && !unit.monster.IsHero)
 			{
-				float num2 = UnityEngine.Vector3.Distance(current.Position, current.player.DefaultTarget.position);
-				if (num2 < num)
+				float distance = UnityEngine.Vector3.Distance(unit.Position, unit.player.DefaultTarget.position);
+				if (distance < nearestDistance)
 				{
-					num = num2;
+					nearestDistance = distance;
 				}
 			}
 		}
-		if (float.IsPositiveInfinity(num))
+		if (float.IsPositiveInfinity(nearestDistance))
 		{
 			return 0f;
 		}
 		// Takes the closest unit's distance to the target as a fraction of the graph width.
 		// Example: distance 30 on a width of 100 gives 0.7. A unit past the width makes the result
 		// negative.
-		return 1f - num / this.MobGraph.GetGraphWidth();
+		return 1f - nearestDistance / this.MobGraph.GetGraphWidth();
 	}
 
 	private void CalculateArmyPower()
 	{
 		this.AverageArmyPower = 0f;
-		foreach (Attackable current in The.Cells.GetAllUnitsForPlayer(this))
+		foreach (Attackable unit in The.Cells.GetAllUnitsForPlayer(this))
 		{
-			if (current.monster != null)
+			if (unit.monster != null)
 			{
-				this.AverageArmyPower += (float)current.HP;
+				this.AverageArmyPower += (float)unit.HP;
 			}
 		}
 	}
 
 	public void UpdateGroups()
 	{
-		foreach (MonsterGroup current in this.Groups)
+		foreach (MonsterGroup group in this.Groups)
 		{
-			current.Update();
+			group.Update();
 		}
 		// Groups are updated and merged before empty groups are removed; any unit still without a
 		// group then gets a new group of its own.
-		foreach (MonsterGroup current2 in this.Groups)
+		foreach (MonsterGroup group in this.Groups)
 		{
-			current2.AttachNearest(this);
+			group.AttachNearest(this);
 		}
-		this.Groups.RemoveAll((MonsterGroup x) => x.IsEmpty());
-		foreach (Attackable current3 in The.Cells.GetAllUnitsForPlayer(this))
+		this.Groups.RemoveAll((MonsterGroup group) => group.IsEmpty());
+		foreach (Attackable unit in The.Cells.GetAllUnitsForPlayer(this))
 		{
-			this.AddToNewGroup(current3);
+			this.AddToNewGroup(unit);
 		}
 	}
 
@@ -489,9 +489,9 @@ public class PlayerClass : IGameResources
 	public System.Collections.Generic.IEnumerable<Monster> GetMonstersOnGraphWithin(GraphPosition position, float distance, PlayerClass player)
 	{
 		UnityEngine.Vector3 center = position.GetGraphPosition();
-		foreach (Monster current in PlayerClass.GetMonstersWithinEdge(position.Edge, position, distance))
+		foreach (Monster monster in PlayerClass.GetMonstersWithinEdge(position.Edge, position, distance))
 		{
-			yield return current;
+			yield return monster;
 		}
 		Edge edge = position.Edge;
 		// The search walks outward along neighbouring edges in each direction, stopping at the
@@ -503,9 +503,9 @@ public class PlayerClass : IGameResources
 			{
 				break;
 			}
-			foreach (Monster current2 in PlayerClass.GetMonstersWithinEdge(edge, position, distance))
+			foreach (Monster monster in PlayerClass.GetMonstersWithinEdge(edge, position, distance))
 			{
-				yield return current2;
+				yield return monster;
 			}
 		}
 		edge = position.Edge;
@@ -516,9 +516,9 @@ public class PlayerClass : IGameResources
 			{
 				break;
 			}
-			foreach (Monster current3 in PlayerClass.GetMonstersWithinEdge(edge, position, distance))
+			foreach (Monster monster in PlayerClass.GetMonstersWithinEdge(edge, position, distance))
 			{
-				yield return current3;
+				yield return monster;
 			}
 		}
 		yield break;
@@ -526,11 +526,11 @@ public class PlayerClass : IGameResources
 
 	private static System.Collections.Generic.IEnumerable<Monster> GetMonstersWithinEdge(Edge edge, GraphPosition position, float distance)
 	{
-		foreach (GraphTraveler current in edge.GetUnits())
+		foreach (GraphTraveler traveler in edge.GetUnits())
 		{
-			if (!(current.monster == null) && current.IsWithinOnOneEdge(position, distance))
+			if (!(traveler.monster == null) && traveler.IsWithinOnOneEdge(position, distance))
 			{
-				yield return current.monster;
+				yield return traveler.monster;
 			}
 		}
 		yield break;
@@ -612,33 +612,33 @@ public class PlayerClass : IGameResources
 
 	public void ResearchSpells(System.Collections.Generic.IEnumerable<SpellKind> spells)
 	{
-		foreach (SpellKind current in spells)
+		foreach (SpellKind spellKind in spells)
 		{
-			this.ResearchSpell(current, false);
+			this.ResearchSpell(spellKind, false);
 		}
 	}
 
 	public void ResearchMonsters(System.Collections.Generic.IEnumerable<MonsterKind> monsters)
 	{
-		foreach (MonsterKind current in monsters)
+		foreach (MonsterKind monsterKind in monsters)
 		{
-			this.ResearchMonster(current, false);
+			this.ResearchMonster(monsterKind, false);
 		}
 	}
 
 	public void UnlockSpellsForScene(Map<SpellKind, int> spells)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<SpellKind, int> current in spells)
+		foreach (System.Collections.Generic.KeyValuePair<SpellKind, int> spellLevel in spells)
 		{
-			this.UnlockSpellForScene(current.Key, current.Value);
+			this.UnlockSpellForScene(spellLevel.Key, spellLevel.Value);
 		}
 	}
 
 	public void UnlockMonstersForScene(Map<MonsterKind, int> monsters)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<MonsterKind, int> current in monsters)
+		foreach (System.Collections.Generic.KeyValuePair<MonsterKind, int> monsterLevel in monsters)
 		{
-			this.UnlockMonsterForScene(current.Key, current.Value);
+			this.UnlockMonsterForScene(monsterLevel.Key, monsterLevel.Value);
 		}
 	}
 
@@ -697,9 +697,9 @@ public class PlayerClass : IGameResources
 			return false;
 		}
 		SpellPrefabConfig prefabConfig = PrefabLibrary.GetSpellPrefabConfig(spellKind, true);
-		int num = (int)this.HeroSpellLevel[spellKind];
-		SpellLevelConfig spellLevelConfig = this.GetHeroSpellLevelConfig(spellKind, num, this.GetHeroLevelSpecial());
-		spellLevelConfig.Level = num;
+		int level = (int)this.HeroSpellLevel[spellKind];
+		SpellLevelConfig spellLevelConfig = this.GetHeroSpellLevelConfig(spellKind, level, this.GetHeroLevelSpecial());
+		spellLevelConfig.Level = level;
 		Spell spell = this.heroSpells.AddSpell(spellLevelConfig, prefabConfig);
 		spell.spellState = SpellState.Cooldown;
 		return true;
@@ -722,8 +722,8 @@ public class PlayerClass : IGameResources
 		}
 		SpellConfig spellConfig = PrefabLibrary.GetSpellConfig(spellKind);
 		SpellPrefabConfig prefabConfig = PrefabLibrary.GetSpellPrefabConfig(spellKind, true);
-		int num = (int)this.HeroSpellLevel[spellKind];
-		SpellLevelConfig heroSpellLevelConfig = this.GetHeroSpellLevelConfig(spellKind, num, this.GetHeroLevelSpecial());
+		int level = (int)this.HeroSpellLevel[spellKind];
+		SpellLevelConfig heroSpellLevelConfig = this.GetHeroSpellLevelConfig(spellKind, level, this.GetHeroLevelSpecial());
 		// Cost is taken only when costAndTime is set; free research finishes at once because its
 		// end time is now.
 		if (costAndTime && !this.Resources.Consume(spellConfig.ResearchCost))
@@ -735,7 +735,7 @@ public class PlayerClass : IGameResources
 		this.researchedSpells.Add(spellKind);
 		this.endResearchTime[KindKind.Spell].Add((int)spellKind, UnityEngine.Time.time + ((!costAndTime) ? 0f : spellConfig.ResearchTime));
 		this.totalResearchTime[KindKind.Spell].Add((int)spellKind, spellConfig.ResearchTime);
-		heroSpellLevelConfig.Level = num;
+		heroSpellLevelConfig.Level = level;
 		Spell spell = this.heroSpells.Get(spellKind);
 		if (spell == null)
 		{
@@ -797,8 +797,7 @@ public class PlayerClass : IGameResources
 			MonsterConfig monsterConfig = MonstersSetup.GetMonsterConfig(monster);
 			SpellPrefabConfig spellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(spellKind, true);
 			UnityEngine.Transform transform = UnityEngine.Object.Instantiate(spellPrefabConfig.transform) as UnityEngine.Transform;
-			UnitBuildSpell component = transform.GetComponent<UnitBuildSpell>();
-			UnitBuildSpell buildSpell = component;
+			UnitBuildSpell buildSpell = transform.GetComponent<UnitBuildSpell>();
 			SpellConfig spellConfig = new SpellConfig();
 			spellConfig.SpellKind = SpellKind.BuildUnit;
 			spellConfig.ShowInUI = true;
@@ -808,14 +807,14 @@ public class PlayerClass : IGameResources
 			spellConfig.CooldownDelay = (cooldown ? monsterConfig.BuildCooldown : 0f);
 			spellConfig.CastTime = (cooldown ? monsterConfig.BuildTime : 0f);
 			buildSpell.config = spellConfig.MakeLevel(level, null);
-			component.prefabConfig = component.GetComponent<SpellPrefabConfig>();
-			component.prefabConfig.Icon = monsterPrefabConfig.Icon;
-			component.monsterKind = monster;
-			component.monsterDelegate = monsterDelegate;
-			this.UnitBuildContainer.AddSpellRaw(component);
+			buildSpell.prefabConfig = buildSpell.GetComponent<SpellPrefabConfig>();
+			buildSpell.prefabConfig.Icon = monsterPrefabConfig.Icon;
+			buildSpell.monsterKind = monster;
+			buildSpell.monsterDelegate = monsterDelegate;
+			this.UnitBuildContainer.AddSpellRaw(buildSpell);
 			// A later build spell for the same monster replaces the stored reference.
-			this.UnitBuildSpell[monster] = component;
-			return component;
+			this.UnitBuildSpell[monster] = buildSpell;
+			return buildSpell;
 		}
 		return null;
 	}
@@ -826,17 +825,16 @@ public class PlayerClass : IGameResources
 		{
 			SpellPrefabConfig spellPrefabConfig = PrefabLibrary.GetSpellPrefabConfig(SpellKind.CustomSpell, true);
 			UnityEngine.Transform transform = UnityEngine.Object.Instantiate(spellPrefabConfig.transform) as UnityEngine.Transform;
-			CustomSpell component = transform.GetComponent<CustomSpell>();
-			CustomSpell customSpell = component;
+			CustomSpell customSpell = transform.GetComponent<CustomSpell>();
 			SpellConfig spellConfig = new SpellConfig();
 			spellConfig.ShowInUI = true;
 			customSpell.config = spellConfig.MakeLevel(1, null);
-			component.prefabConfig = component.GetComponent<SpellPrefabConfig>();
-			component.prefabConfig.Icon = icon;
-			component.EffectCallback = effectCallback;
-			component.EnqueueCallback = enqueueCallback;
-			this.UnitBuildContainer.AddSpellRaw(component);
-			return component;
+			customSpell.prefabConfig = customSpell.GetComponent<SpellPrefabConfig>();
+			customSpell.prefabConfig.Icon = icon;
+			customSpell.EffectCallback = effectCallback;
+			customSpell.EnqueueCallback = enqueueCallback;
+			this.UnitBuildContainer.AddSpellRaw(customSpell);
+			return customSpell;
 		}
 		return null;
 	}
@@ -910,9 +908,9 @@ public class PlayerClass : IGameResources
 
 	public GameResources GetNextTierResearchCost()
 	{
-		foreach (BuildingSpawn current in The.gameLogic.buildingSpawns)
+		foreach (BuildingSpawn buildingSpawn in The.gameLogic.buildingSpawns)
 		{
-			Building building = current.building;
+			Building building = buildingSpawn.building;
 			if (!(building == null) && building.attackable.player == this && building.buildingRole == BuildingRole.Main)
 			{
 				BuildingLevelConfig buildingLevelConfig = BuildingsSetup.GetBuildingLevelConfig(building.buildingKind, this.GetCurrentTier() + 1);
@@ -946,9 +944,9 @@ public class PlayerClass : IGameResources
 
 	public bool IsInResearchedTier(MonsterKind monster)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> current in TiersSetup.Monsters[this.Race])
+		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> tier in TiersSetup.Monsters[this.Race])
 		{
-			if (current.Value.Contains(monster) && this.IsTierResearched(current.Key))
+			if (tier.Value.Contains(monster) && this.IsTierResearched(tier.Key))
 			{
 				return true;
 			}
@@ -987,30 +985,30 @@ public class PlayerClass : IGameResources
 
 	public bool IsTierAnySpellOrUnitUnlocked(int number)
 	{
-		bool flag = false;
-		if (!flag)
+		bool anyUnlocked = false;
+		if (!anyUnlocked)
 		{
-			foreach (SpellKind current in TiersSetup.Spells[this.Race][number])
+			foreach (SpellKind spellKind in TiersSetup.Spells[this.Race][number])
 			{
-				int num = this.HeroSpellLevel.ContainsKey(current) ? this.HeroSpellLevel[current].GetValue() : 0;
-				if ((num > 0 || this.sessionPlayer.IsUnlocked(current)) && !this.IsSpellResearched(current))
+				int spellLevel = this.HeroSpellLevel.ContainsKey(spellKind) ? this.HeroSpellLevel[spellKind].GetValue() : 0;
+				if ((spellLevel > 0 || this.sessionPlayer.IsUnlocked(spellKind)) && !this.IsSpellResearched(spellKind))
 				{
-					flag = true;
+					anyUnlocked = true;
 				}
 			}
 		}
-		if (!flag)
+		if (!anyUnlocked)
 		{
-			foreach (MonsterKind current2 in TiersSetup.Monsters[this.Race][number])
+			foreach (MonsterKind monsterKind in TiersSetup.Monsters[this.Race][number])
 			{
-				int num2 = this.MonsterLevel.ContainsKey(current2) ? this.MonsterLevel[current2].GetValue() : 0;
-				if ((num2 > 0 || this.sessionPlayer.IsUnlocked(current2)) && !this.IsMonsterResearched(current2))
+				int monsterLevel = this.MonsterLevel.ContainsKey(monsterKind) ? this.MonsterLevel[monsterKind].GetValue() : 0;
+				if ((monsterLevel > 0 || this.sessionPlayer.IsUnlocked(monsterKind)) && !this.IsMonsterResearched(monsterKind))
 				{
-					flag = true;
+					anyUnlocked = true;
 				}
 			}
 		}
-		return flag;
+		return anyUnlocked;
 	}
 
 	public bool IsTierResearched(int number)
@@ -1022,9 +1020,9 @@ public class PlayerClass : IGameResources
 
 	public bool IsTierAnySpellsResearched(System.Collections.Generic.IEnumerable<SpellKind> spellKinds)
 	{
-		foreach (SpellKind current in spellKinds)
+		foreach (SpellKind spellKind in spellKinds)
 		{
-			if (this.IsSpellResearched(current))
+			if (this.IsSpellResearched(spellKind))
 			{
 				return true;
 			}
@@ -1034,9 +1032,9 @@ public class PlayerClass : IGameResources
 
 	public bool IsTierAnyMonsterResearched(System.Collections.Generic.IEnumerable<MonsterKind> monsterKinds)
 	{
-		foreach (MonsterKind current in monsterKinds)
+		foreach (MonsterKind monsterKind in monsterKinds)
 		{
-			if (this.IsMonsterResearched(current))
+			if (this.IsMonsterResearched(monsterKind))
 			{
 				return true;
 			}
@@ -1067,28 +1065,28 @@ public class PlayerClass : IGameResources
 		this.ResourceAccumulator.FillDefault();
 		this.ResourceGeneratedLastFrameLegth = deltaTime;
 		this.ResourceAccumulator.Increase(this.ResourceGeneratedLastFrame);
-		Map<ResourceType, int> map = new Map<ResourceType, int>();
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, float> current in this.ResourceAccumulator)
+		Map<ResourceType, int> credited = new Map<ResourceType, int>();
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, float> accumulated in this.ResourceAccumulator)
 		{
-			if (current.Key == ResourceType.Wood || current.Key == ResourceType.Crystal)
+			if (accumulated.Key == ResourceType.Wood || accumulated.Key == ResourceType.Crystal)
 			{
 				// Only the whole part is credited. The credited amounts are subtracted afterwards
 				// in a second loop, because the accumulator cannot be changed while it is being
 				// enumerated. Example: 2.7 wood credits 2 and leaves 0.7.
-				int num = UnityEngine.Mathf.FloorToInt(current.Value);
-				this.Resources.Increase(current.Key, num);
-				this.sessionPlayer.gameInfo.TotalResourcesGenerated.Increase(current.Key, num);
-				map.Add(current.Key, num);
+				int wholeAmount = UnityEngine.Mathf.FloorToInt(accumulated.Value);
+				this.Resources.Increase(accumulated.Key, wholeAmount);
+				this.sessionPlayer.gameInfo.TotalResourcesGenerated.Increase(accumulated.Key, wholeAmount);
+				credited.Add(accumulated.Key, wholeAmount);
 			}
 		}
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> current2 in map)
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> credit in credited)
 		{
-			this.ResourceAccumulator[current2.Key] -= (float)current2.Value;
+			this.ResourceAccumulator[credit.Key] -= (float)credit.Value;
 		}
 		// Economy is judged as the stock on hand plus one minute of income at the current rate.
-		float num2 = this.GetResourceGenerationSpeedPerSecond(ResourceType.Wood) * 60f + (float)this.Resources[ResourceType.Wood];
-		float num3 = this.GetResourceGenerationSpeedPerSecond(ResourceType.Crystal) * 60f + (float)this.Resources[ResourceType.Crystal];
-		this.AverageEconomics = PlayerClass.NormResource(num2, num3);
+		float woodValue = this.GetResourceGenerationSpeedPerSecond(ResourceType.Wood) * 60f + (float)this.Resources[ResourceType.Wood];
+		float crystalValue = this.GetResourceGenerationSpeedPerSecond(ResourceType.Crystal) * 60f + (float)this.Resources[ResourceType.Crystal];
+		this.AverageEconomics = PlayerClass.NormResource(woodValue, crystalValue);
 	}
 
 	public void ProcessInput()
@@ -1117,7 +1115,7 @@ public class PlayerClass : IGameResources
 	{
 		if (this.heroSpells != null)
 		{
-			Spell spell = System.Linq.Enumerable.FirstOrDefault<Spell>(this.heroSpells.allSpells, (Spell x) => x.spellKind == spellKind);
+			Spell spell = System.Linq.Enumerable.FirstOrDefault<Spell>(this.heroSpells.allSpells, (Spell heroSpell) => heroSpell.spellKind == spellKind);
 			if (spell == null)
 			{
 				UnityEngine.Debug.LogError(string.Format("Spell {0} is locked for player {1}", spellKind, this.player));
@@ -1127,11 +1125,11 @@ public class PlayerClass : IGameResources
 			{
 				// With no target given, the best valid target among all units is picked; the spell
 				// is not cast if none qualifies.
-				foreach (Attackable current in The.Cells.GetAllUnits())
+				foreach (Attackable unit in The.Cells.GetAllUnits())
 				{
-					if (spell.CanBeTargeted(current) && (target == null || spell.IsBetterTarget(current, target)))
+					if (spell.CanBeTargeted(unit) && (target == null || spell.IsBetterTarget(unit, target)))
 					{
-						target = current;
+						target = unit;
 					}
 				}
 			}
@@ -1149,30 +1147,30 @@ public class PlayerClass : IGameResources
 		{
 			return;
 		}
-		Spell spell = System.Linq.Enumerable.FirstOrDefault<Spell>(this.specialSpells.allSpells, (Spell x) => x.spellKind == spellKind);
+		Spell spell = System.Linq.Enumerable.FirstOrDefault<Spell>(this.specialSpells.allSpells, (Spell specialSpell) => specialSpell.spellKind == spellKind);
 		if (spell == null)
 		{
 			spell = this.specialSpells.AddSpellByKind(spellKind, level, MonsterKind.None, new int?(this.sessionPlayer.CurrentHeroLevel));
 			spell.AllowWithoutCaster = true;
 		}
 		spell.ProcessGraphTouchInput(graphPosition);
-		Attackable attackable = null;
+		Attackable target = null;
 		// Spells that want a target are cast only when one is found; the others are cast with a
 		// null target.
 		if (spell.WantsTarget)
 		{
-			foreach (Attackable current in The.Cells.GetAllUnits())
+			foreach (Attackable unit in The.Cells.GetAllUnits())
 			{
-				if (spell.CanBeTargeted(current) && (attackable == null || spell.IsBetterTarget(current, attackable)))
+				if (spell.CanBeTargeted(unit) && (target == null || spell.IsBetterTarget(unit, target)))
 				{
-					attackable = current;
+					target = unit;
 				}
 			}
 		}
-		if (!spell.WantsTarget || attackable != null)
+		if (!spell.WantsTarget || target != null)
 		{
-			spell.Cast(attackable, false);
-			spell.AllowAction(attackable);
+			spell.Cast(target, false);
+			spell.AllowAction(target);
 		}
 	}
 
@@ -1185,26 +1183,26 @@ public class PlayerClass : IGameResources
 
 	public string GetResourceGenerationString()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
-		float num = this.GetResourceGenerationSpeedPerSecond(ResourceType.Wood);
-		string text4 = string.Format("{0:0}", num * 60f);
-		text2 = this[ResourceType.Wood].ToString();
+		string result = string.Empty;
+		string woodText = string.Empty;
+		string crystalText = string.Empty;
+		float woodSpeed = this.GetResourceGenerationSpeedPerSecond(ResourceType.Wood);
+		string woodGain = string.Format("{0:0}", woodSpeed * 60f);
+		woodText = this[ResourceType.Wood].ToString();
 		// The per-minute gain is shown only when it is not effectively zero.
-		if (System.Math.Abs(num) > 0.0001f)
+		if (System.Math.Abs(woodSpeed) > 0.0001f)
 		{
-			text2 = text2 + " [008000](+" + text4 + ")[-]";
+			woodText += " [008000](+" + woodGain + ")[-]";
 		}
-		float num2 = this.GetResourceGenerationSpeedPerSecond(ResourceType.Crystal);
-		string text5 = string.Format("{0:0}", num2 * 60f);
-		text3 = this[ResourceType.Crystal].ToString();
-		if (System.Math.Abs(num2) > 0.0001f)
+		float crystalSpeed = this.GetResourceGenerationSpeedPerSecond(ResourceType.Crystal);
+		string crystalGain = string.Format("{0:0}", crystalSpeed * 60f);
+		crystalText = this[ResourceType.Crystal].ToString();
+		if (System.Math.Abs(crystalSpeed) > 0.0001f)
 		{
-			text3 = text3 + " [008000](+" + text5 + ")[-]";
+			crystalText += " [008000](+" + crystalGain + ")[-]";
 		}
-		text = text + "[wood] " + text2 + "\n";
-		return text + "[crystal] " + text3 + "\n";
+		result += "[wood] " + woodText + "\n";
+		return result + "[crystal] " + crystalText + "\n";
 	}
 
 	public bool IsFriend(PlayerClass player1)
@@ -1219,22 +1217,21 @@ public class PlayerClass : IGameResources
 
 	public void DropResourcesToPlayer(DroppedResource droppedResource, GameResources resources)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> current in resources)
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> resource in resources)
 		{
-			this.sessionPlayer.gameInfo.TotalResourcesGenerated.Increase(current.Key, current.Value);
-			if (current.Key == ResourceType.Gold)
+			this.sessionPlayer.gameInfo.TotalResourcesGenerated.Increase(resource.Key, resource.Value);
+			if (resource.Key == ResourceType.Gold)
 			{
-				this.sessionPlayer.gameInfo.CollectedGold += current.Value;
+				this.sessionPlayer.gameInfo.CollectedGold += resource.Value;
 			}
-			ResourceType key = current.Key;
-			if (key != ResourceType.Gold)
+			if (resource.Key != ResourceType.Gold)
 			{
 				// Every type except gold is added to the match resources.
-				this.Resources.Increase(current.Key, current.Value);
+				this.Resources.Increase(resource.Key, resource.Value);
 			}
 			else
 			{
-				this.sessionPlayer.AddGold(current.Value);
+				this.sessionPlayer.AddGold(resource.Value);
 			}
 		}
 	}
@@ -1311,9 +1308,9 @@ public class PlayerClass : IGameResources
 		{
 			return false;
 		}
-		int num;
+		int crystalRequired;
 		// A crystal requirement above the crystal on hand fails the crystal check.
-		if (checkResource == ResourceType.Crystal && requirements.TryGetValue(ResourceType.Crystal, out num) && num > this.Resources[ResourceType.Crystal])
+		if (checkResource == ResourceType.Crystal && requirements.TryGetValue(ResourceType.Crystal, out crystalRequired) && crystalRequired > this.Resources[ResourceType.Crystal])
 		{
 			return false;
 		}
@@ -1342,11 +1339,11 @@ public class PlayerClass : IGameResources
 		}
 		// Energy is skipped because it belongs to the caster, not to the player's pool; Fits has
 		// already been checked with a null caster.
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> current in requirements)
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> requirement in requirements)
 		{
-			if (current.Key != ResourceType.Energy)
+			if (requirement.Key != ResourceType.Energy)
 			{
-				this.Consume(current.Key, current.Value);
+				this.Consume(requirement.Key, requirement.Value);
 			}
 		}
 		return true;
@@ -1354,17 +1351,17 @@ public class PlayerClass : IGameResources
 
 	public void Increase(System.Collections.Generic.Dictionary<ResourceType, int> gameResources)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> current in gameResources)
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> resource in gameResources)
 		{
-			this.Increase(current.Key, current.Value);
+			this.Increase(resource.Key, resource.Value);
 		}
 	}
 
 	public void Decrease(System.Collections.Generic.Dictionary<ResourceType, int> gameResources)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> current in gameResources)
+		foreach (System.Collections.Generic.KeyValuePair<ResourceType, int> resource in gameResources)
 		{
-			this.Decrease(current.Key, current.Value);
+			this.Decrease(resource.Key, resource.Value);
 		}
 	}
 
@@ -1403,16 +1400,16 @@ public class PlayerClass : IGameResources
 		Node node = this.DefaultSpawn;
 		// The rally point is the friendly rally building closest to the target, used only if it is
 		// closer than the default spawn.
-		float num = UnityEngine.Vector3.Distance(this.DefaultSpawn.transform.position, this.DefaultTarget.transform.position);
-		foreach (BuildingSpawn current in The.gameLogic.buildingSpawns)
+		float nearestDistance = UnityEngine.Vector3.Distance(this.DefaultSpawn.transform.position, this.DefaultTarget.transform.position);
+		foreach (BuildingSpawn buildingSpawn in The.gameLogic.buildingSpawns)
 		{
-			if (!(current.building == null) && current.building.attackable.player.IsFriend(this) && current.building.RallyPoint)
+			if (!(buildingSpawn.building == null) && buildingSpawn.building.attackable.player.IsFriend(this) && buildingSpawn.building.RallyPoint)
 			{
-				float num2 = UnityEngine.Vector3.Distance(current.transform.position, this.DefaultTarget.transform.position);
-				if (num2 < num)
+				float distance = UnityEngine.Vector3.Distance(buildingSpawn.transform.position, this.DefaultTarget.transform.position);
+				if (distance < nearestDistance)
 				{
-					num = num2;
-					node = current.slot.Node;
+					nearestDistance = distance;
+					node = buildingSpawn.slot.Node;
 				}
 			}
 		}
@@ -1422,22 +1419,22 @@ public class PlayerClass : IGameResources
 
 	public int GetCurrentUnlockedTierForScene(System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<MonsterKind>> monsters, System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<SpellKind>> spells)
 	{
-		int num = this.GetCurrentTier();
-		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<SpellKind>> current in spells)
+		int highestTier = this.GetCurrentTier();
+		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<SpellKind>> spellTier in spells)
 		{
-			if (this.IsTierAnySpellOrUnitUnlocked(current.Key))
+			if (this.IsTierAnySpellOrUnitUnlocked(spellTier.Key))
 			{
-				num = System.Math.Max(num, current.Key);
+				highestTier = System.Math.Max(highestTier, spellTier.Key);
 			}
 		}
-		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> current2 in monsters)
+		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> monsterTier in monsters)
 		{
-			if (this.IsTierAnyMonsterResearched(current2.Value))
+			if (this.IsTierAnyMonsterResearched(monsterTier.Value))
 			{
-				num = System.Math.Max(num, current2.Key);
+				highestTier = System.Math.Max(highestTier, monsterTier.Key);
 			}
 		}
-		return num;
+		return highestTier;
 	}
 
 	public bool CanBuildMonsterWithoutMoney(MonsterKind monsterKind)
@@ -1495,14 +1492,14 @@ public class PlayerClass : IGameResources
 
 	private void AddExp(int exp)
 	{
-		int intValue = ExpSetup.ExpDropLimitPerMission[this.sessionPlayer.CurrentCampaign].GetIntValue(Session.CurrentLevel.Index, null);
+		int expLimit = ExpSetup.ExpDropLimitPerMission[this.sessionPlayer.CurrentCampaign].GetIntValue(Session.CurrentLevel.Index, null);
 		// Experience per mission is capped by a campaign limit; the kill reward is cut to whatever
 		// room is left. Example: limit 500 with 480 already collected lets a 50 reward add only
 		// 20.
-		int num = intValue - this.ExpCollectedInLevel;
-		if (exp > num)
+		int expLeft = expLimit - this.ExpCollectedInLevel;
+		if (exp > expLeft)
 		{
-			exp = num;
+			exp = expLeft;
 		}
 		if (exp > 0)
 		{
@@ -1533,52 +1530,52 @@ public class PlayerClass : IGameResources
 	public MonsterLevelConfig GetHeroConfigRaw()
 	{
 		MonsterConfig monsterConfig = MonstersSetup.GetMonsterConfig(this.sessionPlayer.HeroMonster).Clone();
-		System.Collections.Generic.Dictionary<SkillKind, float> dictionary = new System.Collections.Generic.Dictionary<SkillKind, float>();
-		foreach (System.Collections.Generic.KeyValuePair<SkillKind, SkillConfig> current in ExpSetup.GetSkillsForCampaign(this.sessionPlayer.CurrentCampaign))
+		System.Collections.Generic.Dictionary<SkillKind, float> skillValues = new System.Collections.Generic.Dictionary<SkillKind, float>();
+		foreach (System.Collections.Generic.KeyValuePair<SkillKind, SkillConfig> skill in ExpSetup.GetSkillsForCampaign(this.sessionPlayer.CurrentCampaign))
 		{
-			dictionary.Add(current.Key, this.sessionPlayer.GetSkillValue(current.Key, 0));
+			skillValues.Add(skill.Key, this.sessionPlayer.GetSkillValue(skill.Key, 0));
 		}
-		foreach (Artifact current2 in this.sessionPlayer.GetEquippedArtifacts(false))
+		foreach (Artifact artifact in this.sessionPlayer.GetEquippedArtifacts(false))
 		{
-			System.Collections.Generic.Dictionary<SkillKind, lfloat> addSkills = current2.Config.AddSkills;
+			System.Collections.Generic.Dictionary<SkillKind, lfloat> addSkills = artifact.Config.AddSkills;
 			if (addSkills != null)
 			{
-				foreach (System.Collections.Generic.KeyValuePair<SkillKind, lfloat> current3 in addSkills)
+				foreach (System.Collections.Generic.KeyValuePair<SkillKind, lfloat> artifactSkill in addSkills)
 				{
 					// Artifact skills only add to skills the campaign defines; others are ignored.
-					if (dictionary.ContainsKey(current3.Key))
+					if (skillValues.ContainsKey(artifactSkill.Key))
 					{
-						dictionary[current3.Key] += current3.Value.GetValue((int)current2.Level, null);
+						skillValues[artifactSkill.Key] += artifactSkill.Value.GetValue((int)artifact.Level, null);
 					}
 				}
 			}
 		}
-		foreach (System.Collections.Generic.KeyValuePair<SkillKind, float> current4 in dictionary)
+		foreach (System.Collections.Generic.KeyValuePair<SkillKind, float> skillValue in skillValues)
 		{
-			switch (current4.Key)
+			switch (skillValue.Key)
 			{
 			case SkillKind.MaxHp:
-				monsterConfig.UnitConfig.MaxHP = current4.Value;
+				monsterConfig.UnitConfig.MaxHP = skillValue.Value;
 				break;
 			case SkillKind.AutoHealSpeed:
-				monsterConfig.UnitConfig.AutoHealSpeed = current4.Value;
+				monsterConfig.UnitConfig.AutoHealSpeed = skillValue.Value;
 				break;
 			case SkillKind.EnergyRegenSpeed:
-				monsterConfig.UnitConfig.EnergyRegenSpeed = current4.Value;
+				monsterConfig.UnitConfig.EnergyRegenSpeed = skillValue.Value;
 				break;
 			case SkillKind.MaxEnergy:
 			// MaxBullets also sets MaxEnergy.
 			case SkillKind.MaxBullets:
-				monsterConfig.UnitConfig.MaxEnergy = current4.Value;
+				monsterConfig.UnitConfig.MaxEnergy = skillValue.Value;
 				break;
 			case SkillKind.Armor:
-				monsterConfig.UnitConfig.Armor = current4.Value;
+				monsterConfig.UnitConfig.Armor = skillValue.Value;
 				break;
 			case SkillKind.Speed:
-				monsterConfig.UnitConfig.Speed = current4.Value;
+				monsterConfig.UnitConfig.Speed = skillValue.Value;
 				break;
 			case SkillKind.Vision:
-				monsterConfig.UnitConfig.VisionRange = current4.Value;
+				monsterConfig.UnitConfig.VisionRange = skillValue.Value;
 				break;
 			}
 		}
@@ -1594,10 +1591,10 @@ public class PlayerClass : IGameResources
 			int goldDropLimit = Session.CurrentLevel.GetGoldDropLimit(this.sessionPlayer.DifficultyLevel);
 			// Gold drops are capped per level by difficulty. The return value tells the caller
 			// whether any gold may drop; the trimmed amount is not returned.
-			int num = goldDropLimit - goldDropped;
-			if (gold > num)
+			int goldLeft = goldDropLimit - goldDropped;
+			if (gold > goldLeft)
 			{
-				gold = num;
+				gold = goldLeft;
 			}
 			if (gold > 0)
 			{
@@ -1611,9 +1608,9 @@ public class PlayerClass : IGameResources
 
 	public void ResearchDefaultAttack(System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<SpellKind, int>> spells)
 	{
-		foreach (System.Collections.Generic.KeyValuePair<SpellKind, int> current in spells)
+		foreach (System.Collections.Generic.KeyValuePair<SpellKind, int> spellLevel in spells)
 		{
-			this.ResearchSpell(current.Key, false);
+			this.ResearchSpell(spellLevel.Key, false);
 		}
 	}
 
@@ -1622,7 +1619,7 @@ public class PlayerClass : IGameResources
 		if (this.Hero != null)
 		{
 			// Level-up fully refills HP and energy by adding the missing amounts.
-			this.Hero.attackable.AddHP((float)this.Hero.attackable.MaxHP - (float)this.Hero.attackable.HP);
+			this.Hero.attackable.AddHP(this.Hero.attackable.MaxHP - (float)this.Hero.attackable.HP);
 			this.Hero.attackable.AddEnergy(this.Hero.attackable.config.MaxEnergy - (float)this.Hero.attackable.Energy);
 		}
 	}
@@ -1711,18 +1708,18 @@ public class PlayerClass : IGameResources
 
 	internal void UnlockAll()
 	{
-		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<SpellKind>> current in TiersSetup.Spells[this.sessionPlayer.Race])
+		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<SpellKind>> spellTier in TiersSetup.Spells[this.sessionPlayer.Race])
 		{
-			foreach (SpellKind current2 in current.Value)
+			foreach (SpellKind spellKind in spellTier.Value)
 			{
-				this.UnlockSpellForScene(current2, 1);
+				this.UnlockSpellForScene(spellKind, 1);
 			}
 		}
-		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> current3 in TiersSetup.Monsters[this.sessionPlayer.Race])
+		foreach (System.Collections.Generic.KeyValuePair<int, System.Collections.Generic.List<MonsterKind>> monsterTier in TiersSetup.Monsters[this.sessionPlayer.Race])
 		{
-			foreach (MonsterKind current4 in current3.Value)
+			foreach (MonsterKind monsterKind in monsterTier.Value)
 			{
-				this.UnlockMonsterForScene(current4, 1);
+				this.UnlockMonsterForScene(monsterKind, 1);
 			}
 		}
 	}
@@ -1757,10 +1754,10 @@ public class PlayerClass : IGameResources
 
 	public void ApplySpellConfigs()
 	{
-		foreach (Spell current in this.heroSpells.allSpells)
+		foreach (Spell spell in this.heroSpells.allSpells)
 		{
-			SpellLevelConfig heroSpellLevelConfig = this.GetHeroSpellLevelConfig(current.spellKind, (int)this.HeroSpellLevel[current.spellKind], this.GetHeroLevelSpecial());
-			current.config = heroSpellLevelConfig;
+			SpellLevelConfig heroSpellLevelConfig = this.GetHeroSpellLevelConfig(spell.spellKind, (int)this.HeroSpellLevel[spell.spellKind], this.GetHeroLevelSpecial());
+			spell.config = heroSpellLevelConfig;
 		}
 	}
 
@@ -1775,15 +1772,15 @@ public class PlayerClass : IGameResources
 
 	public void FillEnemies()
 	{
-		System.Collections.Generic.List<PlayerClass> list = new System.Collections.Generic.List<PlayerClass>();
-		foreach (System.Collections.Generic.KeyValuePair<Player, PlayerClass> current in The.Players.players)
+		System.Collections.Generic.List<PlayerClass> enemyList = new System.Collections.Generic.List<PlayerClass>();
+		foreach (System.Collections.Generic.KeyValuePair<Player, PlayerClass> playerEntry in The.Players.players)
 		{
-			if (this.IsEnemy(current.Value))
+			if (this.IsEnemy(playerEntry.Value))
 			{
-				list.Add(current.Value);
+				enemyList.Add(playerEntry.Value);
 			}
 		}
-		this.Enemies = list.ToArray();
+		this.Enemies = enemyList.ToArray();
 	}
 
 	public override string ToString()
