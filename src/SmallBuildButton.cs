@@ -121,54 +121,50 @@ public class SmallBuildButton : MonoBehaviour
     private void UpdateButton()
     {
         this.Texture.spriteName = this.buildingKind.ToString().ToLower() + "-building-icon16";
-        string str = string.Empty;
+        string priceText = string.Empty;
         this.UpgradeResleft();
         this.resourcesFits = The.Players.Local.Fits(this.buildingConfig.ConstructionCost, null);
         if (this.buildingSpawn.building != null)
         {
             this.resourcesFits = false;
         }
-        int num = 0;
-        float num2 = 0f;
+        int shortResourceCount = 0;
+        float ownedFractionSum = 0f;
         if (this.buildingConfig.ConstructionCost != null)
         {
-            object obj2;
             if (this.buildingConfig.ConstructionCost[ResourceType.Wood] > 0)
             {
                 if (!The.Players.Local.Fits(this.buildingConfig.ConstructionCost, ResourceType.Wood))
                 {
-                    num++;
+                    shortResourceCount++;
                     // Each short resource adds the fraction already owned, and the bar shows the
                     // average shortfall. For example, owning 50 of 100 wood gives a fill of 0.5,
                     // and if crystal is also short at 30 of 60, the fill is 1 - (0.5 + 0.5) / 2 =
                     // 0.5.
-                    num2 += ((float) The.Players.Local.Resources[ResourceType.Wood]) / ((float) this.buildingConfig.ConstructionCost[ResourceType.Wood]);
-                    obj2 = str;
-                    str = obj2 + "[ff0000][wood] " + this.buildingConfig.ConstructionCost[ResourceType.Wood] + "[-]\n";
+                    ownedFractionSum += ((float) The.Players.Local.Resources[ResourceType.Wood]) / ((float) this.buildingConfig.ConstructionCost[ResourceType.Wood]);
+                    priceText += "[ff0000][wood] " + this.buildingConfig.ConstructionCost[ResourceType.Wood] + "[-]\n";
                 }
                 else
                 {
-                    obj2 = str;
-                    str = obj2 + "[wood] " + this.buildingConfig.ConstructionCost[ResourceType.Wood] + "\n";
+                    priceText += "[wood] " + this.buildingConfig.ConstructionCost[ResourceType.Wood] + "\n";
                 }
             }
             if (this.buildingConfig.ConstructionCost[ResourceType.Crystal] > 0)
             {
                 if (!The.Players.Local.Fits(this.buildingConfig.ConstructionCost, ResourceType.Crystal))
                 {
-                    num++;
-                    num2 += ((float) The.Players.Local.Resources[ResourceType.Crystal]) / ((float) this.buildingConfig.ConstructionCost[ResourceType.Crystal]);
-                    obj2 = str;
-                    str = obj2 + "[ff0000][crystal] " + this.buildingConfig.ConstructionCost[ResourceType.Crystal] + "[-]";
+                    shortResourceCount++;
+                    ownedFractionSum += ((float) The.Players.Local.Resources[ResourceType.Crystal]) / ((float) this.buildingConfig.ConstructionCost[ResourceType.Crystal]);
+                    priceText += "[ff0000][crystal] " + this.buildingConfig.ConstructionCost[ResourceType.Crystal] + "[-]";
                 }
                 else
                 {
-                    str = str + "[crystal] " + this.buildingConfig.ConstructionCost[ResourceType.Crystal];
+                    priceText = priceText + "[crystal] " + this.buildingConfig.ConstructionCost[ResourceType.Crystal];
                 }
             }
-            if (num > 0)
+            if (shortResourceCount > 0)
             {
-                this.Life.fillAmount = 1f - (num2 / ((float) num));
+                this.Life.fillAmount = 1f - (ownedFractionSum / ((float) shortResourceCount));
             }
             else
             {
@@ -184,11 +180,11 @@ public class SmallBuildButton : MonoBehaviour
         }
         if (this.resourcesFits)
         {
-            this.Price.text = "[00ff00]" + str + "[-]";
+            this.Price.text = "[00ff00]" + priceText + "[-]";
         }
         else
         {
-            this.Price.text = "[888888]" + str + "[-]";
+            this.Price.text = "[888888]" + priceText + "[-]";
         }
     }
 
@@ -244,9 +240,9 @@ public class SmallBuildButton : MonoBehaviour
     {
         Vector3 localPosition = base.transform.localPosition;
         base.transform.position = fromposition;
-        float num = 0.5f;
+        float duration = 0.5f;
         // Starts at a world position and eases back to the original local position over 0.5s.
-        TweenPosition.Begin(base.gameObject, 1f * num, localPosition).method = UITweener.Method.EaseOut;
+        TweenPosition.Begin(base.gameObject, 1f * duration, localPosition).method = UITweener.Method.EaseOut;
     }
 
     public void StartBounce()
