@@ -337,7 +337,7 @@ public class WindowPanelUnlock : MonoBehaviour
 		if (!this.panelContentsBuildScreenShown)
 		{
 			this.panelContentsBuildScreenShown = true;
-			int num = 0;
+			int buttonIndex = 0;
 			foreach (BuildingRole buildingRole in Enum.GetValues(typeof(BuildingRole)))
 			{
 				if (buildingRole != BuildingRole.None)
@@ -348,10 +348,10 @@ public class WindowPanelUnlock : MonoBehaviour
 						BuildingConfig buildingConfig = BuildingsSetup.GetBuildingConfig(buildingKind);
 						if (buildingConfig.UnitConfig.Race == Session.sessionPlayer.Race)
 						{
-							BuildingUnlockButton component = NGUITools.AddChild(this.PanelContentsBuildScreen.gameObject, this.BuildingUnlockButtonPrefab.gameObject).GetComponent<BuildingUnlockButton>();
-							component.SetPositionIndex(num);
-							component.SetBuildingRole(buildingRole);
-							num++;
+							BuildingUnlockButton buildingUnlockButton = NGUITools.AddChild(this.PanelContentsBuildScreen.gameObject, this.BuildingUnlockButtonPrefab.gameObject).GetComponent<BuildingUnlockButton>();
+							buildingUnlockButton.SetPositionIndex(buttonIndex);
+							buildingUnlockButton.SetBuildingRole(buildingRole);
+							buttonIndex++;
 						}
 					}
 				}
@@ -410,16 +410,16 @@ public class WindowPanelUnlock : MonoBehaviour
 		if (!this.panelContentsEquipmentScreenShown)
 		{
 			this.panelContentsEquipmentScreenShown = true;
-			int num = 0;
-			foreach (KeyValuePair<int, List<SpellKind>> current in spells)
+			int buttonIndex = 0;
+			foreach (KeyValuePair<int, List<SpellKind>> tier in spells)
 			{
-				foreach (SpellKind current2 in current.Value)
+				foreach (SpellKind spellKind in tier.Value)
 				{
-					SpellUnlockButton component = NGUITools.AddChild(this.PanelContentsEquipmentScreen.gameObject, this.SpellUnlockButtonPrefab.gameObject).GetComponent<SpellUnlockButton>();
-					component.tierNr = current.Key;
-					component.SetPositionIndex(num);
-					component.SetSpellKind(current2);
-					num++;
+					SpellUnlockButton spellUnlockButton = NGUITools.AddChild(this.PanelContentsEquipmentScreen.gameObject, this.SpellUnlockButtonPrefab.gameObject).GetComponent<SpellUnlockButton>();
+					spellUnlockButton.tierNr = tier.Key;
+					spellUnlockButton.SetPositionIndex(buttonIndex);
+					spellUnlockButton.SetSpellKind(spellKind);
+					buttonIndex++;
 				}
 			}
 		}
@@ -437,16 +437,16 @@ public class WindowPanelUnlock : MonoBehaviour
 		if (!this.panelContentsUnlocksScreenShown)
 		{
 			this.panelContentsUnlocksScreenShown = true;
-			int num = 0;
-			foreach (KeyValuePair<int, List<MonsterKind>> current in monsters)
+			int buttonIndex = 0;
+			foreach (KeyValuePair<int, List<MonsterKind>> tier in monsters)
 			{
-				foreach (MonsterKind current2 in current.Value)
+				foreach (MonsterKind monsterKind in tier.Value)
 				{
-					UnitUnlockButton component = NGUITools.AddChild(this.PanelContentsUnlocksScreen.gameObject, this.UnitUnlockButtonPrefab.gameObject).GetComponent<UnitUnlockButton>();
-					component.tierNr = current.Key;
-					component.SetPositionIndex(num);
-					component.SetMonsterKind(current2);
-					num++;
+					UnitUnlockButton unitUnlockButton = NGUITools.AddChild(this.PanelContentsUnlocksScreen.gameObject, this.UnitUnlockButtonPrefab.gameObject).GetComponent<UnitUnlockButton>();
+					unitUnlockButton.tierNr = tier.Key;
+					unitUnlockButton.SetPositionIndex(buttonIndex);
+					unitUnlockButton.SetMonsterKind(monsterKind);
+					buttonIndex++;
 				}
 			}
 		}
@@ -466,8 +466,8 @@ public class WindowPanelUnlock : MonoBehaviour
 			return;
 		}
 		// This covers every unlock button in the scene, not only those under this panel.
-		DefaultUnlockButton[] array = UnityEngine.Object.FindObjectsOfType(typeof(DefaultUnlockButton)) as DefaultUnlockButton[];
-		foreach (DefaultUnlockButton defaultUnlockButton in array)
+		DefaultUnlockButton[] unlockButtons = UnityEngine.Object.FindObjectsOfType(typeof(DefaultUnlockButton)) as DefaultUnlockButton[];
+		foreach (DefaultUnlockButton defaultUnlockButton in unlockButtons)
 		{
 			defaultUnlockButton.GetNewState();
 		}
