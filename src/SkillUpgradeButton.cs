@@ -70,16 +70,16 @@ public class SkillUpgradeButton : MonoBehaviour
         NGUITools.SetActive(this.LvlUpSprite, true);
         // Shows the percentage gain of the next level over the current one. For example, values 10
         // to 12 give +20%. A current value of 0 divides by zero.
-        float num = Mathf.Round(((this.sessionPlayer.GetSkillValue(this.skillKind, 1) - this.sessionPlayer.GetSkillValue(this.skillKind, 0)) / this.sessionPlayer.GetSkillValue(this.skillKind, 0)) * 100f);
-        if (num > 0f)
+        float changePercent = Mathf.Round(((this.sessionPlayer.GetSkillValue(this.skillKind, 1) - this.sessionPlayer.GetSkillValue(this.skillKind, 0)) / this.sessionPlayer.GetSkillValue(this.skillKind, 0)) * 100f);
+        if (changePercent > 0f)
         {
-            this.Changes.text = "+" + num + "%";
+            this.Changes.text = "+" + changePercent + "%";
         }
         else
         {
             // Negative or zero changes already carry their own sign, so only positive ones get a
             // "+".
-            this.Changes.text = string.Empty + num + "%";
+            this.Changes.text = string.Empty + changePercent + "%";
         }
         this.Lvl.text = this.currentLevel + "/" + this.maxLevel;
         base.transform.collider.enabled = true;
@@ -88,14 +88,14 @@ public class SkillUpgradeButton : MonoBehaviour
     private void SetNoPointsDesign()
     {
         NGUITools.SetActive(this.LvlUpSprite, false);
-        float num = Mathf.Round(((this.sessionPlayer.GetSkillValue(this.skillKind, 1) - this.sessionPlayer.GetSkillValue(this.skillKind, 0)) / this.sessionPlayer.GetSkillValue(this.skillKind, 0)) * 100f);
-        if (num > 0f)
+        float changePercent = Mathf.Round(((this.sessionPlayer.GetSkillValue(this.skillKind, 1) - this.sessionPlayer.GetSkillValue(this.skillKind, 0)) / this.sessionPlayer.GetSkillValue(this.skillKind, 0)) * 100f);
+        if (changePercent > 0f)
         {
-            this.Changes.text = "[FF0000]+" + num + "%[-]";
+            this.Changes.text = "[FF0000]+" + changePercent + "%[-]";
         }
         else
         {
-            this.Changes.text = "[FF0000]" + num + "%[-]";
+            this.Changes.text = "[FF0000]" + changePercent + "%[-]";
         }
         this.Lvl.text = this.currentLevel + "/" + this.maxLevel;
         this.Lvl.color = new Color(1f, 0f, 0f);
