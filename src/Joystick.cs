@@ -30,15 +30,15 @@ public class Joystick : MonoBehaviour
 	{
 		if (!this.joystickActivated && The.gameLogic.inputManager.Touches.Count > 0)
 		{
-			foreach (InputManager.Touch current in The.gameLogic.inputManager.Touches)
+			foreach (InputManager.Touch touch in The.gameLogic.inputManager.Touches)
 			{
 				// The first new HeroMove touch is relabelled so later frames can find it.
 				// Returning skips movement on the activation frame.
-				if (current.usage == TouchUsage.HeroMove && current.phase == TouchPhase.Began)
+				if (touch.usage == TouchUsage.HeroMove && touch.phase == TouchPhase.Began)
 				{
-					current.usage = TouchUsage.HeroMoveByJoystick;
+					touch.usage = TouchUsage.HeroMoveByJoystick;
 					this.joystickActivated = true;
-					this.touchpos = current.position;
+					this.touchpos = touch.position;
 					this.Show();
 					UnityEngine.Debug.Log("Activated Joystick");
 					return;
@@ -54,20 +54,20 @@ public class Joystick : MonoBehaviour
 			}
 			else
 			{
-				bool flag = false;
-				foreach (InputManager.Touch current2 in The.gameLogic.inputManager.Touches)
+				bool joystickTouchFound = false;
+				foreach (InputManager.Touch touch in The.gameLogic.inputManager.Touches)
 				{
-					if (current2.usage == TouchUsage.HeroMoveByJoystick && current2.phase != TouchPhase.Began)
+					if (touch.usage == TouchUsage.HeroMoveByJoystick && touch.phase != TouchPhase.Began)
 					{
-						Vector2 vector = current2.position - this.touchpos;
+						Vector2 dragOffset = touch.position - this.touchpos;
 						// The dead zone is 1/50 of screen width each way. On an 1000 px wide
 						// screen, the touch must move more than 20 px.
-						if (vector.x > (float)Screen.width / 50f)
+						if (dragOffset.x > (float)Screen.width / 50f)
 						{
 							this.moveDirection = GraphDirection.Right;
 							this.shouldMove = true;
 						}
-						else if (vector.x < -((float)Screen.width / 50f))
+						else if (dragOffset.x < -((float)Screen.width / 50f))
 						{
 							this.moveDirection = GraphDirection.Left;
 							this.shouldMove = true;
@@ -76,12 +76,12 @@ public class Joystick : MonoBehaviour
 						{
 							this.shouldMove = false;
 						}
-						flag = true;
+						joystickTouchFound = true;
 						break;
 					}
 				}
 				// Touches remain but none is the stick's, so the stick hides and movement stops.
-				if (!flag)
+				if (!joystickTouchFound)
 				{
 					this.joystickActivated = false;
 					this.Hide();
