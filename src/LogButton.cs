@@ -47,23 +47,23 @@ public class LogButton : MonoBehaviour
 			this.logLabel.text = message;
 			// 20 is LabelPadding on each side. Example: text 200x40 gives a 220x60 background and
 			// collider.
-			float num = this.logLabel.relativeSize.x * this.logLabel.transform.localScale.x + 20f;
-			float num2 = this.logLabel.relativeSize.y * this.logLabel.transform.localScale.y + 20f;
+			float backgroundWidth = this.logLabel.relativeSize.x * this.logLabel.transform.localScale.x + 20f;
+			float backgroundHeight = this.logLabel.relativeSize.y * this.logLabel.transform.localScale.y + 20f;
 			if (this.logLabelBackground != null)
 			{
-				this.logLabelBackground.localScale = new Vector3(num, num2, 1f);
+				this.logLabelBackground.localScale = new Vector3(backgroundWidth, backgroundHeight, 1f);
 			}
 			// The collider follows the background. Collapsed, it extends right from x = -90.
 			// Expanded, its top-right pivot makes it extend left.
 			if (!this.showing)
 			{
-				this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().center = new Vector2(num / 2f - 90f, -num2 / 2f);
+				this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().center = new Vector2(backgroundWidth / 2f - 90f, -backgroundHeight / 2f);
 			}
 			else
 			{
-				this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().center = new Vector2(-num / 2f, -num2 / 2f);
+				this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().center = new Vector2(-backgroundWidth / 2f, -backgroundHeight / 2f);
 			}
-			this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().size = new Vector2(num, num2);
+			this.logLabel.transform.parent.transform.GetComponent<BoxCollider>().size = new Vector2(backgroundWidth, backgroundHeight);
 		}
 	}
 
