@@ -1308,12 +1308,6 @@ public class PlayerClass : IGameResources
 		{
 			return false;
 		}
-		int crystalRequired;
-		// A crystal requirement above the crystal on hand fails the crystal check.
-		if (checkResource == ResourceType.Crystal && requirements.TryGetValue(ResourceType.Crystal, out crystalRequired) && crystalRequired > this.Resources[ResourceType.Crystal])
-		{
-			return false;
-		}
 		// Resources other than wood and crystal, apart from the gold check above, always pass.
 		if (checkResource != ResourceType.Wood && checkResource != ResourceType.Crystal)
 		{
