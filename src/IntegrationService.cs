@@ -284,10 +284,9 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
     }
 
     /// <summary>
-    /// On failure this variant only logs and never calls the callback. A caller waiting on it gets
-    /// no answer.
+    /// On failure this variant logs and calls failed, if one is given, instead of the callback.
     /// </summary>
-    protected IEnumerator SendPostRequestBytes(Request request, ResponseCallback callback)
+    protected IEnumerator SendPostRequestBytes(Request request, ResponseCallback callback, Action<WWWRequest> failed = null)
     {
         WWWRequest www = WWWRequestEncoder.EncodeRequestWWWPost(request);
         www.www.Send((request1) =>
@@ -295,6 +294,8 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
             if (request1.exception != null)
             {
                 Debug.Log("Failed to process request to " + request.url + " error:" + request1.exception);
+                if (failed != null)
+                    failed(www);
             }
             else
             {
@@ -1079,6 +1080,11 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
                     callback.OnAuthorizationSuccessSaveReady();
                 } 
             }
+        }, failed =>
+        {
+            // A download that fails keeps the local save, as a failed save info check does.
+            ready = true;
+            callback.OnAuthorizationSuccessSaveReady();
         }));
     }
 

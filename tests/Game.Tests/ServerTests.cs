@@ -45,6 +45,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_server_save_whose_download_fails_at_the_start_leaves_the_game_ready()
+        {
+            Partner(PartnerKind.Inbox);
+            Boot("u2");
+            NewProfile();
+            Session.SaveToServer();
+            Until(() => Account("u2").SaveInfo != null);
+
+            PlayerPrefs.DeleteAll();
+            Session.Save = Session.sessionPlayer = null;
+            // The download is the next request after the save info: the server's names lead to a closed port from then on.
+            int seen;
+            lock (server.Gate) seen = server.Requests.Count;
+            var watch = new Thread(() => { while (true) lock (server.Gate) if (server.Requests.Skip(seen).Contains("save/info")) break; foreach (var host in server.HostMap.Keys) HostMap.Add(host, "127.0.0.1:9"); });
+            watch.Start();
+            Boot("u2");
+            watch.Join();
+            Until(() => Session.IntegrationService.Ready);
+            lock (server.Gate) Assert.DoesNotContain("save/load", server.Requests.Skip(seen));
+        }
+
+        [Fact]
         public void An_account_registered_on_one_device_logs_in_on_another_with_the_default_partner_and_logs_out_to_a_new_players_progress()
         {
             Partner(PartnerKind.Inbox);
