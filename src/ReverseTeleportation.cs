@@ -15,10 +15,11 @@ public class ReverseTeleportation : Spell
 		// Without a main unit there is nowhere to send units back to.
 		if (player.Main == null) return;
 	
-		foreach (var a in The.Cells.GetAttackablesInRange(player.Enemies, casterPosition, config.AttackRange))
+		foreach (var a in The.Cells.GetAttackablesInRange(player.player, casterPosition, config.AttackRange))
 		{
-			// Only units of this player inside the range are moved to the main unit's position.
-			if (a.player == player)
+			// Only units of this player inside the range are moved to the main unit's position; its
+			// buildings stay.
+			if (a.player == player && a.monster != null)
 			{
 				a.graphTraveler.SetGraphPosition(player.Main.graphTraveler.graphPosition);
 			}
