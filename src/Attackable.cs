@@ -283,6 +283,7 @@ public class Attackable : LivingCreature {
     /// <param name="hitEffects">Hit effects.</param>
     private void ApplyHitRaw(float damage, DamageEffect hitEffects) {
         lastHitTime = Time.time;
+        float hpBeforeHit = HP;
         HP = Mathf.Clamp(HP - damage, 0, MaxHP);
         if(HpPercent < 0.15f && AutoMedPackEnabled) {
             Spell spell = monster.SpellContainer.Get(SpellKind.Healing);
@@ -294,8 +295,8 @@ public class Attackable : LivingCreature {
         if (effectsToApply != DamageEffect.None) {
             damageEffects[effectsToApply].Make(transform, damage);
         } 
-        if (damage > HP)
-            damage = HP;
+        if (damage > hpBeforeHit)
+            damage = hpBeforeHit;
         player.OnHit(damage);
         if(UnitPrefabConfig != null) {
             UnitPrefabConfig.HitSound.Play(gameObject);
@@ -630,18 +631,18 @@ public class Attackable : LivingCreature {
     }
 
     /// <summary>
-    /// Predicts the target count increase.
-    /// </summary>
-    /// <param name="attackable">Attackable.</param>
-    public void UnpredictTarget(Attackable attackable) {
-        predictTargetCount ++;
-    }
-    /// <summary>
     /// Unpredicts the target count decrease.
     /// </summary>
     /// <param name="attackable">Attackable.</param>
-    public void PredictTarget(Attackable attackable) {
+    public void UnpredictTarget(Attackable attackable) {
         predictTargetCount--;
+    }
+    /// <summary>
+    /// Predicts the target count increase.
+    /// </summary>
+    /// <param name="attackable">Attackable.</param>
+    public void PredictTarget(Attackable attackable) {
+        predictTargetCount++;
     }
     /// <summary>
     /// Sets the config. Can be called from monster group.

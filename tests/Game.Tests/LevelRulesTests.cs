@@ -40,6 +40,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_hit_counts_as_damage_taken_by_the_victims_side_up_to_the_hp_it_had()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var unit = The.gameLogic.AddMonster(The.Players.Computer, MonsterKind.RevoGirl, idle: true, checkAllowSpawn: false).attackable;
+            var taken = typeof(PlayerClass).GetField("accumulatedDamage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            float before = (float)taken.GetValue(The.Players.Computer), hp = unit.MaxHP;
+            unit.Hit(hp * 0.6f, DamageEffect.None, null, The.Players.Human);
+            unit.ApplyHit();
+            Assert.Equal(before + hp * 0.6f, (float)taken.GetValue(The.Players.Computer), 2);
+            unit.Hit(hp, DamageEffect.None, null, The.Players.Human);
+            unit.ApplyHit();
+            Assert.Equal(before + hp, (float)taken.GetValue(The.Players.Computer), 2);
+        }
+
+        [Fact]
         public void A_win_pays_the_configured_gold_and_stars_and_more_on_hard()
         {
             int Win(DifficultyLevel difficulty)

@@ -103,6 +103,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_mob_marks_the_enemy_it_goes_for_as_a_predicted_target()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var victim = Unit(The.Players.Human, MonsterKind.RevoGirl);
+            var mob = The.gameLogic.AddMonster(The.Players.Computer, MonsterKind.RevoGirl, checkAllowSpawn: false);
+            mob.graphTraveler.SetGraphPosition(victim.graphTraveler.GetShiftedPosition(3, victim.graphTraveler.graphPosition.GetDirection()));
+            Assert.False(victim.attackable.IsPredictedAsTarget());
+            Engine.RunSeconds(1);
+            Assert.True(victim.attackable.IsPredictedAsTarget());
+        }
+
+        [Fact]
+        public void Reverse_teleportation_sends_the_casters_units_in_range_back_to_its_main_building()
+        {
+            LevelTests.Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(1);
+            var hero = The.Players.Human.Hero;
+            hero.ai.Disable();
+            var own = Unit(The.Players.Human, MonsterKind.RevoGirl, hero, 3);
+            var enemy = Unit(The.Players.Computer, MonsterKind.RevoGirl, hero, 4);
+            Engine.RunFrame();
+            var enemyAt = enemy.attackable.Position;
+            The.Players.Human.UnlockSpellForScene(SpellKind.ReverseTeleportation, 1);
+            The.Players.Human.ResearchSpell(SpellKind.ReverseTeleportation, false);
+            var spell = hero.SpellContainer.Get(SpellKind.ReverseTeleportation);
+            Assert.True(spell.Cast(null));
+            spell.AllowAction();
+            Engine.RunSeconds(1);
+            Assert.Equal(The.Players.Human.Main.graphTraveler.graphPosition.GetGraphPosition(), own.attackable.Position);
+            Assert.Equal(enemyAt, enemy.attackable.Position);
+        }
+
+        [Fact]
         public void A_scorpions_poison_hurts_the_bitten_unit_at_its_own_rate_with_others_of_its_kind_about()
         {
             LevelTests.Play(Campaign.HumanCampaign, 3);
