@@ -47,8 +47,12 @@ public class SendGiftPopup : IngamePopup {
         }
         else
         {
-            // When gifts cannot be sent now the same sent popup is shown and no request is made.
-            GuiBase.ShowDefaultIngamePopup(transform, Close, typeof(GiftSentPopup));
+            // When gifts cannot be sent now no request is made, and the player is told why, as
+            // GuiBase.SendGiftPopup does.
+            GuiBase.ShowDefaultIngamePopup(transform, Close,
+                Session.IntegrationService.LoginData.CanGiftsBeSentInGeneral
+                    ? typeof(GiftNotSentTimerPopup)
+                    : typeof(GiftNotSentInvitePopup));
         }
     }
 

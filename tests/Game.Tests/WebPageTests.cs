@@ -95,6 +95,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_gift_sent_while_the_gift_timer_runs_is_not_sent_and_says_so()
+        {
+            Start(PartnerKind.Vk, "vk");
+            Until(() => Screen("[Anna]"));
+            GuiBase.SendGiftPopup(null, null, Session.IntegrationService.GetFriends()[0]);
+            Wait(1);
+            // A gift sent meanwhile restarts the timer, as IntegrationService.GiveGiftRequest does.
+            Session.IntegrationService.LoginData.giftTimer = new Timer(RubySetup.GiftsInterval);
+            UICamera.Click(((SendGiftPopup)UnityEngine.Object.FindObjectOfType(typeof(SendGiftPopup))).SendGiftButton.gameObject);
+            Wait(1);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(GiftNotSentTimerPopup)));
+            Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(GiftSentPopup)));
+        }
+
+        [Fact]
         public void An_artifact_bonus_collected_in_the_main_menu_is_shared_on_the_page()
         {
             server.GrantBonus(Guest, "ONE_TIME", "ITEM", 1, "HydraulicServoAmplifier");
