@@ -263,6 +263,8 @@ namespace Host
             var go = prefab ? Prefab(name) : Obj(name, owner.transform);
             if (!prefab && (name.Contains("Button") || typeof(UIButton).IsAssignableFrom(type))) go.AddComponent<BoxCollider>();
             if (!prefab && (type == typeof(Transform) || type == typeof(GameObject))) go.AddComponent<UISprite>();
+            // The pause menu's shortcuts checkbox finds the ability buttons' key labels by their tag.
+            if (name == "ShortCutPanel") go.tag = "ShortCut";
             Tree(go, name);
             if (type == typeof(GameObject)) return go;
             Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);

@@ -68,13 +68,13 @@ public class IngameMenu : IngamePopup
 		UIEventListener.Get(ShortcutsCheckbox.gameObject).onClick = delegate
 		{
 			The.gameLogic.gui.ShowShortcuts = !The.gameLogic.gui.ShowShortcuts;
-			if (!The.gameLogic.gui.ShowShortcuts)
+			if (The.gameLogic.gui.ShowShortcuts)
 			{
-				Debug.Log("Hiding shortcuts!");
+				Debug.Log("showing shortcuts!");
 			}
 			else
 			{
-				Debug.Log("showing shortcuts!");
+				Debug.Log("Hiding shortcuts!");
 				foreach (GameObject shortcut in GameObject.FindGameObjectsWithTag("ShortCut"))
 				{
 					shortcut.SetActive(false);

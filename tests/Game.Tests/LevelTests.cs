@@ -188,6 +188,20 @@ namespace Game.Tests
             Assert.Equal(1, button.spell.CastCount);
             return 0;
         });
+
+        [Fact]
+        public void Unticking_shortcuts_in_the_pause_menu_hides_the_ability_buttons_keys() => Run(() =>
+        {
+            Play(Campaign.HumanCampaign, 3);
+            Engine.RunSeconds(4);
+            Assert.NotEmpty(GameObject.FindGameObjectsWithTag("ShortCut"));
+            GameHost.Execute("key Pause");
+            Engine.RunSeconds(1);
+            UICamera.Click(((IngameMenu)Object.FindObjectOfType(typeof(IngameMenu))).ShortcutsCheckbox.gameObject);
+            Assert.False(The.gameLogic.gui.ShowShortcuts);
+            Assert.Empty(GameObject.FindGameObjectsWithTag("ShortCut"));
+            return 0;
+        });
     }
 
     /// <summary>The campaign as a new player passes it, signed in at the game server's stand-in (lives gate each level).</summary>
