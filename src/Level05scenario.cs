@@ -91,9 +91,6 @@ class Level05scenario : Tutorial
         UnitCamera.attackable.SetInvul();
         UnitCamera.attackable.HideForced();
 
-        // Win is called here, before the camera pan and the timed phase.
-        Win();
-
         Building humanMain = The.gameLogic.FindAnyBuilding(Player.Human, BuildingRole.Main);
 
         The.ui.CameraFollow(humanMain.transform, 30f);
@@ -218,6 +215,7 @@ class Level05scenario : Tutorial
         // Waits until the Computer has no units left; this starts only after the build phase, so
         // the enemy wave has already been spawned.
         yield return StartCoroutine(WaitForNoUnits(Player.Computer));
+        PreWin();
         The.ui.SetCinematicMode(true, false);
         GameLogic.CollectAllResources();
         The.ui.ClearGoal();
@@ -229,5 +227,6 @@ class Level05scenario : Tutorial
         yield return new WaitForSeconds(1f);
 
         hero.attackable.SetInvul();
+        Win();
     }
 }
