@@ -20,8 +20,8 @@ public class PlatformFilter : MonoBehaviour
 	private void Awake()
 	{
 		var quality = QualityDetection.GetQualityLevel();
-		// The object is destroyed only when both the platform check and the quality check fail.
-		if (!FitPlatform(GlobalSetup.Platform) && !FitQuality(quality))
+		// The object is destroyed when either the platform check or the quality check fails.
+		if (!FitPlatform(GlobalSetup.Platform) || !FitQuality(quality))
 		{
 			Destroy(gameObject);
 		}
