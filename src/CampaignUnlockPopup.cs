@@ -44,12 +44,10 @@ public class CampaignUnlockPopup : IngamePopup
     {
         if (!Session.sessionPlayer.IsCampaignAvailable(currentCampaign))
         {
-            // Ruby and friend requirements are always read from NatureCampaign's setup, whatever
-            // campaign is current.
-            rubyPanelName.text = string.Format(Localization.Localize("rubyPanelName"), Session.IntegrationService.Get(WealthType.RUBIES), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededRuby);
-            rubyPanelDescr.text = string.Format(Localization.Localize("rubyPanelDescr"), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededRuby);
-            friendsPanelName.text = string.Format(Localization.Localize("friendsPanelName"), Session.IntegrationService.GetFriends().Count, CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededFriends);
-            friendsPanelDescr.text = string.Format(Localization.Localize("friendsPanelDescr"), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededFriends);
+            rubyPanelName.text = string.Format(Localization.Localize("rubyPanelName"), Session.IntegrationService.Get(WealthType.RUBIES), CampaignSetup.Campaigns[currentCampaign].NeededRuby);
+            rubyPanelDescr.text = string.Format(Localization.Localize("rubyPanelDescr"), CampaignSetup.Campaigns[currentCampaign].NeededRuby);
+            friendsPanelName.text = string.Format(Localization.Localize("friendsPanelName"), Session.IntegrationService.GetFriends().Count, CampaignSetup.Campaigns[currentCampaign].NeededFriends);
+            friendsPanelDescr.text = string.Format(Localization.Localize("friendsPanelDescr"), CampaignSetup.Campaigns[currentCampaign].NeededFriends);
         }
         else
         {
@@ -76,10 +74,10 @@ public class CampaignUnlockPopup : IngamePopup
         campaignIcon.mainTexture = campaignIcons[campaign];
         campaignPanel.mainTexture = campaignPanels[campaign];
 
-        rubyPanelName.text = string.Format(Localization.Localize("rubyPanelName"), Session.IntegrationService.Get(WealthType.RUBIES), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededRuby);
-        rubyPanelDescr.text = string.Format(Localization.Localize("rubyPanelDescr"), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededRuby);
-        friendsPanelName.text = string.Format(Localization.Localize("friendsPanelName"), Session.IntegrationService.GetFriends().Count, CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededFriends);
-        friendsPanelDescr.text = string.Format(Localization.Localize("friendsPanelDescr"), CampaignSetup.Campaigns[Campaign.NatureCampaign].NeededFriends);
+        rubyPanelName.text = string.Format(Localization.Localize("rubyPanelName"), Session.IntegrationService.Get(WealthType.RUBIES), CampaignSetup.Campaigns[currentCampaign].NeededRuby);
+        rubyPanelDescr.text = string.Format(Localization.Localize("rubyPanelDescr"), CampaignSetup.Campaigns[currentCampaign].NeededRuby);
+        friendsPanelName.text = string.Format(Localization.Localize("friendsPanelName"), Session.IntegrationService.GetFriends().Count, CampaignSetup.Campaigns[currentCampaign].NeededFriends);
+        friendsPanelDescr.text = string.Format(Localization.Localize("friendsPanelDescr"), CampaignSetup.Campaigns[currentCampaign].NeededFriends);
        
         vipButtonLabel.text = string.Format(Localization.Localize("BuyVipForRuby"), Session.IntegrationService.GetItemPrice(ItemType.premium_account));
      
