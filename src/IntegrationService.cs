@@ -381,8 +381,12 @@ public class IntegrationService : SingletonScript, PlayerWealth, IntegrationCall
             saveState.localSaveHash = null;
         }
 
+        // A rerun (ReInitPayments) replaces the running report loop, so one loop sends the queue.
         if (!PartnerSetup.CurrentPartnerConfig.AuthDisabled)
-            StartCoroutine(ReportPaymentsCoroutine());
+        {
+            StopCoroutine("ReportPaymentsCoroutine");
+            StartCoroutine("ReportPaymentsCoroutine");
+        }
 
         // With auth disabled there is no server to compare against, so the local save is used
         // directly and transaction reporting is never started.
