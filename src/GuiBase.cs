@@ -451,7 +451,8 @@ public class GuiBase {
 	}
 
 	public static void ShowWinScreenNewItemsAvailable(Transform parentTransform, WinScreenNewItemsAvailable.EventType eventType, List<BuildingKind> buildingList = null, List<SpellKind> spellList = null, List<MonsterKind> unitList = null, Action close = null) {
-		// Nothing is shown, and close is never called, when all three lists are null or empty.
+		// Nothing is shown, and close is never called, when all three lists are null or empty; the
+		// popup queue then goes on at once.
 		if ((buildingList != null && buildingList.Count > 0) || (spellList != null && spellList.Count > 0) || (unitList != null && unitList.Count > 0)) {
 			IngamePopup prefab = PrefabLibrary.GetPopup(typeof(WinScreenNewItemsAvailable));
 			WinScreenNewItemsAvailable newItemsAvailablePopup = NGUITools.AddChild(PopupPanel, prefab.gameObject).GetComponent<WinScreenNewItemsAvailable>();
@@ -461,6 +462,8 @@ public class GuiBase {
 			newItemsAvailablePopup.unitList = unitList;
 			newItemsAvailablePopup.StartAnimation(parentTransform);
 			newItemsAvailablePopup.onClose = close;
+		} else {
+			RunPopupQueue();
 		}
 	}
 
@@ -623,20 +626,23 @@ public class GuiBase {
 			PopupQueue.Add(showPopupAction);
 		}
 		if (PopupQueue != null && PopupQueue.Count == 1) {
-			RunPopupQueue();
+			PopupQueue[0]();
 		}
 	}
 
 	/// <summary>
-	/// Runs the head of the queue and then removes it. Each popup's close path must call this to
-	/// advance the queue, because a new action added while one runs never starts on its own.
+	/// Removes the head of the queue, whose popup has closed, and runs the next one. Each popup's
+	/// close path must call this to advance the queue, because a new action added while one runs
+	/// never starts on its own.
 	/// </summary>
 	public static void RunPopupQueue() {
 		if (PopupQueue != null && PopupQueue.Count > 0) {
-			// The action runs before its removal, so an AddPopupQueue call made inside it sees a
-			// count of at least 2 and does not restart the queue.
-			PopupQueue[0]();
+			// The head stays queued while its popup is open, so an AddPopupQueue call made
+			// meanwhile sees a count of at least 2 and waits.
 			PopupQueue.RemoveAt(0);
+			if (PopupQueue.Count > 0) {
+				PopupQueue[0]();
+			}
 		}
 	}
 }

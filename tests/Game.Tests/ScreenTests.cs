@@ -65,6 +65,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Queued_new_items_popups_show_one_at_a_time_and_an_empty_one_is_passed_over()
+        {
+            Campaign();
+            Application.LoadLevel("UpgradeScreen");
+            Engine.RunSeconds(0.5f);
+            GuiBase.AddPopupQueue(() => GuiBase.ShowWinScreenNewItemsAvailable(null, WinScreenNewItemsAvailable.EventType.NewBuildings, new System.Collections.Generic.List<BuildingKind> { BuildingKind.Bastion }));
+            GuiBase.AddPopupQueue(() => GuiBase.ShowWinScreenNewItemsAvailable(null, WinScreenNewItemsAvailable.EventType.NewSpells, null, new System.Collections.Generic.List<SpellKind>()));
+            GuiBase.AddPopupQueue(() => GuiBase.ShowWinScreenNewItemsAvailable(null, WinScreenNewItemsAvailable.EventType.NewUnits, null, null, new System.Collections.Generic.List<MonsterKind> { MonsterKind.Hammer }));
+            System.Collections.Generic.List<WinScreenNewItemsAvailable> Shown() => Object.FindObjectsOfType(typeof(WinScreenNewItemsAvailable)).Cast<WinScreenNewItemsAvailable>().Where(p => p.IsActive()).ToList();
+            Engine.RunSeconds(0.5f);
+            Assert.NotNull(Shown().Single().buildingList);
+            Shown().Single().Close();
+            Engine.RunSeconds(1);
+            Assert.NotNull(Shown().Single().unitList);
+        }
+
+        [Fact]
         public void Hero_tab_equips_an_artifact_from_the_backpack_and_saves_it()
         {
             var player = Campaign();
