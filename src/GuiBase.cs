@@ -371,7 +371,8 @@ public class GuiBase {
 
 	/// <summary>
 	/// The campaign comes from the level config if one is given, otherwise from the current session
-	/// campaign. currentLevelConfig is later read without a null check.
+	/// campaign. With no level config (no level left to play) the campaign goes on as
+	/// Session.LoadNextUnlockedLevel decides.
 	/// </summary>
 	public static void ShowDifficultySelector(Transform prevPopup, LevelConfig currentLevelConfig, bool loadUnlockScreen=false) {
 		Campaign campaign = Campaign.None;
@@ -391,7 +392,9 @@ public class GuiBase {
 		        Session.LoadScene("UpgradeScreen", false);
 		    }   
             else if (Session.IntegrationService.Get(WealthType.LIVES) > 0 || Session.IntegrationService.HasEnchant(WealthType.PREMIUM_ACCOUNT)) {
-				if (currentLevelConfig.DefaultDifficulty == DifficultyLevel.None) {
+				if (currentLevelConfig == null) {
+					Session.LoadNextUnlockedLevel();
+				} else if (currentLevelConfig.DefaultDifficulty == DifficultyLevel.None) {
 					// The selector is created once and reused across calls.
 					if (difficultySelector == null) {
 						IngamePopup prefab = PrefabLibrary.GetPopup(typeof(DifficultySelector));

@@ -165,6 +165,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_won_campaign_without_an_endless_level_goes_on_to_its_final_screen()
+        {
+            Boot();
+            var save = Session.Save = Session.sessionPlayer = SessionPlayer.CreateDefaultSave(Campaign.AliensCampaign);
+            save.DifficultyLevel = DifficultyLevel.Normal;
+            foreach (var level in save.CurrentCampaignConfig.Levels) { save.UnlockLevel(level); save.CompleteLevel(level); }
+            // As the win screen of its last level goes on.
+            save.LoadUpgradeScreenOrNextLevel();
+            Until(() => Application.loadedLevelName == "FinalScreen");
+        }
+
+        [Fact]
         public void A_locked_campaign_shows_its_unlock_popup()
         {
             Boot();
