@@ -126,11 +126,7 @@ namespace Game.Tests
             var enemy = Unit(The.Players.Computer, MonsterKind.RevoGirl, hero, 4);
             Engine.RunFrame();
             var enemyAt = enemy.attackable.Position;
-            The.Players.Human.UnlockSpellForScene(SpellKind.ReverseTeleportation, 1);
-            The.Players.Human.ResearchSpell(SpellKind.ReverseTeleportation, false);
-            var spell = hero.SpellContainer.Get(SpellKind.ReverseTeleportation);
-            Assert.True(spell.Cast(null));
-            spell.AllowAction();
+            Throw(SpellKind.ReverseTeleportation, hero);
             Engine.RunSeconds(1);
             Assert.Equal(The.Players.Human.Main.graphTraveler.graphPosition.GetGraphPosition(), own.attackable.Position);
             Assert.Equal(enemyAt, enemy.attackable.Position);
